@@ -1,0 +1,21 @@
+/// <summary>
+/// Tells the home scene whether it opens the player's own home or a visit to playerToVisit.
+/// </summary>
+public class HomeSceneContext {
+    
+    public enum PURPOSE {
+        NONE,
+        TO_VISIT
+    }
+    
+    public PURPOSE purpose = PURPOSE.NONE;
+    
+    public Player playerToVisit;
+
+    public HomeSceneContext() {
+    }
+
+    public override string ToString() {
+        return " purpose=" + purpose + " playerToVisit=" + playerToVisit;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour with no fields or callbacks.
+/// </summary>
+public class Avater : MonoBehaviour {
+}
