@@ -300,19 +300,19 @@ public class BattleManager : MonoBehaviour
 	{
 		// Surrender is offered only once the tutorial fight is finished.
 		if ( TotrialCenter.instance.isFinishTotrialFight () == true) {
-				AlertDelegate.Show(
+				CommonDlg.Show(
 					Localization.instance.Get("ABORT"), 
 					Localization.instance.Get("abort_the_battle"), 
-					null, AlertDelegate.ButtonType.OK | AlertDelegate.ButtonType.CANCEL, 
+					null, ButtonType.OK | ButtonType.CANCEL, 
 					this,
 					"onSurrender");
 		}
 	}
 
-	public virtual void onSurrender(AlertDelegate.ButtonType type)
+	public virtual void onSurrender(ButtonType type)
 	{
 		// Only OK surrenders; cancel leaves the battle running.
-		if (type == AlertDelegate.ButtonType.OK) {
+		if (type == ButtonType.OK) {
 			_currentSession.Surrender ();
 		}
 	}

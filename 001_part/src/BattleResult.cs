@@ -81,7 +81,7 @@ public class BattleResult
 
     public virtual void addToBasicInfo ()
     {
-        ((BasicInfoCached)Game.instance.myNation.s_basicInfo).add(((BasicBonusDef)(bonus)));
+        ((BasicInfo)Game.instance.myNation.s_basicInfo).add(((BasicBonusDef)(bonus)));
         MissionManager.getInstance().Process("Harvest", ((DefBase)(bonus)).GetOutput());
     }
 

@@ -153,7 +153,7 @@ public class HeadBalloonChild : MonoBehaviour
     {
         if (DEBUG)
             return;
-        MyNation.CapitalInfo info = Game.instance.myNation.s_basicInfo;
+        BasicInfo info = Game.instance.myNation.s_basicInfo;
         // Credits the player only when the flight finishes; with DEBUG set the icon flies but
         // nothing is added or saved.
         info.add(type, (int)amount);

@@ -72,7 +72,7 @@ public class MisUI_Targets : MonoBehaviour
         }
         else
         {
-            MyNation m_0 = Game.instance.myNation;
+            Nation m_0 = Game.instance.myNation;
             int num1 = m_0.s_basicInfo.s_cash - i;
             int num2 = m_0.s_basicInfo.s_cash = num1;
             for (index = 0; index < targets.Length; index++)

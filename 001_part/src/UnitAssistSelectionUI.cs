@@ -37,7 +37,7 @@ public class UnitAssistSelectionUI : UnitSelectionUI {
 		fuLimit = 1;
 	}
 	
-	public override void setOkBtnEnable (object enable) {
+	public virtual void setOkBtnEnable (object enable) {
 		btnOk.setDisabled (Boo.Lang.Runtime.RuntimeServices.ToBool(enable) ? false : true, true);
 	}
 }

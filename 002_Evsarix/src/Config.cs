@@ -62,4 +62,5 @@ public class Config : MonoBehaviour
     public static string[] NPC_ID_LIST = {"90", "93", "141", "303", "152" };
 
 	public static float NOT_REPART_CLICK_TIME = 0.5f;
+	public static string SERVER_URL = "http://127.0.0.1:8080/";
 }

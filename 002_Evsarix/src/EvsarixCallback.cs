@@ -167,6 +167,13 @@ public class EvsarixCallback:
         }
     }
     
+    // Asks the store for its packages; the answer (OnProductPackagesQuery) fills EvsarixManager's price tables.
+    public static void acknowledgeVirtualItemList()
+    {
+        EvsarixManager.getInstance();
+        VirtualStore.QueryProductPackages(new ProductPackageQuery());
+    }
+
     public void OnNewVersionAvailable(NewAppVersion newAppVersion)
     {
         Log.Debug("OnNewVersionAvailable");

@@ -288,7 +288,7 @@ IGooglePlusSessionCallback, IGooglePlusOneButtonCallback, ISinaWeiboSessionCallb
         
         this.PlusOneButton = plusOneButton;
 		// Shown at the top of the screen as soon as it loads.
-		this.PlusOneButton.Show (NativeUIView.UIPosition.TOP);
+		this.PlusOneButton.Show (Evsarix.NativeUIView.UIPosition.TOP);
 
         this.Log("brown", MethodInfo.GetCurrentMethod());
     }

@@ -1,0 +1,8 @@
+using System.Xml;
+
+public class BuildingEffectDef : ModelBase
+{
+    public int popadd;
+
+    public BuildingEffectDef(XmlElement e) : base(e) { }
+}

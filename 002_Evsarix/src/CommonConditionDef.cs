@@ -1,0 +1,9 @@
+using System.Xml;
+
+public class CommonConditionDef : ModelBase
+{
+    public int xplv, exploit;
+    public string questItem = string.Empty;
+
+    public CommonConditionDef(XmlElement e) : base(e) { }
+}

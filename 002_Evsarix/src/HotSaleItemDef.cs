@@ -1,0 +1,9 @@
+using System.Xml;
+
+public class HotSaleItemDef : ModelBase
+{
+    public string typeId, name;
+    public int count, originalPrice, currentPrice, discount;
+
+    public HotSaleItemDef(XmlElement e) : base(e) { }
+}

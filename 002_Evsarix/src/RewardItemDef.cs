@@ -1,0 +1,8 @@
+using System.Xml;
+
+public class RewardItemDef : DefBase
+{
+    public string picName;
+
+    public RewardItemDef(XmlElement e) : base(e) { }
+}

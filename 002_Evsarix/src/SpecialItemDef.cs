@@ -1,0 +1,6 @@
+using System.Xml;
+
+public class SpecialItemDef : DefBase
+{
+    public SpecialItemDef(XmlElement e) : base(e) { }
+}

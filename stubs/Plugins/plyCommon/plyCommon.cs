@@ -1,0 +1,2 @@
+// Stands in for plyCommon: the game only imports the namespace.
+namespace plyCommon { }

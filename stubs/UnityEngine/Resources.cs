@@ -1,0 +1,73 @@
+// Stand-in for Unity's Resources and TextAsset: files under EngineHost.ResourcesRoot, .prefab files as prefabs, blanks for the missing.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public byte[] bytes { get; internal set; } = new byte[0];
+        public string text => Encoding.UTF8.GetString(bytes);
+        public override string ToString() => text;
+    }
+
+    public static class Resources
+    {
+        internal static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type type)
+        {
+            if (cache.TryGetValue((path, type), out var hit)) return hit;
+            var dir = Path.Combine(EngineHost.ResourcesRoot, Path.GetDirectoryName(path) ?? "");
+            var name = Path.GetFileName(path);
+            var files = Directory.Exists(dir) ? Directory.GetFiles(dir).Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)).OrderBy(f => f).ToList() : new List<string>();
+            var prefab = files.FirstOrDefault(f => f.EndsWith(".prefab"));
+            var text = files.FirstOrDefault(f => !f.EndsWith(".prefab"));
+            Object r;
+            if (type == typeof(TextAsset) || text != null && prefab == null && type == typeof(Object))
+                r = new TextAsset { name = name, bytes = text != null ? File.ReadAllBytes(text) : new byte[0] };
+            else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var g = Prefab(name, prefab);
+                r = type == typeof(GameObject) || type == typeof(Object) ? g : g.GetComponent(type) ?? g.AddComponent(type);
+            }
+            else r = (Object)Activator.CreateInstance(type, true);
+            if (text == null && prefab == null) Console.WriteLine($"Resources.Load: no '{path}', using a blank {r.GetType().Name}");
+            return cache[(path, type)] = r;
+        }
+
+        static GameObject Prefab(string name, string file)
+        {
+            var root = new GameObject(name, false);
+            foreach (var line in file == null ? new string[0] : File.ReadAllLines(file))
+            {
+                var l = line.Trim();
+                if (l == "" || l.StartsWith("#")) continue;
+                var at = root;
+                int colon = l.IndexOf(':');
+                if (colon >= 0)
+                {
+                    foreach (var part in l.Substring(0, colon).Trim().Split('/'))
+                    {
+                        var t = at.transform.Find(part);
+                        if (t is null) { var g = new GameObject(part, false); g.transform.SetParent(at.transform, false); t = g.transform; }
+                        at = t.go;
+                    }
+                    l = l.Substring(colon + 1);
+                }
+                foreach (var tn in l.Split(new[] { ' ', ',', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var type = EngineHost.FindType(tn);
+                    if (type != null && typeof(Component).IsAssignableFrom(type)) at.AddComponent(type);
+                    else Console.WriteLine($"Resources: prefab {name} names unknown component {tn}");
+                }
+            }
+            foreach (var m in root.GetComponentsInChildren<MonoBehaviour>(true)) if (!m.filled) Placeholders.Fill(m, 0, new HashSet<Type> { m.GetType() });
+            return root;
+        }
+    }
+}
