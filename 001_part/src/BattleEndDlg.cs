@@ -271,9 +271,9 @@ public class BattleEndDlg : UnityEngine.MonoBehaviour
 			}
 			
 			if (cell.lossCount == 0) {
-				cell.setData(fu, false, onReviveUnit);
+				cell.setData(fu, false, new BooCallable(onReviveUnit));
 			} else if (cell.lossCount > 0) {
-				cell.setData(fu, true, onReviveUnit);
+				cell.setData(fu, true, new BooCallable(onReviveUnit));
 			}
 
 			if (ac.purpose == AttackContext.PURPOSE.PVE_BOSS) {
@@ -301,7 +301,7 @@ public class BattleEndDlg : UnityEngine.MonoBehaviour
 		// The cash check here is only a pre-check; the charge is made after the player confirms,
 		// in onReviveOneCallBack.
 		if (fu.def.reviveCash <= Game.instance.myNation.s_basicInfo.s_cash) {
-			MessageBox.Show(Localization.instance.Get("RESURRECTION"), string.Format(Localization.instance.Get("resurrect_one_fu"), fu.def.reviveCash), "tp0001", ButtonType.OKNO, this, "onReviveOneCallBack");
+			CommonDlg.Show(Localization.instance.Get("RESURRECTION"), string.Format(Localization.instance.Get("resurrect_one_fu"), fu.def.reviveCash), "tp0001", ButtonType.OKNO, this, "onReviveOneCallBack");
 		} else {
 			noticeNotEnoughCash(fu.def.reviveCash - Game.instance.myNation.s_basicInfo.s_cash);
 		}
@@ -411,7 +411,7 @@ public class BattleEndDlg : UnityEngine.MonoBehaviour
 		        var levelUpDialog = ((GameObject) Instantiate(pfLevelUpDlgRes)).GetComponent("FULevelUpDlg") as FULevelUpDlg;
 				// The reward or navigation step in _onOkContinue runs only after the level-up
 				// dialog closes; with no level-ups it runs right away.
-				levelUpDialog.Init(fuLvUp, _onOkContinue);
+				levelUpDialog.Init(fuLvUp, new BooCallable(_onOkContinue));
 			} else {
 				_onOkContinue();
 			}
@@ -486,7 +486,7 @@ public class BattleEndDlg : UnityEngine.MonoBehaviour
 	public virtual void  onRestoreBtn ()
 	{
 		if (reviveAllCash <= Game.instance.myNation.s_basicInfo.s_cash) {
-			MessageBox.Show(Localization.instance.Get("RESURRECTION"), string.Format(Localization.instance.Get("resurrect_all_fu"), reviveAllCash), "tp0001", ButtonType.OKNO, this, "onReviveCallBack");
+			CommonDlg.Show(Localization.instance.Get("RESURRECTION"), string.Format(Localization.instance.Get("resurrect_all_fu"), reviveAllCash), "tp0001", ButtonType.OKNO, this, "onReviveCallBack");
 		} else {
 			// Unlike onReviveUnit, this passes the current cash balance rather than the shortfall;
 			// noticeNotEnoughCash ignores its argument either way.
@@ -496,7 +496,7 @@ public class BattleEndDlg : UnityEngine.MonoBehaviour
 
 	public virtual void  noticeNotEnoughCash (int cash)
 	{
-		MessageBox.ShowNotEnoughCarrots(this, "onNoticeDlgCallback", "tp0001", null);
+		CommonDlg.ShowNotEnoughCarrots(this, "onNoticeDlgCallback", "tp0001", null);
 	}
 
 

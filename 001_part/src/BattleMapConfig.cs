@@ -16,33 +16,38 @@ public partial class BattleMapConfig: MonoBehaviour
 	
 	/// <summary>
 	/// Static tables are shared by every BattleMapConfig instance and are not saved with the scene
-	/// or prefab. They stay null until other code assigns them. The bg_*_player_conf tables hold
-	/// player-side settings and the bg_*_conf tables hold computer-side settings.
+	/// or prefab: a 4x3 strip of one terrain tile (gid), the player's scrolling up and the
+	/// computer's down. The bg_*_player_conf tables hold player-side settings and the bg_*_conf
+	/// tables hold computer-side settings.
 	/// </summary>
-	[NonSerialized]public static Hashtable bg_land_player_conf;
-	[NonSerialized]public static Hashtable bg_sky_player_conf;
-	[NonSerialized]public static Hashtable bg_sea_player_conf;
-	[NonSerialized]public static Hashtable bg_lava_player_conf;
-	[NonSerialized]public static Hashtable bg_desert_player_conf;
-	[NonSerialized]public static Hashtable bg_sunset_player_conf;
-	[NonSerialized]public static Hashtable bg_beach_player_conf;
-	[NonSerialized]public static Hashtable bg_deadsea_player_conf;
-	[NonSerialized]public static Hashtable bg_bloodsea_player_conf;
-	[NonSerialized]public static Hashtable bg_magiccity_player_conf;
-	[NonSerialized]public static Hashtable bg_machinecity_player_conf;
-	[NonSerialized]public static Hashtable bg_grave_player_conf;
-	[NonSerialized]public static Hashtable bg_ai_conf;
-	[NonSerialized]public static Hashtable bg_sky_conf;
-	[NonSerialized]public static Hashtable bg_sea_conf;
-	[NonSerialized]public static Hashtable bg_lava_conf;
-	[NonSerialized]public static Hashtable bg_desert_conf;
-	[NonSerialized]public static Hashtable bg_sunset_conf;
-	[NonSerialized]public static Hashtable bg_beach_conf;
-	[NonSerialized]public static Hashtable bg_deadsea_conf;
-	[NonSerialized]public static Hashtable bg_bloodsea_conf;
-	[NonSerialized]public static Hashtable bg_magiccity_conf;
-	[NonSerialized]public static Hashtable bg_machinecity_conf;
-	[NonSerialized]public static Hashtable bg_grave_conf;
+	static Hashtable Conf(int dir, int gid)
+	{
+		return new Hashtable { { "width", 4 }, { "height", 3 }, { "dir", dir }, { "tiles", new UnityScript.Lang.Array(System.Linq.Enumerable.Repeat((object)gid, 12).ToArray()) } };
+	}
+	[NonSerialized]public static Hashtable bg_land_player_conf = Conf(1, 1);
+	[NonSerialized]public static Hashtable bg_sky_player_conf = Conf(1, 2);
+	[NonSerialized]public static Hashtable bg_sea_player_conf = Conf(1, 3);
+	[NonSerialized]public static Hashtable bg_lava_player_conf = Conf(1, 4);
+	[NonSerialized]public static Hashtable bg_desert_player_conf = Conf(1, 5);
+	[NonSerialized]public static Hashtable bg_sunset_player_conf = Conf(1, 6);
+	[NonSerialized]public static Hashtable bg_beach_player_conf = Conf(1, 7);
+	[NonSerialized]public static Hashtable bg_deadsea_player_conf = Conf(1, 8);
+	[NonSerialized]public static Hashtable bg_bloodsea_player_conf = Conf(1, 9);
+	[NonSerialized]public static Hashtable bg_magiccity_player_conf = Conf(1, 10);
+	[NonSerialized]public static Hashtable bg_machinecity_player_conf = Conf(1, 11);
+	[NonSerialized]public static Hashtable bg_grave_player_conf = Conf(1, 12);
+	[NonSerialized]public static Hashtable bg_ai_conf = Conf(-1, 1);
+	[NonSerialized]public static Hashtable bg_sky_conf = Conf(-1, 2);
+	[NonSerialized]public static Hashtable bg_sea_conf = Conf(-1, 3);
+	[NonSerialized]public static Hashtable bg_lava_conf = Conf(-1, 4);
+	[NonSerialized]public static Hashtable bg_desert_conf = Conf(-1, 5);
+	[NonSerialized]public static Hashtable bg_sunset_conf = Conf(-1, 6);
+	[NonSerialized]public static Hashtable bg_beach_conf = Conf(-1, 7);
+	[NonSerialized]public static Hashtable bg_deadsea_conf = Conf(-1, 8);
+	[NonSerialized]public static Hashtable bg_bloodsea_conf = Conf(-1, 9);
+	[NonSerialized]public static Hashtable bg_magiccity_conf = Conf(-1, 10);
+	[NonSerialized]public static Hashtable bg_machinecity_conf = Conf(-1, 11);
+	[NonSerialized]public static Hashtable bg_grave_conf = Conf(-1, 12);
 	
 	public GameObject bgPlayer; 
 	public GameObject bgdecor;

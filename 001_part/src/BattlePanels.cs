@@ -28,7 +28,7 @@ public class BattleAssistPanel : BattleBottomBoard {
 			
 			base.onOkBtnClicked();
 		} else {
-			MessageBox.Show(Localization.instance.Get("warning") + "!", Localization.instance.Get("battle_warning"), null, ButtonType.OK_CANCEL, this, "onFight");
+			CommonDlg.Show(Localization.instance.Get("warning") + "!", Localization.instance.Get("battle_warning"), null, ButtonType.OK_CANCEL, this, "onFight");
 		}
 	}
 	/// <summary>
@@ -197,19 +197,19 @@ public class BattleFightingPanel : BattleBottomBoard {
         needCash = (addEnergy % 5) != 0 ? (addEnergy / 5) + 1 : addEnergy / 5;
         if (needCash == 0)
         {
-            MessageBox.Show(Localization.instance.Get("OOPS") + "!", Localization.instance.Get("already_full_energy"), null, ButtonType.OK, this, "onFullEnergy");
+            CommonDlg.Show(Localization.instance.Get("OOPS") + "!", Localization.instance.Get("already_full_energy"), null, ButtonType.OK, this, "onFullEnergy");
         }
         else if (Game.instance.myNation.s_basicInfo.s_cash >= needCash && needCash != 0)
         {
-            MessageBox.Show(Localization.instance.Get("buy_energy"), string.Format(Localization.instance.Get("want_to_buy_energy"), addEnergy, needCash), null, ButtonType.OK_CANCEL, this, "onBuyEnergy");
+            CommonDlg.Show(Localization.instance.Get("buy_energy"), string.Format(Localization.instance.Get("want_to_buy_energy"), addEnergy, needCash), null, ButtonType.OK_CANCEL, this, "onBuyEnergy");
         }
         else if (Game.instance.myNation.s_basicInfo.s_cash < needCash && Game.instance.myNation.s_basicInfo.s_cash > 0)
         {
-            MessageBox.Show(Localization.instance.Get("buy_energy"), string.Format(Localization.instance.Get("want_to_buy_energy"), Game.instance.myNation.s_basicInfo.s_cash * 5, Game.instance.myNation.s_basicInfo.s_cash), null, ButtonType.OK_CANCEL, this, "onBuyPartEnergy");
+            CommonDlg.Show(Localization.instance.Get("buy_energy"), string.Format(Localization.instance.Get("want_to_buy_energy"), Game.instance.myNation.s_basicInfo.s_cash * 5, Game.instance.myNation.s_basicInfo.s_cash), null, ButtonType.OK_CANCEL, this, "onBuyPartEnergy");
         }
         else if (Game.instance.myNation.s_basicInfo.s_cash == 0)
         {
-            MessageBox.ShowNotEnoughCarrots(this, "onBuyCash", null,"energy_buy_failed_nocarrots");
+            CommonDlg.ShowNotEnoughCarrots(this, "onBuyCash", null,"energy_buy_failed_nocarrots");
         }
         Log.Debug("PELROTO DEBUG ++++++Game.instance.myNation.s_basicInfo.Energy ===== " + Game.instance.myNation.s_basicInfo.Energy);
     }
@@ -325,7 +325,7 @@ public class BattleLineupPanel : BattleBottomBoard {
 		// finished.
 		float percentHp = mgr.getSelfUnitsTotalHp() / mgr.getEnemyUnitsTotalHp();
 		if( !(percentHp > 0.6f) && TotrialCenter.instance.isFinished()) {
-			MessageBox.Show(Localization.instance.Get("warning") + "!", Localization.instance.Get("battle_warning"), null, ButtonType.OK_CANCEL, this, "onFight");
+			CommonDlg.Show(Localization.instance.Get("warning") + "!", Localization.instance.Get("battle_warning"), null, ButtonType.OK_CANCEL, this, "onFight");
 		} else {
 			if(TotrialCenter.instance.isCanReady()) {
 				mgr.onSubmitUnit();

@@ -576,11 +576,11 @@ public class BattleSession : BattleAI
         {
             if((bool)(Game.instance.myNation.s_pveMap.isFirstBattle(ac.se.se, ac.ep)))
             {
-                AnalyticsReporter.reportEvent("PVE_FIRST_Abort", "se_ep", (object)(ac.se.se + "_" + ac.ep));
+                AnalyticsReporter.reportEvent("PVE_FIRST_Abort", "se_ep", (ac.se.se + "_" + ac.ep));
             }
             else
             {
-                AnalyticsReporter.reportEvent("PVE_REPEAT_Abort", "se_ep", (object)(ac.se.se + "_" + ac.ep));
+                AnalyticsReporter.reportEvent("PVE_REPEAT_Abort", "se_ep", (ac.se.se + "_" + ac.ep));
             }
         }
         brain.setStateByName((string)(BattleBaseState.BATTLE_STATE_END));

@@ -89,7 +89,7 @@ public class BpackCell : MonoBehaviour
 			// decides whether placement goes ahead.
 			if (!Game.instance.myNation.s_basicInfo.checkPopulation(commonCostDef, ht))
 			{
-				UICommonLibSimple.Show(Localization.instance.Get("POPULATION"), Localization.instance.Get("not_enough_population_to_do"), null, ButtonType.OK, null, string.Empty);
+				CommonDlg.Show(Localization.instance.Get("POPULATION"), Localization.instance.Get("not_enough_population_to_do"), null, ButtonType.OK, null, string.Empty);
 				return;
 			}
 		}
@@ -99,7 +99,7 @@ public class BpackCell : MonoBehaviour
 			commonCostDef = Definations.instance.getFightUnitDef(realTypeID).cost;
 			if (!Game.instance.myNation.s_basicInfo.checkPopulation(commonCostDef, ht))
 			{
-				UICommonLibSimple.Show(Localization.instance.Get("POPULATION"), Localization.instance.Get("not_enough_population_to_do"), null, ButtonType.OK, null, string.Empty);
+				CommonDlg.Show(Localization.instance.Get("POPULATION"), Localization.instance.Get("not_enough_population_to_do"), null, ButtonType.OK, null, string.Empty);
 				return;
 			}
 		}
@@ -348,14 +348,14 @@ public class BpackCell : MonoBehaviour
 			string str = fightUnitDef._name;
 			FightUnit fightUnit = new FightUnit(realTypeID);
 			int num = fightUnit.level.sale;
-			UICommonLibSimple.Show(Localization.instance.Get("SELL_FIGHTUNIT"), string.Format(Localization.instance.Get("sell_sentence"), str, num), "tp0002", ButtonType.YesNo, this, "onFightUnitSellCallBack");
+			CommonDlg.Show(Localization.instance.Get("SELL_FIGHTUNIT"), string.Format(Localization.instance.Get("sell_sentence"), str, num), "tp0002", ButtonType.YesNo, this, "onFightUnitSellCallBack");
 		}
 		else if (realTypeID.StartsWith("MB") || realTypeID.StartsWith("GB") || realTypeID.StartsWith("RB") || realTypeID.StartsWith("OB"))
 		{
 			Building building = new Building(realTypeID);
 			string str2 = building.Name;
 			int num2 = building.level.sale;
-			UICommonLibSimple.Show(Localization.instance.Get("SELL_BUILDING"), string.Format(Localization.instance.Get("sell_sentence"), str2, num2), "tp0002", ButtonType.YesNo, this, "onBuildingSellCallBack");
+			CommonDlg.Show(Localization.instance.Get("SELL_BUILDING"), string.Format(Localization.instance.Get("sell_sentence"), str2, num2), "tp0002", ButtonType.YesNo, this, "onBuildingSellCallBack");
 		}
 	}
 

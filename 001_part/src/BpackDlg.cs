@@ -102,8 +102,8 @@ public class BpackDlg : MonoBehaviour
 		}
 		lastClickedButtonOnTopBar = defaultSelectedOnTopBar;
 		// specialPage gets no click handler, so view-only cells never call sell.
-		unitsPage.OnClickEvent = this.onCellClick;
-		dectorsPage.OnClickEvent = this.onCellClick;
+		unitsPage.OnClickEvent = new BooCallable(this.onCellClick);
+		dectorsPage.OnClickEvent = new BooCallable(this.onCellClick);
 		initFightUnitsPage();
 		// All three pages start off-screen. changeScroll then moves only the chosen page
 		// on-screen, so exactly one page is visible at a time.
@@ -304,8 +304,8 @@ public class BpackDlg : MonoBehaviour
 		}
 		currentScrollView = scroll;
 		currentScrollView.gameObject.transform.localPosition = scrollViewPositionInScreen;
-		currentScrollView.OnCompleteEvent = this.showDirectionArrow;
-		currentScrollView.OnMovingEvent = this.deactiveArrow;
+		currentScrollView.OnCompleteEvent = new BooCallable(this.showDirectionArrow);
+		currentScrollView.OnMovingEvent = new BooCallable(this.deactiveArrow);
 		// maxPage is set to the child count of the scroll view object, so it counts cells, not
 		// pages, unless ScrollPage parents one child per page.
 		computeMaxPage(currentScrollView.gameObject.transform.childCount);

@@ -243,7 +243,7 @@ public class BuildingBuildDlg : MonoBehaviour
 				{"oncomplete","updateClickDirty"}
 			});
 				
-			Transform currentCell = currentScrollView.GetCellByIndex((int)index);
+			Transform currentCell = currentScrollView.GetCellByIndex(Convert.ToInt32(index));
 			
 			BuildingCell cell = (BuildingCell)(currentCell.gameObject.GetComponent("BuildingCell"));
 			BuildingDef baseDef = (BuildingDef)cell.baseDef;
@@ -260,13 +260,13 @@ public class BuildingBuildDlg : MonoBehaviour
 			if(!cell.checkPopulation(baseDef.levels[0].cost))   //  don't have enough population
 			{
 				AnalyticsReporter.reportEvent("Order_fail_population","orderID",baseDef.typeID);
-				JCMsgDlg.Show(Localization.instance.Get("POPULATION"),Localization.instance.Get("not_enough_population_to_do"),null,ButtonType.OK,null,"hideCover");
+				CommonDlg.Show(Localization.instance.Get("POPULATION"),Localization.instance.Get("not_enough_population_to_do"),null,ButtonType.OK,null,"hideCover");
 				return;
 			}
 			
 			if(!cell.checkCash(baseDef.levels[0].cost))   //  don't have enough cash
 			{
-				JCMsgDlg.ShowNotEnoughCarrots(this,"onBuyCash","tp0002","Order_"+ baseDef.typeID+"_fail_cash");
+				CommonDlg.ShowNotEnoughCarrots(this,"onBuyCash","tp0002","Order_"+ baseDef.typeID+"_fail_cash");
 				return;
 			}
 			
@@ -274,7 +274,7 @@ public class BuildingBuildDlg : MonoBehaviour
 			{
 				Debug.Log("you cannot have enough resources");
 				AnalyticsReporter.reportEvent("Order_fail_res","orderID",baseDef.typeID);
-				JCMsgDlg.Show(Localization.instance.Get("OOPS")+"!",Localization.instance.Get("not_enough_res"),null,ButtonType.OK,null,"hideCover");
+				CommonDlg.Show(Localization.instance.Get("OOPS")+"!",Localization.instance.Get("not_enough_res"),null,ButtonType.OK,null,"hideCover");
 				
 				return;
 			}
@@ -339,7 +339,7 @@ public class BuildingBuildDlg : MonoBehaviour
 			// don't have enough cash
 			if(! Game.instance.myNation.s_basicInfo.checkCash(expandDef.cost, res))
 			{
-				JCMsgDlg.ShowNotEnoughCarrots(this,"onBuyCash","tp0002","Expand_not_enough_cash");
+				CommonDlg.ShowNotEnoughCarrots(this,"onBuyCash","tp0002","Expand_not_enough_cash");
 				
 				return;
 			}
@@ -347,7 +347,7 @@ public class BuildingBuildDlg : MonoBehaviour
 			if(! Game.instance.myNation.s_basicInfo.checkCost(expandDef.cost,res))
 			{
 				Debug.Log("you do not have enough resources");
-				JCMsgDlg.Show(Localization.instance.Get("OOPS")+"!",Localization.instance.Get("not_enough_res"),null,ButtonType.OK,this,"hideCover");
+				CommonDlg.Show(Localization.instance.Get("OOPS")+"!",Localization.instance.Get("not_enough_res"),null,ButtonType.OK,this,"hideCover");
 				AnalyticsReporter.reportEvent("Expand_not_enough_resources");
 				return;
 			}
@@ -542,10 +542,10 @@ public class BuildingBuildDlg : MonoBehaviour
 		currentScrollView = scroll;
 		currentScrollView.gameObject.transform.localPosition = scrollViewPositionInScreen;
 		if(scroll == expansionScrollView)
-			currentScrollView.OnClickEvent = onClickExpandButton;
+			currentScrollView.OnClickEvent = new BooCallable((Action<object>)(i => onClickExpandButton()));
 		else
-			currentScrollView.OnClickEvent = onCellClicked;
-		currentScrollView.OnCellChangedEvent = onCellChanged;
+			currentScrollView.OnClickEvent = new BooCallable(onCellClicked);
+		currentScrollView.OnCellChangedEvent = new BooCallable(onCellChanged);
 
 		int curindex = scroll.GetCurIndex();
 		

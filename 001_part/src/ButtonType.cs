@@ -15,4 +15,5 @@ public enum ButtonType
 	CANCEL = 0x100,
 	BACK = 0x200,
     YES = 0x400,
+	YesNo = YES | NO, YESNO = YesNo, OKCANCEL = OK | CANCEL, OK_CANCEL = OKCANCEL, OKNO = OK | NO,
 }

@@ -93,7 +93,7 @@ public class HomeMain : MonoBehaviour {
 		{
 			Log.Debug("Game.instance.homeSceneContext =" + Game.instance.homeSceneContext);
 			HomeSceneContext.PURPOSE context = Game.instance.homeSceneContext.purpose;
-			if (context == HomeSceneContext.PURPOSE.VISIT)
+			if (context == HomeSceneContext.PURPOSE.TO_VISIT)
 			{
 				NotificationCenter.DefaultCenter.PostNotification(null, "hideMainToolbar");
 				visitPlayer(Game.instance.homeSceneContext.playerToVisit);
@@ -260,12 +260,12 @@ public class HomeMain : MonoBehaviour {
 		string checkResult = Definations.instance.checkVersion();
 		if(checkResult == "FORCE")
 		{
-			j.Show("New Update", "The update is required to play the game.","tp0002",ButtonType.OK, this, "startUpComplete");
+			CommonDlg.Show("New Update", "The update is required to play the game.","tp0002",ButtonType.OK, this, "startUpComplete");
 			return false;
 		}
 		else if(checkResult == "WARNING")
 		{
-			j.Show("New Update", "New update available! Get it now and check out what's new!","tp0002",ButtonType.OK, this, string.Empty);
+			CommonDlg.Show("New Update", "New update available! Get it now and check out what's new!","tp0002",ButtonType.OK, this, string.Empty);
 		}
 		return true;
 	}
@@ -545,7 +545,7 @@ public class HomeMain : MonoBehaviour {
 			Game.instance.myNation.s_owner.initNeutralState();
 		// Asks the server only when there is no NPC occupier and the player is not already
 		// occupied; the reply comes back through autoAttack.
-		if(Game.instance.myNation.GetNPCOccupierNum()<1 && NeutralState.STATE.OCCUPIED!=Game.instance.myNation.s_owner.neutral.s_state)
+		if(Game.instance.myNation.GetNPCOccupierNum()<1 && NeutralState.STATE.NEUTRAL!=Game.instance.myNation.s_owner.neutral.s_state)
 			HTTPHelper.instance.queryAutoOccupy();	
 	}
 	

@@ -7,6 +7,7 @@ public class MapIndicator : MapDecor
 	public tk2dSprite sprite;
 	public tk2dSprite borderSprite;
 	public int state;
+	public static class IndicatorState { public const int STATE_OK = 0, STATE_CONFLICT = 1; }
 
 	public override void Start()
 	{

@@ -56,7 +56,7 @@ public class MapManager : MonoBehaviour
 		tmxrender.setTileMap(tMXTileMap);
 		// The grid is indexed [x, y] with x below mapWidth, while TMX layer data is row-major,
 		// hence index j * mapWidth + i below.
-		tiles = Array.CreateInstance(typeof(MapTile), new int[] { tMXTileMap.mapWidth, tMXTileMap.mapHeight }) as MapTile[,];
+		tiles = System.Array.CreateInstance(typeof(MapTile), new int[] { tMXTileMap.mapWidth, tMXTileMap.mapHeight }) as MapTile[,];
 		for (int i = 0; i < tMXTileMap.mapWidth; i++)
 		{
 			for (int j = 0; j < tMXTileMap.mapHeight; j++)

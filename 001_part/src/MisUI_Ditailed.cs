@@ -118,9 +118,9 @@ public class MisUI_Ditailed : MonoBehaviour
     public virtual void onSkipAllBtnClick()
     {
         if (Game.instance.myNation.s_basicInfo.s_cash >= mission.CashNeed)
-            j.Show(Localization.instance.Get("GOT_STUCK"), string.Format(Localization.instance.Get("skip_mission_sentence"), mission.CashNeed), null, ButtonType.OKCANCEL, this, "onSkipAll");
+            CommonDlg.Show(Localization.instance.Get("GOT_STUCK"), string.Format(Localization.instance.Get("skip_mission_sentence"), mission.CashNeed), null, ButtonType.OKCANCEL, this, "onSkipAll");
         else
-            j.ShowNotEnoughCarrots(this, "onMeshNotEnough", "tp0002", null);
+            CommonDlg.ShowNotEnoughCarrots(this, "onMeshNotEnough", "tp0002", null);
     }
 
     /// <summary>

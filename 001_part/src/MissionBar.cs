@@ -24,9 +24,9 @@ public class MissionBar : MonoBehaviour, IMissionContainer {
 			var mission = Game.instance.myNation.s_missionGroup.s_missions[i];
 			AddOne(mission);
 		}
-		scroll.OnClickEvent = CellSelected;
-		scroll.OnClickDown = CellClick_Down;
-		scroll.OnClickUp = CellClick_Up;
+		scroll.OnClickEvent = new BooCallable(CellSelected);
+		scroll.OnClickDown = new BooCallable(CellClick_Down);
+		scroll.OnClickUp = new BooCallable(CellClick_Up);
 	}
 	
 	

@@ -65,8 +65,8 @@ public class MissionBar_UIEx : MissionBar {
 	
 	
 	public override void Start () {
-		scroll.onFirstCellInOut = arrows.setPreviousArrowEnable;
-		scroll.onLastCellInOut = arrows.setNextArrowEnable;
+		scroll.onFirstCellInOut = new BooCallable(arrows.setPreviousArrowEnable);
+		scroll.onLastCellInOut = new BooCallable(arrows.setNextArrowEnable);
 		
 		base.Start();
 	}

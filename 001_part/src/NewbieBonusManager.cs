@@ -209,7 +209,7 @@ public class NewbieBonusManager : MonoBehaviour
 			DailyRewardsDlg nbs = (DailyRewardsDlg)go1.GetComponent("DailyRewardsDlg");
 			nbs.setCells(thisRewardsDay);
 			
-			nbs.callBack = onGetRewardsCallBack;
+			nbs.callBack = new BooCallable(onGetRewardsCallBack);
 		}
 	}
 	

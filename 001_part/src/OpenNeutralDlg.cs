@@ -23,7 +23,7 @@ public class OpenNeutralDlg : MonoBehaviour
 			if( _inHome == Game.instance.atHome() )
 			{
 				// stay at home
-				if( NeutralState.STATE.DEFAULT == _state.s_state )
+				if( NeutralState.STATE.IDLE == _state.s_state )
 					return;
 				else if( NeutralState.STATE.NEUTRAL == _state.s_state )
 					_s = String.Format( Localization.instance.Get("cancel_neutrality_sentence"), _leftTimeString );

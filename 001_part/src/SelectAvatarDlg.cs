@@ -10,8 +10,8 @@ public class SelectAvatarDlg : MonoBehaviour
 	private AvatarSelected curAvatar;
 	
 	public GameObject avatarContainer;
-	public ICallable onOkCallBack;
-	public ICallable onSelectCallBack  ;
+	public Action onOkCallBack;
+	public Action<int> onSelectCallBack  ;
 	
 	int avatarId;
 	// Use this for initialization
@@ -42,7 +42,7 @@ public class SelectAvatarDlg : MonoBehaviour
 		curAvatar = avatar;
 		curAvatar.checkMark.active = true;
 		if(null != onSelectCallBack)
-			onSelectCallBack.Call(new object[]{curAvatar.spId});
+			onSelectCallBack(curAvatar.spId);
 	}
 	
 	virtual public void onOkBtn(){
@@ -57,7 +57,7 @@ public class SelectAvatarDlg : MonoBehaviour
 		}
 		
 		if(null != onOkCallBack)
-			onOkCallBack.Call(new object[0]);
+			onOkCallBack();
 		Destroy(gameObject);
 	}
 	

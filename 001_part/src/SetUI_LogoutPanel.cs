@@ -47,7 +47,7 @@ public class SetUI_LogoutPanel : MonoBehaviour
 		// A guest account with no password and no Facebook login must confirm before logging out.
 		if(string.IsNullOrEmpty(Account.instance.player_passwd) && false == Account.instance.isLoginedByFb)
 		{
-			j.Show( Localization.instance.Get("warning") + "!"
+			CommonDlg.Show( Localization.instance.Get("warning") + "!"
 				,string.Format(Localization.instance.Get("you_are_logged_in_as_x"), Account.instance.player_name) + Localization.instance.Get("logout_warning1") + "\n"+ Localization.instance.Get("confirm_to_logout")  
 				, null
 				, ButtonType.YESNO 
@@ -62,8 +62,8 @@ public class SetUI_LogoutPanel : MonoBehaviour
 
 	public virtual void onPanelLogoutBtnClickCallback(ButtonType msg)
 	{
-		// Only OK logs out; any other button leaves the session as is.
-		if (ButtonType.OK == msg)
+		// Only YES logs out; any other button leaves the session as is.
+		if (ButtonType.YES == msg)
 		{
 			LogoutGame();
 		}

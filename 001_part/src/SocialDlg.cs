@@ -213,7 +213,7 @@ public class SocialDlg : MonoBehaviour
         currentObj = obj;
         currentObj.transform.localPosition = scrollViewPositionInScreen;
         currentScrollView = scroll;
-        currentScrollView.OnCellChangedEvent = this.onCellChanged;
+        currentScrollView.OnCellChangedEvent = new BooCallable(this.onCellChanged);
         var cellByIndex = currentScrollView.GetCurrentCell();
         if ((UnityEngine.Object)cellByIndex == (UnityEngine.Object)null)
             return;

@@ -1,14 +1,18 @@
+using System.Collections.Generic;
 using UnityEngine;
 
-public class SocialHitListUI : MonoBehaviour
+// The hit-list tab of SocialDlg: the players the player occupies; loot takes a tax while loots are left.
+public class SocialHitListUI : SocialListUI
 {
-	public ZalsarioScroll scrollView;
-
-	public virtual void initScrollView()
+	public override List<Player> getPlayers()
 	{
+		return SocialManager.instance.getHitlist();
 	}
 
-	public virtual void refreshScrollView()
+	public virtual void onLootBtn()
 	{
+		if (null == curPlayer || curPlayer.loots <= 0 || "00:00:00" != curPlayer.getLeftTime())
+			return;
+		HTTPHelper.instance.loot(curPlayer);
 	}
 }

@@ -1,14 +1,19 @@
+using System.Collections.Generic;
 using UnityEngine;
 
-public class SocialPvPUI : MonoBehaviour
+// The PvP tab of SocialDlg: attack fights the army SocialBottomBar made for the centred player.
+public class SocialPvPUI : SocialListUI
 {
-	public ZalsarioScroll scrollView;
-
-	public virtual void initScrollView()
+	public override List<Player> getPlayers()
 	{
+		return SocialManager.instance.getPvPCandidate();
 	}
 
-	public virtual void refreshScrollView()
+	public virtual void onAttackBtn()
 	{
+		if (null == curPlayer || null == curPlayer.pvpContext)
+			return;
+		Game.instance.attackContext = curPlayer.pvpContext;
+		LoadingManager.LoadLevel("Battle");
 	}
 }

@@ -175,14 +175,14 @@ public class SuperCarrotsDlg : MonoBehaviour
 	{
 		if(!IAPManager.instance.androidIABSupported)
 		{
-			AlertDialog.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
+			CommonDlg.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
 				"tp0002", ButtonType.OK, null, string.Empty);
 		}
 		else
 		{
 			typeID = superCarrot_1.typeID_common;
 			
-			AlertDialog.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_1.cash.ToString()),
+			CommonDlg.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_1.cash.ToString()),
 				"tp0002", ButtonType.OK | ButtonType.CANCEL, this, "onBuyCarrots");
 		}
 	}
@@ -191,14 +191,14 @@ public class SuperCarrotsDlg : MonoBehaviour
 	{
 		if(!IAPManager.instance.androidIABSupported)
 		{
-			AlertDialog.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
+			CommonDlg.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
 				"tp0002", ButtonType.OK, null, string.Empty);
 		}
 		else
 		{
 			typeID = superCarrot_2.typeID_common;
 			
-			AlertDialog.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_2.cash.ToString()),
+			CommonDlg.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_2.cash.ToString()),
 				"tp0002", ButtonType.OK | ButtonType.CANCEL, this, "onBuyCarrots");
 		}
 	}
@@ -207,14 +207,14 @@ public class SuperCarrotsDlg : MonoBehaviour
 	{
 		if(!IAPManager.instance.androidIABSupported)
 		{
-			AlertDialog.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
+			CommonDlg.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
 				"tp0002", ButtonType.OK, null, string.Empty);
 		}
 		else
 		{
 			typeID = superCarrot_3.typeID_common;
 			
-			AlertDialog.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_3.cash.ToString()),
+			CommonDlg.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_3.cash.ToString()),
 				"tp0002", ButtonType.OK | ButtonType.CANCEL, this, "onBuyCarrots");
 		}
 	}
@@ -223,14 +223,14 @@ public class SuperCarrotsDlg : MonoBehaviour
 	{
 		if(!IAPManager.instance.androidIABSupported)
 		{
-			AlertDialog.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
+			CommonDlg.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
 				"tp0002", ButtonType.OK, null, string.Empty);
 		}
 		else
 		{
 			typeID = superCarrot_4.typeID_common;
 			
-			AlertDialog.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_4.cash.ToString()),
+			CommonDlg.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_4.cash.ToString()),
 				"tp0002", ButtonType.OK | ButtonType.CANCEL, this, "onBuyCarrots");
 		}
 	}
@@ -239,14 +239,14 @@ public class SuperCarrotsDlg : MonoBehaviour
 	{
 		if(!IAPManager.instance.androidIABSupported)
 		{
-			AlertDialog.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
+			CommonDlg.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
 				"tp0002", ButtonType.OK, null, string.Empty);
 		}
 		else
 		{
 			typeID = superCarrot_5.typeID_common;
 			
-			AlertDialog.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_5.cash.ToString()),
+			CommonDlg.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_5.cash.ToString()),
 				"tp0002", ButtonType.OK | ButtonType.CANCEL, this, "onBuyCarrots");
 		}
 	}
@@ -255,14 +255,14 @@ public class SuperCarrotsDlg : MonoBehaviour
 	{
 		if(!IAPManager.instance.androidIABSupported)
 		{
-			AlertDialog.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
+			CommonDlg.Show(Localization.instance.Get("OOPS")+"!", Localization.instance.Get("googleplay_not_supported"),
 				"tp0002", ButtonType.OK, null, string.Empty);
 		}
 		else
 		{
 			typeID = superCarrot_6.typeID_common;
 			
-			AlertDialog.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_6.cash.ToString()),
+			CommonDlg.Show(Localization.instance.Get("BUY_SUPPER_CARROTS"), string.Format(Localization.instance.Get("shop_confirm_to_buy_supper"), superCarrot_6.cash.ToString()),
 				"tp0002", ButtonType.OK | ButtonType.CANCEL, this, "onBuyCarrots");
 		}
 	}
@@ -287,6 +287,6 @@ public class SuperCarrotsDlg : MonoBehaviour
 	public virtual void onBuy(string amout)
 	{
 		Game.instance.myNation.s_basicInfo.add("cash", System.Int32.Parse(amout));
-		AlertDialog.Show(Localization.instance.Get("PURCHASE_SUCCEEDED"), string.Format(Localization.instance.Get("purchase_succeeded_super"), amout), null, ButtonType.OK, null, null); 
+		CommonDlg.Show(Localization.instance.Get("PURCHASE_SUCCEEDED"), string.Format(Localization.instance.Get("purchase_succeeded_super"), amout), null, ButtonType.OK, null, null); 
 	}
 }

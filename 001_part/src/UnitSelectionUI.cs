@@ -180,7 +180,7 @@ public class UnitSelectionUI : MonoBehaviour{
 	//-----------------------------------------------------------
 	public virtual void Start() {
 		initIsAssistUI();
-		scroll.OnClickEvent = onCellClickd;
+		scroll.OnClickEvent = new BooCallable(onCellClickd);
 		// Runs after the click handler is hooked up, so the starting limit and disabled OK are set
 		// before any click can arrive.
 		onReset();

@@ -657,6 +657,7 @@ public class BasicInfo
 
 public class BuildState : ModelBase
 {
+    [XmlType("BuildState.STATE")]
     public enum STATE
     {
         IDLE,       /*空闲*/

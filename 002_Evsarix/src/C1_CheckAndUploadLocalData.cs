@@ -123,7 +123,7 @@ public class C1_CheckAndUploadLocalData : Task
         //造兵信息
         ProductionState productionState = b.s_productionState;
         if (productionState != null
-            && productionState.state != ProductionState.STATE.NOTHING)
+            && productionState.state != ProductionState.STATE.IDLE)
         {
             XmlElement order = doc.CreateElement("order");
             order.SetAttribute("typeId", productionState.s_orderID);

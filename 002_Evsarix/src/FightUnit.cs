@@ -257,6 +257,6 @@ public class FightUnit : DecorModelBase {
     public enum FightUnitType {
         Air,
         Sea,
-        Ground
+        Ground, LAND = Ground, SEA = Sea, SKY = Air
     }
 }

@@ -5,7 +5,7 @@ public class HomeSceneContext {
     
     public enum PURPOSE {
         NONE,
-        TO_VISIT
+        TO_VISIT, VISIT = TO_VISIT, GENERAL_VISIT = TO_VISIT, DEFAULT = NONE
     }
     
     public PURPOSE purpose = PURPOSE.NONE;

@@ -723,6 +723,7 @@ public class Nation : ModelBase
 /// </summary>
 public class NeutralState
 {
+	[XmlType("NeutralState.STATE")]
 	public enum STATE
 	{
 		IDLE,

@@ -55,10 +55,9 @@ namespace GameServer
                 try { c = h.GetContext(); } catch { return; }
                 string body;
                 try { body = Handle(c.Request); c.Response.StatusCode = body == null ? 404 : 200; }
-                catch (Exception e) { body = e.ToString(); c.Response.StatusCode = 500; }
+                catch (Exception e) { body = e.ToString(); try { c.Response.StatusCode = 500; } catch { } }
                 var b = Encoding.UTF8.GetBytes(body ?? "no such route");
-                c.Response.ContentType = "text/xml; charset=utf-8";
-                try { c.Response.OutputStream.Write(b, 0, b.Length); c.Response.Close(); } catch { }
+                try { c.Response.ContentType = "text/xml; charset=utf-8"; c.Response.OutputStream.Write(b, 0, b.Length); c.Response.Close(); } catch { }
             }
         }
 

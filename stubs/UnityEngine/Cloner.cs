@@ -116,11 +116,12 @@ namespace UnityEngine
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
                 else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) && !chain.Contains(ft))
                 {
-                    var g = new GameObject(f.Name, !prefab);
+                    var g = c.transform.Find(f.Name)?.go ?? new GameObject(f.Name, !prefab);
                     g.transform.SetParent(c.transform, false);
-                    object v = ft == typeof(GameObject) ? g : ft == typeof(Transform) ? g.transform : g.AddComponent(ft);
+                    var had = ft == typeof(GameObject) || ft == typeof(Transform) ? null : g.GetComponent(ft);
+                    object v = ft == typeof(GameObject) ? g : ft == typeof(Transform) ? g.transform : had ?? g.AddComponent(ft);
                     f.SetValue(c, v);
-                    if (v is Component p && p is not Transform) Fill(p, depth + 1, new HashSet<Type>(chain) { ft });
+                    if (v is Component p && p is not Transform && had == null) Fill(p, depth + 1, new HashSet<Type>(chain) { ft });
                 }
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Object) && !typeof(Component).IsAssignableFrom(ft))
                     f.SetValue(c, Activator.CreateInstance(ft, true));

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The game's own requests (HTTPHelper, StartUpManager, Game.save) against the server stand-in.
+public class ServerTests : IDisposable
+{
+    readonly GameServer.Server server;
+
+    public ServerTests()
+    {
+        TestEnv.Init();
+        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), Path.Combine(TestEnv.RepoRoot, "Resources"));
+        server.Start();
+        Config.SERVER_URL = server.Url;
+        Account.reset();
+        Game.instance.myNation = Game.instance.currentNation = null;
+        SocialManager.instance = null;
+        MsgManager.instance.reset();
+        Definations.instance.inited = false;
+    }
+
+    public void Dispose() { server.Stop(); }
+
+    static void Pump(double secs, Func<bool> done = null)
+    {
+        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(2)) EngineHost.Frame();
+        if (done != null) Assert.True(done());
+    }
+
+    static string Code(WebRequest r) { return WebUtils.getFieldFromXML(r.www.text, "code"); }
+
+    static string Guest(Account a)
+    {
+        string code = null;
+        a.player_name = a.player_passwd = "";
+        a.player_loginCode = "dayumi";
+        HTTPHelper.instance.webCreatePlayer2(a, r => { code = Code(r); a.player_id = WebUtils.getFieldFromXML(r.www.text, "player_id"); });
+        Pump(10, () => code != null);
+        Assert.Equal("0", code);
+        a.state = Account.State.TEST;
+        return a.player_id;
+    }
+
+    static void Load()
+    {
+        Game.instance.myNation = Game.instance.currentNation = null;
+        StartUpManager.instance.startUpLoad();
+        Pump(10, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
+    }
+
+    [Fact]
+    public void GuestStartUpLoadsDefinitionsNationOrdersAndSocial()
+    {
+        string friend = Guest(new Account()), me = Guest(Account.instance);
+        Account.instance.player_id = friend;
+        HTTPHelper.instance.inviteFriend(new Player { id = me });
+        Account.instance.player_id = me;
+        SocialManager.instance = null;
+        Load();
+        Assert.True(Definations.instance.inited);
+        Assert.NotNull(PveMapDef.instance);
+        Assert.Equal(me, Game.instance.myNation.s_owner.id);
+        Building farm = Game.instance.myNation.s_buildings.First(b => b.s_typeID == "RB4");
+        farm.s_productionState.building = farm;
+        farm.s_productionState.produce("RO400");
+        Pump(10, () => !string.IsNullOrEmpty(farm.s_productionState.seq_id));
+
+        Load();
+        ProductionState ps = Game.instance.myNation.getBuildingByID(farm.uid).s_productionState;
+        Assert.Equal(farm.s_productionState.seq_id, ps.seq_id);
+        Assert.Equal("RO400", ps.s_orderID);
+        Assert.Equal(farm.s_productionState.s_productTill_ticks, ps.s_productTill_ticks);
+        Assert.Equal("invite", SocialManager.instance.getPlayerByID(friend).stateFriend);
+        Assert.Contains(MsgManager.instance.allEventsList, m => m.type == GameMsg.MSG_FRND_INVITE && m.player.id == friend);
+    }
+
+    [Fact]
+    public void SaveOfOnlineAccountIsReadBackByLaterLoad()
+    {
+        Guest(Account.instance);
+        Load();
+        Game.instance.myNation.s_basicInfo.s_coins = 4321;
+        Game.instance.myNation.s_expands.Add(new MyVector2(new Vector2(122, 95)));
+        Game.instance.save(true);
+        Pump(0.5);
+        Load();
+        Assert.Equal(4321, Game.instance.myNation.s_basicInfo.s_coins);
+        Assert.Contains(Game.instance.myNation.s_expands, e => e.x == 122 && e.y == 95);
+    }
+
+    [Fact]
+    public void AccountErrorCodes()
+    {
+        var acc = new Account { player_name = "alice", player_passwd = "secret1", player_email = "a@b.cd", player_loginCode = "dayumi" };
+        string code = null;
+        Action<Action<WebRequest.WebRequestFinishedDelegate>, string> expect = (send, want) =>
+        {
+            code = null;
+            send(r => code = Code(r));
+            Pump(10, () => code != null);
+            Assert.Equal(want, code);
+        };
+        expect(cb => HTTPHelper.instance.webCreatePlayer(acc, "101", cb), "0");
+        expect(cb => HTTPHelper.instance.webCreatePlayer(acc, "101", cb), "6");
+        acc.player_name = "bob";
+        expect(cb => HTTPHelper.instance.webCreatePlayer(acc, "101", cb), "10");
+        expect(cb => HTTPHelper.instance.checkPlayerName(new Account { player_name = "alice" }, cb), "6");
+        expect(cb => HTTPHelper.instance.webLogin(new Account { player_name = "alice", player_passwd = "wrong" }, cb), "45");
+        expect(cb => HTTPHelper.instance.webLogin(new Account { player_name = "nobody", player_passwd = "secret1" }, cb), "44");
+        expect(cb => HTTPHelper.instance.webLogin(new Account { player_name = "alice", player_passwd = "secret1" }, cb), "0");
+    }
+}
