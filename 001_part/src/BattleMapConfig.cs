@@ -22,7 +22,7 @@ public partial class BattleMapConfig: MonoBehaviour
 	/// </summary>
 	static Hashtable Conf(int dir, int gid)
 	{
-		return new Hashtable { { "width", 4 }, { "height", 3 }, { "dir", dir }, { "tiles", new UnityScript.Lang.Array(System.Linq.Enumerable.Repeat((object)gid, 12).ToArray()) } };
+		return new Hashtable { { "width", 4 }, { "height", 3 }, { "dir", dir }, { "tiles", new UnityScript.Lang.Array(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat((object)gid, 12))) } };
 	}
 	[NonSerialized]public static Hashtable bg_land_player_conf = Conf(1, 1);
 	[NonSerialized]public static Hashtable bg_sky_player_conf = Conf(1, 2);

@@ -150,10 +150,6 @@ public class Login : MonoBehaviour
 			string fieldFromXML = WebUtils.getFieldFromXML(req.www.Response.DataAsText, "code");
 			Log.Debug(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("REQ #", req.seq), " Login finished \n"), req.www.Response.DataAsText));
 			Log.Debug(fieldFromXML);
-			self.account.player_id = WebUtils.getFieldFromXML(req.www.Response.DataAsText, "player_id");
-			Log.Debug(self.account.player_id);
-			self.account.player_key = WebUtils.getFieldFromXML(req.www.Response.DataAsText, "player_key");
-			self.account.save();
 			if ("44" == fieldFromXML)
 			{
 				OopsDlg oopsDlg = createOopsDlg();
@@ -168,6 +164,9 @@ public class Login : MonoBehaviour
 			}
 			else if ("0" == fieldFromXML)
 			{
+				self.account.player_id = WebUtils.getFieldFromXML(req.www.Response.DataAsText, "player_id");
+				Log.Debug(self.account.player_id);
+				self.account.player_key = WebUtils.getFieldFromXML(req.www.Response.DataAsText, "player_key");
 				Account.instance.state = 3;
 				Account.instance.save();
 				Game.instance.currentNation = (Game.instance.myNation = null);

@@ -173,6 +173,8 @@ public class MapController : MonoBehaviour
 
 	private void showIndicator(Vector2 cord, Vector2 size)
 	{
+		if (MapManager.instance.getTileAt(cord) == null)
+			return;
 		hideIndicator();
 		indicator.placeHolding = Vector2.zero;
 		MapManager.instance.addToMap(indicator, cord, 2, true);
@@ -401,7 +403,7 @@ public class MapController : MonoBehaviour
 			foreach (Vector2 off in new Vector2[] { new Vector2(-8, 0), new Vector2(8, 0), new Vector2(0, -8), new Vector2(0, 8) })
 			{
 				Vector2 c = new Vector2(e.x, e.y) + off;
-				if (!Game.instance.myNation.canExpandAt(c))
+				if (!Game.instance.myNation.canExpandAt(c) || MapManager.instance.getTileAt(c) == null)
 					continue;
 				showIndicator(c, Config.EXPAND_SIZE);
 				render.FocusTile(c - new Vector2(4, 4));
@@ -511,8 +513,8 @@ public class MapController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A 6x6 block of the player's expanded land with at least range buildings and no occupier, or
-	/// (10000,10000).
+	/// A 6x6 block of the player's expanded land with no occupier and at most range buildings (the
+	/// level band's), or (10000,10000).
 	/// </summary>
 	public virtual Vector2 selectAutoAttackedTileCord(int range, int tribeID)
 	{
@@ -520,7 +522,7 @@ public class MapController : MonoBehaviour
 		foreach (MyVector2 e in Game.instance.myNation.s_expands)
 		{
 			Vector2 c = new Vector2(e.x, e.y);
-			if (!Game.instance.myNation.isInOccupied(c, Config.OCCUPY_SIZE) && buildingsIn(c).Count >= Mathf.Max(1, range))
+			if (!Game.instance.myNation.isInOccupied(c, Config.OCCUPY_SIZE) && buildingsIn(c).Count <= range)
 				found.Add(c);
 		}
 		return found.Count == 0 ? new Vector2(10000, 10000) : found[UnityEngine.Random.Range(0, found.Count)];

@@ -72,8 +72,9 @@ public class MapManager : MonoBehaviour
 					{
 						continue;
 					}
-					// Gids are 1-based, so gid 1 reads GeoType[0].
-					tiles[i, j].GeoType = (int)Definations.instance.GeoType[gid - 1];
+					// Gids are 1-based, so gid 1 reads GeoType[0]; before the definitions load (first
+					// visit home) the table is empty and the gid's own index stands.
+					tiles[i, j].GeoType = gid <= Definations.instance.GeoType.Length ? (int)Definations.instance.GeoType[gid - 1] : gid - 1;
 				}
 			}
 		}

@@ -1,16 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// A season's plate on the campaign map: a tap starts the season's next campaign battle.
+/// A season's plate on the campaign map (MAP_1 is season 0): a tap starts its next campaign battle.
 /// </summary>
 [System.Serializable]
 public class MapPlate : MonoBehaviour
 {
-	public int season;
-
 	public virtual void mapPlateClicked()
 	{
-		Season se = PveMap.instance.getSeasonByID(season);
+		Season se = PveMap.instance.getSeasonByID(int.Parse(name.Substring(4)) - 1);
 		int ep = Mathf.Min(se.done + 1, se.defs.Count - 1);
 		CampainDef cp = se.defs[ep];
 		AttackContext ac = new AttackContext();

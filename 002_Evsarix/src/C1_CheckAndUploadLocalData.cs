@@ -17,13 +17,18 @@ public class C1_CheckAndUploadLocalData : Task
     /// </summary>
     public override void run()
     {
+        // Nothing kept on this device: nothing to upload, the step is done.
+        if (!File.Exists(Game.instance.getMyNationXMLPath()))
+        {
+            complete();
+            return;
+        }
         loadLocal();
         uploadLocalData();
     }
 
     protected void loadLocal()
     {
-        // A missing save ends the step with error and skips the upload.
         if (!File.Exists(Game.instance.getMyNationXMLPath()))
         {
           error();

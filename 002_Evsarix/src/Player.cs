@@ -165,7 +165,7 @@ public class Player : ModelBase
 	public string _name
 	{
 		get{
-			if(this.name == Definations.instance.govfriend.name)
+			if(Definations.instance.govfriend != null && this.name == Definations.instance.govfriend.name)
 			{
 				return Localization.instance.Get("govfriend_name");
 			}

@@ -12,7 +12,8 @@ public class WebSave : Task
     /// </summary>
     public override void run()
     {
-        Game.instance.save(true);
+        // No nation loaded (a new account with nothing kept here): nothing to save.
+        if (Game.instance.myNation != null) Game.instance.save(true);
         complete();
     }
 }

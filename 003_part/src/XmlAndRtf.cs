@@ -19,9 +19,9 @@ public class XmlAndRtf : MonoBehaviour
 	
 	public void Load ()
 	{
-		// The file is opened with append set to false, so each run overwrites it. The path is
-		// absolute.
-		StreamWriter sw = new StreamWriter ("/Users/devuser/Documents/Projects/BattleBunnies_20130520_Evsarix_Binding/Assets/XmlOnServer/output.txt", false);		
+		// The file is opened with append set to false, so each run overwrites it. It goes to the
+		// data folder.
+		StreamWriter sw = new StreamWriter (Utility.basePath + "/output.txt", false);		
 		LoadStaticDef2 (sw);
 		// Both exports use the same writer, so the second header line appears part way through the
 		// file.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Instantiate (deep copy of an object tree) and for the scene file's values of unset serialized fields.
+// Stand-in for Unity's Instantiate (deep copy of an object tree) and for the scene file's values of unset serialized fields (a child, or prefab root child, of the field's name; else a blank).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -116,8 +116,15 @@ namespace UnityEngine
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
                 else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) && !chain.Contains(ft))
                 {
-                    var g = c.transform.Find(f.Name)?.go ?? new GameObject(f.Name, !prefab);
-                    g.transform.SetParent(c.transform, false);
+                    if (f.Name.EndsWith("refab") && (ft == typeof(GameObject) || ft == typeof(Transform)))
+                    {   // an asset reference (a cell template): the prefab file Resources/<root>/<path>/<field>
+                        var path = f.Name; for (var t = c.transform; t is not null; t = t.parentT) path = t.name + "/" + path;
+                        var a = (GameObject)Resources.Load(path, typeof(GameObject));
+                        f.SetValue(c, ft == typeof(GameObject) ? a : a.transform); continue;
+                    }
+                    var found = c.transform.Find(f.Name) ?? c.transform.root.Find(f.Name);
+                    var g = found?.go ?? new GameObject(f.Name, !prefab);
+                    if (found is null) g.transform.SetParent(c.transform, false);
                     var had = ft == typeof(GameObject) || ft == typeof(Transform) ? null : g.GetComponent(ft);
                     object v = ft == typeof(GameObject) ? g : ft == typeof(Transform) ? g.transform : had ?? g.AddComponent(ft);
                     f.SetValue(c, v);

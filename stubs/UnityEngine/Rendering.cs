@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             get
             {
-                if (inst is null) sharedMaterial = inst = sharedMaterial is null ? new Material((Shader)null) : new Material(sharedMaterial);
+                if (inst is null) sharedMaterial = inst = sharedMaterial is null ? new Material(Shader.Find("")) : new Material(sharedMaterial);
                 return inst;
             }
             set => sharedMaterial = inst = value;

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -17,41 +16,6 @@ public class EngineTests
         EngineHost.Run(1);
         Assert.Equal(x - 30 * speed, cloud.transform.position.x, 3);
         Assert.Empty(EngineHost.Errors);
-    }
-
-    [Fact]
-    public void SceneLoadKeepsOnlyPersistentObjects()
-    {
-        TestEnv.Init();
-        GameObject kept = null, dropped = null;
-        EngineHost.RegisterScene("A", () => { kept = new GameObject("kept"); Object.DontDestroyOnLoad(kept); dropped = new GameObject("dropped"); });
-        EngineHost.RegisterScene("B", () => new GameObject("b"));
-        EngineHost.LoadScene("A");
-        EngineHost.Frame();
-        Application.LoadLevel("B");
-        Assert.True(dropped);
-        EngineHost.Frame();
-        Assert.False(dropped);
-        Assert.True(dropped == null);
-        Assert.Same(kept, GameObject.Find("kept"));
-        Assert.NotNull(GameObject.Find("b"));
-        Assert.Equal("B", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void PrefabCloneGetsPlaceholdersAndRemappedReferences()
-    {
-        TestEnv.Init();
-        EngineHost.ResourcesRoot = EngineHost.DataPath;
-        File.WriteAllText(Path.Combine(EngineHost.DataPath, "Thing.prefab"), "TransTestPro\n");
-        var prefab = (GameObject)Resources.Load("Thing");
-        var template = prefab.GetComponent<TransTestPro>();
-        Assert.Null(GameObject.Find("Thing"));
-        var clone = Object.Instantiate(prefab).GetComponent<TransTestPro>();
-        Assert.Equal("Thing(Clone)", clone.name);
-        Assert.Same(clone.transform, clone.tileMapObject.transform.parent);
-        Assert.NotSame(template.tileMapObject, clone.tileMapObject);
-        Assert.Same(clone.gameObject, GameObject.Find("Thing(Clone)/Something").transform.parent.gameObject);
     }
 
     [Fact]

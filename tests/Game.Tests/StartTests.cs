@@ -4,10 +4,11 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The start: boot, register and log in through the game's own scenes, into Home.
+// The start through the host's scene table and typed commands: boot, register and log in into Home.
 public class StartTests : IDisposable
 {
     readonly GameServer.Server server;
+    readonly List<string> scenes = new List<string>();
 
     public StartTests()
     {
@@ -15,30 +16,65 @@ public class StartTests : IDisposable
         server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
         server.Start();
         Config.SERVER_URL = server.Url;
+        Account.reset();
+        Game.instance.myNation = Game.instance.currentNation = null;
+        Scenes.Register();
     }
 
     public void Dispose() => server.Stop();
 
-    class Watch : MonoBehaviour
+    void Play(string scene, params string[] commands)
     {
-        public List<string> seen = new List<string>();
-        void startUpComplete() => seen.Add("startUpComplete");
+        EngineHost.LoadScene(scene);
+        Frames(3);
+        float wait = 0;
+        foreach (string c in commands) { Commands.Run(c, ref wait); Frames(5); }
+    }
+
+    void Frames(int n, Func<bool> until = null)
+    {
+        for (int i = 0; i < n && !(until?.Invoke() ?? false); i++)
+        {
+            EngineHost.Frame();
+            if (scenes.Count == 0 || scenes[^1] != Application.loadedLevelName) scenes.Add(Application.loadedLevelName);
+        }
+    }
+
+    bool InHome() => Application.loadedLevelName == "Home" && Game.instance.myNation != null && Game.instance.myNation.isReady && !GameObject.Find("LoadingBattleDlg(Clone)");
+
+    [Fact]
+    public void RegisterTakesNewPlayerThroughLoadingIntoHome()
+    {
+        Play("CreateAccountScene", "type nickName alice1", "type password secret1", "type confirmPassword secret1",
+            "send Register onCreateButtonClick", "send SelectAvatarDlg(Clone) onOkBtn");
+        Frames(300, InHome);
+        Assert.True(InHome());
+        Assert.Equal(new[] { "CreateAccountScene", "EmptyScene", "Home" }, scenes);
+        Assert.Equal(3, Account.instance.state);
+        Assert.Equal("alice1", Game.instance.myNation.s_owner._name);
     }
 
     [Fact]
-    public void Scratch002Chain()
+    public void WrongPasswordShowsMessageAndKeepsAccountThenLoginEntersHome()
     {
-        var w = new GameObject("w").AddComponent<Watch>();
-        NotificationCenter.DefaultCenter.AddObserver(w, "startUpComplete");
-        Account.instance.player_name = "alice1"; Account.instance.player_passwd = "secret1"; Account.instance.player_loginCode = "dayumi";
-        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r =>
-        {
-            Account.instance.player_id = WebUtils.getFieldFromXML(r.www.text, "player_id");
-            Account.instance.state = 3;
-            StartUpManager.instance.startUpLoad();
-        });
-        for (int i = 0; i < 200 && w.seen.Count == 0; i++) EngineHost.Frame();
-        Assert.Empty(EngineHost.Errors);
-        Assert.Contains("startUpComplete", w.seen);
+        Account.instance.player_name = "bob123"; Account.instance.player_passwd = "secret1";
+        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => { });
+        Frames(3);
+        Account.instance.player_id = "guest";
+        Play("LoginScene", "type ezNickname bob123", "type ezPassword secret2", "send Login onLoginButtonClick");
+        Assert.Equal(Localization.instance.Get("wrong_password"), GameObject.Find("OopsDlg(Clone)").GetComponent<OopsDlg>().text.Text);
+        Assert.Equal("guest", Account.instance.player_id);
+        Play("LoginScene", "type ezPassword secret1", "send Login onLoginButtonClick");
+        Frames(300, InHome);
+        Assert.True(InHome());
+        Assert.Equal("bob123", Game.instance.myNation.s_owner._name);
+    }
+
+    [Fact]
+    public void BootStopsAtAntiPiracyCheckAndQuits()
+    {
+        Play("Boot_android");
+        Assert.True(EngineHost.QuitRequested);
+        Assert.True(EvsarixManager.getInstance().isCracked());
     }
 }
