@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 // The scene table: per scene the code loads, its root objects and the game's own scripts on them,
@@ -14,7 +15,7 @@ public static class Scenes
 		Scene("CreateAccountScene", ("Register", new[] { "Register", "@nickName=nickNameUITextField", "@password=password1UITextField", "@confirmPassword=password2UITextField", "@email=emailUITextField" }));
 		Scene("EmptyScene");
 		EngineHost.RegisterScene("Home", Home);
-		Scene("Battle", ("BattleMain", new[] { "BattleMain" }), ("BattleManagerObject", new[] { "BattleManager" }));
+		EngineHost.RegisterScene("Battle", Battle);
 		foreach (string test in new[] { "TestbedMain", "TaskTest", "CommonDlgTest", "TransTestPro", "ttttt", "test", "EvsarixUnityDemo", "XmlAndRtf" })
 			Scene(test, (test, new[] { test }));
 		Scene("selfupdatetest", ("selfupdatetest", new[] { "SpriteText", "selfupdatetest" }));
@@ -27,7 +28,9 @@ public static class Scenes
 		EngineHost.RegisterScene(name, () =>
 		{
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-			foreach (var (obj, scripts) in roots)
+			// The app root (App: back key, common dialogs) that later scenes keep; a scene played first has it too.
+			var all = GameObject.Find("appRootNode") ? roots : roots.Prepend(("appRootNode", new[] { "App" }));
+			foreach (var (obj, scripts) in all)
 			{
 				GameObject go = new GameObject(obj);
 				foreach (string s in scripts)
@@ -48,7 +51,7 @@ public static class Scenes
 		GameObject map = new GameObject("MapManager");
 		map.AddComponent<MeshFilter>();
 		map.AddComponent<MeshRenderer>();
-		foreach (string s in new[] { "MapManager", "TMXMapRender", "HomeMain", "MapController", "ResPointManager", "MyFactory", "MainToolBar", "SocialIndicator" })
+		foreach (string s in new[] { "MapManager", "TMXMapRender", "HomeMain", "MapController", "ResPointManager", "MyFactory", "MainToolBar", "SocialIndicator", "MissionBar" })
 		{
 			Type t = typeof(Config).Assembly.GetType(s);
 			if (t == null) { Console.WriteLine("host: scene Home: no script " + s + " in this build"); continue; }
@@ -57,6 +60,84 @@ public static class Scenes
 			foreach (var (f, v) in new (string, object)[] { ("tmxFile", Resources.Load("HomeMap", typeof(TextAsset))), ("mat", new[] { new Material((Shader)null) { name = "HomeTiles" } }), ("layerRenderPref", Resources.Load("prefabs/TMXLayerRender")) })
 				t.GetField(f)?.SetValue(c, v);
 		}
+	}
+
+	// Battle: BattleMain, "BattleManagerObject" with BattleManager, the setup panels chained scene -> lineup -> fighting (the
+	// assist panel beside them), the pickers with their scrolls (the lineup picker wakes last: UnitSelectionUI.instance is
+	// the last woken), the unit info board, the missiles, no default attacker (a render of no living unit); the scene's
+	// prefabs (units, missile, background) given the clip names the code plays and a tile atlas size, as their assets hold.
+	static void Battle()
+	{
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		new GameObject("battle_bg_music").AddComponent<AudioSource>();
+		var roots = new System.Collections.Generic.Dictionary<string, GameObject>();
+		Component C(string path, string script)
+		{
+			GameObject g = null;
+			foreach (string n in path.Split('/'))
+			{
+				Transform t = g == null ? (roots.TryGetValue(n, out GameObject r) ? r.transform : null) : g.transform.Find(n);
+				if (t == null) { t = new GameObject(n).transform; if (g == null) roots[n] = t.gameObject; else t.parent = g.transform; }
+				g = t.gameObject;
+			}
+			Type type = typeof(Config).Assembly.GetType(script) ?? typeof(Camera).Assembly.GetType("UnityEngine." + script);
+			return g.GetComponent(type) ?? g.AddComponent(type);
+		}
+		void S(object o, string field, object v) => o.GetType().GetField(field).SetValue(o, v);
+		foreach (string f in Directory.GetFiles(Path.Combine(EngineHost.ResourcesRoot, "FightUnits"), "pref_*.prefab"))
+		{
+			GameObject unit = (GameObject)Resources.Load("FightUnits/" + Path.GetFileNameWithoutExtension(f));
+			tk2dAnimatedSprite anim = unit.transform.Find("anim").GetComponent<tk2dAnimatedSprite>(), buff = unit.transform.Find("buff").GetComponent<tk2dAnimatedSprite>();
+			Clips(anim, "run1", "run2", "attack1", "attack2", "hurt1", "hurt2", "dead1", "dead2");
+			Clips(buff, "buff");
+			S(unit.GetComponent("BattleUnitRender"), "effs", new[] { buff });
+		}
+		GameObject missile = (GameObject)Resources.Load("Battle/pref_missile"), bg = (GameObject)Resources.Load("Battle/pref_bg");
+		Clips(missile.transform.Find("body").GetComponent<tk2dAnimatedSprite>(), "explode");
+		Material mat = (Material)bg.GetComponent("Scrollbackground").GetType().GetField("mat").GetValue(bg.GetComponent("Scrollbackground"));
+		mat.mainTexture.width = mat.mainTexture.height = 1024;
+		Transform cell = ((GameObject)Resources.Load("Battle/FightUnitCell")).transform;
+
+		Component mgr = C("BattleManagerObject", "BattleManager"), board = C("Anchor_UL_FightingUnitInfoBoard", "FightingUnitInfoBoard");
+		Component scene = C("scenePanel", "BattleScenePanel"), lineup = C("lineupPanel", "BattleLineupPanel"), assist = C("assistPanel", "BattleAssistPanel"), fight = C("fightingPanel", "BattleFightingPanel");
+		Component Picker(string path, string type)
+		{
+			Component ui = C(path, type), scroll = C(path + "/cells", "ScrollScript");
+			S(scroll, "cellPrefab", cell); S(ui, "scroll", scroll); S(ui, "battleMgr", mgr);
+			return ui;
+		}
+		S(mgr, "assistSelectionUI", Picker("assistPanel/assistSelectionUI", "UnitAssistSelectionUI"));
+		S(mgr, "selectionUI", Picker("lineupPanel/selectionUI", "UnitSelectionUI").gameObject);
+		S(mgr, "fightingUnitInfoBoard", board); S(mgr, "fightingPanel", fight); S(mgr, "pref_bg", bg);
+		Component missiles = C("BattleManagerObject/missileMgr", "MissileManager");
+		S(missiles, "battleMgr", mgr); S(missiles, "pref_missile", missile);
+		C("BattleManagerObject/missileMgr/tmxMap", "TMXMapRender").gameObject.SetActive(false);
+		S(C("BattleManagerObject/defAttacker", "BattleUnitRender"), "unit", new FightUnit());
+		GameObject cellObj = (GameObject)UnityEngine.Object.Instantiate(cell.gameObject);
+		cellObj.transform.parent = board.transform;
+		S(board, "fightingUnitCell", cellObj.GetComponent("FightUnitCell"));
+		foreach (Component p in new[] { scene, lineup, assist, fight }) S(p, "mgr", mgr);
+		S(scene, "battleManager", mgr); S(scene, "nextPanel", lineup.gameObject);
+		S(lineup, "previousPanel", scene.gameObject); S(lineup, "nextPanel", fight.gameObject);
+		S(lineup, "attachBoard", board); S(assist, "attachBoard", board);
+		foreach (string b in new[] { "airBtn", "seeBtn", "landBtn" }) C("scenePanel/" + b, "ButtonSelectedEffect");
+		S(scene, "currentBtn", C("scenePanel/landBtn", "tk2dButton"));
+		Component skills = C("fightingPanel/skillPanel", "SkillPanel");
+		S(skills, "mgr", mgr); S(fight, "attackSkillPanel", skills); S(fight, "defendSkillPanel", skills);
+		Array cells = Array.CreateInstance(skills.GetType().GetField("cells").FieldType.GetElementType(), 6);
+		for (int i = 1; i <= 6; i++)
+		{
+			cells.SetValue(C("fightingPanel/skillPanel/cell" + i, "SkillCell"), i - 1);
+			Component btn = C("fightingPanel/skillPanel/cell" + i + "/btn", "tk2dButton");
+			S(btn, "targetObject", skills.gameObject); S(btn, "messageName", "onSkill" + i);
+		}
+		S(skills, "cells", cells);
+		S(C("BattleMain", "BattleMain"), "bottomBoard", fight);
+	}
+
+	static void Clips(tk2dAnimatedSprite s, params string[] names)
+	{
+		s.anim.clips = Array.ConvertAll(names, n => new tk2dSpriteAnimationClip { name = n, wrapMode = n.StartsWith("run") ? tk2dSpriteAnimationClip.WrapMode.Loop : tk2dSpriteAnimationClip.WrapMode.Once });
 	}
 
 	// "@text=field": a child "text" with an input field and its label, set into the scripts' fields of those names.

@@ -151,7 +151,7 @@ public class App : MonoBehaviour
         else
         {
             // Loading and settings dialogs swallow the back key entirely.
-            if (null != GameObject.Find("LoadingBattleDlg(Clone)") || null != GameObject.Find("SettingDlg(Clone)"))
+            if (null != GameObject.Find("LoadingBattleDlg(Clone)") || null != GameObject.Find("SettingUI(Clone)"))
             {
                 return;
             }

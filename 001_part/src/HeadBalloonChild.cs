@@ -70,14 +70,11 @@ public class HeadBalloonChild : MonoBehaviour
             case (int)STATE.ON_GROUND_PROMPT:
                 {
                     // Phase is time since the prompt began, scaled by 8, so the tint pulse runs at
-                    // 8 radians per second; because ts is scaled, the auto-fly threshold below is
-                    // reached after (T1 + T2) / 8 seconds of pulsing, not T1 + T2.
+                    // 8 radians per second; the icon auto-flies after T2 seconds of pulsing.
                     ts = (ts - T1) * 8;
                     Color c = Color.Lerp(C0, C1, 0.5f + Mathf.Sin(ts) / 2);
                     icon.GetComponent<Renderer>().material.SetColor("_TintColor", c);
-                    // With index 0, T1 = 2 and T2 = 2, so the icon auto-flies about 0.5 s after
-                    // the pulse starts; each later index adds 0.3 s to T1.
-                    if (ts > T1 + T2)
+                    if (ts > T2 * 8)
                     {
                         SoundManager.getInstance().playEffect(SoundManager.Effects.TAP_CONE);
                         onClick();
@@ -166,7 +163,7 @@ public class HeadBalloonChild : MonoBehaviour
         // Horizontal spread: index 0 goes 35 right, index 1 35 left, index 2 105 left.
         int d = 35 - 70 * index;
         // Random.Range with float arguments, so the drop is between 190 and 250 units down.
-        float heigth = UnityEngine.Random.Range(-190, -250);
+        float heigth = UnityEngine.Random.Range(-190f, -250f);
         iTween.MoveBy(gameObject,
                       new Hashtable() 
 					{

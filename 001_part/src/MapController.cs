@@ -302,6 +302,7 @@ public class MapController : MonoBehaviour
 		if (creating && d.model is Building)
 		{
 			Building b = (Building)d.model;
+			b.updateStates();
 			b.s_buildState.build(isCreateOB, bpackTypeID != null);
 			my.addBuilding(b);
 			ResPointManager.instance.setDisplay(b, false);

@@ -7,7 +7,7 @@ public class MissionBar : MonoBehaviour, IMissionContainer {
 	[NonSerialized]
 	public static MissionBar instance;
 	public int clickIndex = -1;
-	public MissionBarCell selectedCell;
+	[HideInInspector] public MissionBarCell selectedCell;
 	public bool adsClicked;
 	
 	/// <summary>

@@ -6,7 +6,7 @@ using Boo.Lang;
 public class MissionBar_UIEx : MissionBar {
 	public ICallable onSelectEvent;
 	public Mission defaultMission;
-	public MissionBarCell_UIEx curCell;
+	[HideInInspector] public MissionBarCell_UIEx curCell;
 	public ScrollArrowEffect arrows;
 	public bool isInited;
 	/// <summary>

@@ -13,14 +13,14 @@ public class MissionUiGuide : MonoBehaviour
 	private MissionTarget target = null;
 	
 	/// <summary>
-	/// Returns the shared instance, creating one on first call; a component made with new has no
-	/// GameObject, so only instance members that avoid StartCoroutine and gameObject work on it.
+	/// Returns the shared instance, creating it on its own GameObject on first call so its
+	/// coroutines can run.
 	/// </summary>
 	public static MissionUiGuide getInstance()
 	{
 		if(null == _instance)
 		{
-			_instance = new MissionUiGuide();
+			_instance = new GameObject("MissionUiGuide").AddComponent<MissionUiGuide>();
 		}
 		
 		return _instance;

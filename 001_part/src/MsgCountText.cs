@@ -4,7 +4,7 @@ using Boo.Lang;
 using UnityScript.Lang;
 
 /// <summary>
-/// Unread-message badge: hidden at zero, otherwise shows the count.
+/// Unread-message badge: empty at zero, otherwise shows the count.
 /// </summary>
 [System.Serializable]
 public class MsgCountText : MonoBehaviour
@@ -14,7 +14,7 @@ public class MsgCountText : MonoBehaviour
 		var label = (SpriteText)GetComponent(typeof(SpriteText));
 
 		if(0==MsgManager.instance.unreadMsgCount){
-			this.gameObject.SetActiveRecursively(false);
+			label.Text = string.Empty;
 		}else{
 			this.gameObject.SetActiveRecursively(true);
 			label.Text = MsgManager.instance.unreadMsgCount.ToString();
@@ -32,7 +32,7 @@ public class MsgCountText : MonoBehaviour
 			var label = (SpriteText)GetComponent(typeof(SpriteText));
 
 			if(0==MsgManager.instance.unreadMsgCount){
-				this.gameObject.SetActiveRecursively(false);
+				label.Text = string.Empty;
 			}else{
 				this.gameObject.SetActiveRecursively(true);
 				label.Text = MsgManager.instance.unreadMsgCount.ToString();

@@ -219,7 +219,7 @@ public class MsgSystemDlg : MonoBehaviour
 		// sort with the read group.
 		for (int i = 0; i < curMsg.Count; i ++) {
 			var cell = curMsg [i] as GameMsg;
-			cell.read = true;
+			MsgManager.instance.read(cell);
 		}
 	}
 

@@ -75,9 +75,9 @@ public class MissionData {
 	public void Finish (Mission mis) 
 	{
 		s_missions.Remove (mis);
+        finished.Add(mis.s_ID);
         // Avoids a leading comma on the first entry.
         s_finished += (string.Empty == s_finished) ? mis.s_ID : "," + mis.s_ID;
-        finished.Add(mis.s_ID);
 	}
 	
 	public void RemoveFinishedOne(string id)

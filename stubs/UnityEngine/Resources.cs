@@ -43,10 +43,12 @@ namespace UnityEngine
         static GameObject Prefab(string name, string file)
         {
             var root = new GameObject(name, false);
+            var values = new List<string>();
             foreach (var line in file == null ? new string[0] : File.ReadAllLines(file))
             {
                 var l = line.Trim();
                 if (l == "" || l.StartsWith("#")) continue;
+                if (l.Contains('=')) { values.Add(l); continue; }
                 var at = root;
                 int colon = l.IndexOf(':');
                 if (colon >= 0)
@@ -65,6 +67,16 @@ namespace UnityEngine
                     if (type != null && typeof(Component).IsAssignableFrom(type)) at.AddComponent(type);
                     else Console.WriteLine($"Resources: prefab {name} names unknown component {tn}");
                 }
+            }
+            foreach (var v in values)   // "child/path.field = value": a serialized value (numbers, enum names, vectors as "x y z")
+            {
+                string k = v.Substring(0, v.IndexOf('=')).Trim(), text = v.Substring(v.IndexOf('=') + 1).Trim();
+                int dot = k.LastIndexOf('.');
+                var at = dot < 0 ? root.transform : root.transform.Find(k.Substring(0, dot));
+                var f = at?.go.comps.Select(c => (c, f: c.GetType().GetField(k.Substring(dot + 1)))).FirstOrDefault(x => x.f != null);
+                if (f?.f == null) { Console.WriteLine($"Resources: prefab {name} has no field {k}"); continue; }
+                var ft = f.Value.f.FieldType; var n = text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray;
+                f.Value.f.SetValue(f.Value.c, ft == typeof(Vector2) ? new Vector2(n()[0], n()[1]) : ft == typeof(Vector3) ? new Vector3(n()[0], n()[1], n()[2]) : ft.IsEnum ? Enum.Parse(ft, text) : Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture));
             }
             foreach (var m in root.GetComponentsInChildren<MonoBehaviour>(true)) if (!m.filled) Placeholders.Fill(m, 0, new HashSet<Type> { m.GetType() });
             return root;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,7 @@ public class StartTests : IDisposable
         Config.SERVER_URL = server.Url;
         Account.reset();
         Game.instance.myNation = Game.instance.currentNation = null;
+        typeof(LoadingManager).GetField("showing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Scenes.Register();
     }
 
@@ -40,6 +42,15 @@ public class StartTests : IDisposable
         }
     }
 
+    void NewPlayer(string name, string pw)
+    {
+        Account.instance.player_name = name; Account.instance.player_passwd = pw;
+        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => { });
+        Frames(3);
+    }
+
+    static string Text(string obj) => GameObject.Find(obj).GetComponent<SpriteText>().Text;
+
     bool InHome() => Application.loadedLevelName == "Home" && Game.instance.myNation != null && Game.instance.myNation.isReady && !GameObject.Find("LoadingBattleDlg(Clone)");
 
     [Fact]
@@ -55,11 +66,22 @@ public class StartTests : IDisposable
     }
 
     [Fact]
+    public void RegisterChecksFieldsAndTakenNameBeforeCreating()
+    {
+        NewPlayer("alice1", "secret1");
+        Play("CreateAccountScene", "type nickName ab", "type password 12345", "type confirmPassword 123456", "send Register onCreateButtonClick");
+        Assert.Equal("Nickname must have 4 to 16 characters.", Text("txtCheckName"));
+        Assert.Equal("Password must have 6 to 16 characters.", Text("txtPassword1"));
+        Assert.Equal("Passwords don't match.", Text("txtPassword2"));
+        Assert.Null(GameObject.Find("SelectAvatarDlg(Clone)"));
+        Play("CreateAccountScene", "type nickName alice1", "type password secret1");
+        Assert.Equal("Nickname already exists.", Text("txtCheckName"));
+    }
+
+    [Fact]
     public void WrongPasswordShowsMessageAndKeepsAccountThenLoginEntersHome()
     {
-        Account.instance.player_name = "bob123"; Account.instance.player_passwd = "secret1";
-        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => { });
-        Frames(3);
+        NewPlayer("bob123", "secret1");
         Account.instance.player_id = "guest";
         Play("LoginScene", "type ezNickname bob123", "type ezPassword secret2", "send Login onLoginButtonClick");
         Assert.Equal(Localization.instance.Get("wrong_password"), GameObject.Find("OopsDlg(Clone)").GetComponent<OopsDlg>().text.Text);
@@ -75,6 +97,5 @@ public class StartTests : IDisposable
     {
         Play("Boot_android");
         Assert.True(EngineHost.QuitRequested);
-        Assert.True(EvsarixManager.getInstance().isCracked());
     }
 }

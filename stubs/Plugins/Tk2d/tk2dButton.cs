@@ -5,7 +5,7 @@ public class tk2dButton : MonoBehaviour
 {
     public delegate void ButtonHandlerDelegate(tk2dButton source);
     public event ButtonHandlerDelegate ButtonPressedEvent, ButtonDownEvent, ButtonUpEvent;
-    public GameObject targetObject;
+    [HideInInspector] public GameObject targetObject;
     public string messageName = "";
     public string buttonUpSprite = "", buttonDownSprite = "", buttonToggleSprite = "";
     public bool disabled;
