@@ -64,7 +64,7 @@ public static class Scenes
 
 	// Battle: BattleMain, "BattleManagerObject" with BattleManager, the setup panels chained scene -> lineup -> fighting (the
 	// assist panel beside them), the pickers with their scrolls (the lineup picker wakes last: UnitSelectionUI.instance is
-	// the last woken), the unit info board, the missiles, no default attacker (a render of no living unit); the scene's
+	// the last woken), the unit info board, the missiles, no default attacker (a render of no living unit), the turn labels hidden; the scene's
 	// prefabs (units, missile, background) given the clip names the code plays and a tile atlas size, as their assets hold.
 	static void Battle()
 	{
@@ -88,8 +88,7 @@ public static class Scenes
 		{
 			GameObject unit = (GameObject)Resources.Load("FightUnits/" + Path.GetFileNameWithoutExtension(f));
 			tk2dAnimatedSprite anim = unit.transform.Find("anim").GetComponent<tk2dAnimatedSprite>(), buff = unit.transform.Find("buff").GetComponent<tk2dAnimatedSprite>();
-			Clips(anim, "run1", "run2", "attack1", "attack2", "hurt1", "hurt2", "dead1", "dead2");
-			Clips(buff, "buff");
+			foreach (tk2dAnimatedSprite s in new[] { anim, buff }) Clips(s, "run1", "run2", "attack1", "attack2", "hurt1", "hurt2", "dead1", "dead2", "buff");
 			S(unit.GetComponent("BattleUnitRender"), "effs", new[] { buff });
 		}
 		GameObject missile = (GameObject)Resources.Load("Battle/pref_missile"), bg = (GameObject)Resources.Load("Battle/pref_bg");
@@ -113,6 +112,7 @@ public static class Scenes
 		S(missiles, "battleMgr", mgr); S(missiles, "pref_missile", missile);
 		C("BattleManagerObject/missileMgr/tmxMap", "TMXMapRender").gameObject.SetActive(false);
 		S(C("BattleManagerObject/defAttacker", "BattleUnitRender"), "unit", new FightUnit());
+		foreach (string t in new[] { "infoText", "YourTurnInfoText", "OpponentTurnInfoText" }) C("BattleManagerObject/" + t, "SpriteText").gameObject.SetActive(false);
 		GameObject cellObj = (GameObject)UnityEngine.Object.Instantiate(cell.gameObject);
 		cellObj.transform.parent = board.transform;
 		S(board, "fightingUnitCell", cellObj.GetComponent("FightUnitCell"));
@@ -137,7 +137,7 @@ public static class Scenes
 
 	static void Clips(tk2dAnimatedSprite s, params string[] names)
 	{
-		s.anim.clips = Array.ConvertAll(names, n => new tk2dSpriteAnimationClip { name = n, wrapMode = n.StartsWith("run") ? tk2dSpriteAnimationClip.WrapMode.Loop : tk2dSpriteAnimationClip.WrapMode.Once });
+		s.anim.clips = Array.ConvertAll(names, n => new tk2dSpriteAnimationClip { name = n, frames = new[] { new tk2dSpriteAnimationFrame() }, wrapMode = n.StartsWith("run") ? tk2dSpriteAnimationClip.WrapMode.Loop : tk2dSpriteAnimationClip.WrapMode.Once });
 	}
 
 	// "@text=field": a child "text" with an input field and its label, set into the scripts' fields of those names.

@@ -34,7 +34,7 @@ public class BpackCell : MonoBehaviour
 
 	private string realTypeID;
 
-	public BpackDlg bpackDlg;
+	[HideInInspector] public BpackDlg bpackDlg;
 
 	private PremiumItemDef _premItemDef;
 
@@ -361,18 +361,18 @@ public class BpackCell : MonoBehaviour
 
 	private void onBuildingSellCallBack(ButtonType msg)
 	{
-		if (ButtonType.OK == msg)
+		if (ButtonType.YES == msg)
 		{
 			AnalyticsReporter.reportEvent("BPack_Sell_Building", "typeID", realTypeID);
 			// The sale price comes from a new Building built from the type id. The refund does not
 			// depend on the level of anything the player owns.
-			Game.instance.myNation.s_bPack.subBuilding(realTypeID);
+			if (!Game.instance.myNation.s_bPack.subBuilding(typeID)) return;
 			Building building = new Building(realTypeID);
 			int sale = building.level.sale;
 			Game.instance.myNation.s_basicInfo.add("coin", sale);
 			// Once the last item is sold, Find returns null. The cell then shows 0 and the place
 			// button is disabled, but the cell stays visible.
-			BPackItem bPackItem = Game.instance.myNation.s_bPack.Find(realTypeID);
+			BPackItem bPackItem = Game.instance.myNation.s_bPack.Find(typeID);
 			if (null != bPackItem)
 			{
 				setAmountText(bPackItem.s_count);
@@ -390,10 +390,10 @@ public class BpackCell : MonoBehaviour
 
 	private void onFightUnitSellCallBack(ButtonType msg)
 	{
-		if (ButtonType.OK == msg)
+		if (ButtonType.YES == msg)
 		{
 			AnalyticsReporter.reportEvent("BPack_Sell_Unit", "typeID", realTypeID);
-			Game.instance.myNation.s_bPack.subUnit(realTypeID);
+			if (!Game.instance.myNation.s_bPack.subUnit(realTypeID)) return;
 			FightUnit fightUnit = new FightUnit(realTypeID);
 			int sale = fightUnit.level.sale;
 			Game.instance.myNation.s_basicInfo.add("coin", sale);

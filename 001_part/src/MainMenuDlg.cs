@@ -16,7 +16,7 @@ public class MainMenuDlg : MonoBehaviour
     /// </summary>
     public static MainMenuDlg getInstance()
     {
-        if (null == _instance)
+        if (null == (UnityEngine.Object)_instance)
         {
             var ggg = (GameObject) Resources.Load("MainMenuDlg");
             ggg = Instantiate(ggg) as GameObject;

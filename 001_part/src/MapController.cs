@@ -26,6 +26,7 @@ public class MapController : MonoBehaviour
 	public ProducingDlg producingdlg;
 
 	private bool creating, indicatorShown;
+	private HashSet<MapDecor> bonusShown = new HashSet<MapDecor>();
 	private string bpackTypeID;
 	private Vector2 oldCord;
 	private int oldFlip;
@@ -44,6 +45,8 @@ public class MapController : MonoBehaviour
 	{
 		string[] p = cord.Split(',', ' ');
 		Vector2 c = new Vector2(float.Parse(p[0]), float.Parse(p[p.Length - 1]));
+		if (isScrollClick)
+			return;
 		if (state == (int)State.Expand)
 			showIndicator(new Vector2(c.x + ((Config.FIRST_EXPAND.x - c.x) % 8 + 8) % 8, c.y + ((Config.FIRST_EXPAND.y - c.y) % 8 + 8) % 8), Config.EXPAND_SIZE);
 		else if (state == (int)State.Attack)
@@ -185,6 +188,19 @@ public class MapController : MonoBehaviour
 			activeDecor = indicator;
 			indicator.setState(Game.instance.myNation.canExpandAt(cord) ? MapIndicator.IndicatorState.STATE_OK : MapIndicator.IndicatorState.STATE_CONFLICT);
 		}
+		if (state == (int)State.Attack)
+		{
+			showBonus(false);
+			bonusShown = buildingsIn(cord);
+			showBonus(true);
+		}
+	}
+
+	private void showBonus(bool show)
+	{
+		foreach (MapDecor d in bonusShown)
+			if (d != null)
+				d.showOccupyBonus(show);
 	}
 
 	private void hideIndicator()
@@ -328,11 +344,10 @@ public class MapController : MonoBehaviour
 	public virtual void onCancel()
 	{
 		MapDecor d = activeDecor;
-		if (state == (int)State.Expand || d == null)
-		{
+		if (state != (int)State.Edit)
 			endMode();
+		if (state != (int)State.Edit || d == null)
 			return;
-		}
 		MapManager.instance.removeFromMap(d);
 		if (creating)
 			Destroy(d.gameObject);
@@ -392,6 +407,8 @@ public class MapController : MonoBehaviour
 	private void endMode()
 	{
 		hideIndicator();
+		showBonus(false);
+		bonusShown.Clear();
 		if (activeDecor == indicator)
 			activeDecor = null;
 		state = (int)State.Home;
@@ -492,14 +509,7 @@ public class MapController : MonoBehaviour
 	public virtual void confirmAttack(int lv)
 	{
 		Vector2 c = indicator.anchorTileCord;
-		HashSet<MapDecor> buildings = new HashSet<MapDecor>(), units = new HashSet<MapDecor>();
-		for (int x = 0; x < Config.OCCUPY_SIZE.x; x++)
-			for (int y = 0; y < Config.OCCUPY_SIZE.y; y++)
-			{
-				MapDecor d = MapManager.instance.getDecorAt(c - new Vector2(x, y));
-				if (d != null && d.model is Building) buildings.Add(d);
-				if (d != null && d.model is FightUnit) units.Add(d);
-			}
+		HashSet<MapDecor> buildings = buildingsIn(c), units = decorsIn(c, typeof(FightUnit));
 		AttackContext ac = new AttackContext();
 		ac.purpose = AttackContext.PURPOSE.RAID;
 		ac.enemy = ac.landOwner = nation.s_owner;
@@ -507,6 +517,7 @@ public class MapController : MonoBehaviour
 		ac.bonusSum = getOccupy_BuildingBonus(buildings);
 		ac.defendLevel = Mathf.Min(Global.MAX_DEFENDLEVEL, getDefendLevel(ac.bonusSum, getOccupy_FightUnitHp(units), false) + lv / 10);
 		fillAttackContextFUs(ac);
+		ac.pvpBonus = Definations.instance.getPvpBonusByLv();
 		Game.instance.attackContext = ac;
 		endMode();
 		state = (int)State.Battle;
@@ -531,12 +542,17 @@ public class MapController : MonoBehaviour
 
 	private HashSet<MapDecor> buildingsIn(Vector2 c)
 	{
+		return decorsIn(c, typeof(Building));
+	}
+
+	private HashSet<MapDecor> decorsIn(Vector2 c, Type model)
+	{
 		HashSet<MapDecor> set = new HashSet<MapDecor>();
 		for (int x = 0; x < Config.OCCUPY_SIZE.x; x++)
 			for (int y = 0; y < Config.OCCUPY_SIZE.y; y++)
 			{
 				MapDecor d = MapManager.instance.getDecorAt(c - new Vector2(x, y));
-				if (d != null && d.model is Building)
+				if (d != null && model.IsInstanceOfType(d.model))
 					set.Add(d);
 			}
 		return set;

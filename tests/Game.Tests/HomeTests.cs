@@ -1,0 +1,232 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Home: a registered player's map, build shop, production, speed-up, harvest, edit mode, expansion, visits.
+public class HomeTests : IDisposable
+{
+    readonly GameServer.Server server;
+
+    public HomeTests()
+    {
+        TestEnv.Init();
+        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
+        server.Start();
+        Config.SERVER_URL = server.Url;
+        Account.reset();
+        Game.instance.myNation = Game.instance.currentNation = null;
+        Definations.instance.inited = false;
+        Scenes.Register();
+    }
+
+    public void Dispose() => server.Stop();
+
+    static void Pump(double secs, Func<bool> done = null)
+    {
+        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(1)) EngineHost.Frame();
+        if (done != null) Assert.True(done());
+    }
+
+    static string Register(string name)
+    {
+        string id = null;
+        Account.instance.player_name = name; Account.instance.player_passwd = "secret1"; Account.instance.player_loginCode = "dayumi";
+        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
+        Pump(10, () => id != null);
+        Account.instance.player_id = id;
+        Account.instance.state = 3;
+        return id;
+    }
+
+    static Nation GoHome()
+    {
+        EngineHost.LoadScene("Home");
+        Pump(20, () => Game.instance.myNation != null && Game.instance.myNation.isReady && MapManager.instance.getDecorAt(new Vector2(110, 100)) != null);
+        Pump(5, () => GameObject.Find("LoadingBattleDlg(Clone)") == null && Game.instance.myNation.s_occupiers.Count > 0);
+        return Game.instance.myNation;
+    }
+
+    static void Send(string obj, string method, object arg = null)
+    {
+        GameObject.Find(obj).SendMessage(method, arg);
+        Pump(0.1);
+    }
+
+    [Fact]
+    public void MapIsBuiltZoomedAndPanned()
+    {
+        Register("homer8");
+        GoHome();
+        TMXMapRender render = MapManager.instance.GetComponent<TMXMapRender>();
+        Assert.Single(render.layers);
+        Assert.Equal(new[] { 1, 2, 4 }, new[] { new Vector2(105, 95), new Vector2(99, 88), new Vector2(100, 90) }.Select(c => MapManager.instance.getTileAt(c).GeoType));
+        float scale = render.transform.localScale.x;
+        Send("MapManager", "ZoomOut");
+        Assert.True(render.transform.localScale.x < scale);
+        float x = render.transform.position.x;
+        Send("MapController", "OnDrag", "100000,0");
+        Assert.InRange(render.transform.position.x, x + 1, render.tmx.mapWidthInPixel);
+    }
+
+    [Fact]
+    public void BuyAndPlaceABuilding()
+    {
+        Register("homer1");
+        Nation n = GoHome();
+        int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
+        MainMenuDlg.openBuildingBuildDlg();
+        Send("Shop(Clone)", "selecteCategory", "Goverment");
+        Send("Shop(Clone)", "onCellClicked", 0);
+        Assert.Equal(2, MapController.instance.state);
+        Send("MainToolBar", "clickOkBtn");
+        Pump(1);
+        Assert.Equal(count + 1, n.s_buildings.Count);
+        Assert.True(n.s_basicInfo.s_coins < coins);
+        Assert.False(string.IsNullOrEmpty(n.s_buildings.Last().uid));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void OrderSpeedUpAndHarvest()
+    {
+        Register("homer2");
+        Nation n = GoHome();
+        Building farm = n.s_buildings.First(b => b.s_typeID == "RB4");
+        Send("MapController", "OnTap", "106,96");
+        Send("ProducingDlg(Clone)", "onCellClicked", 0);
+        Assert.Equal(Building.STATE.PRODUCTING, farm.state);
+        Pump(5, () => !string.IsNullOrEmpty(farm.s_productionState.seq_id));
+        int cash = n.s_basicInfo.s_cash, coins = n.s_basicInfo.s_coins;
+        Send("MapController", "OnTap", "106,96");
+        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Pump(0.5);
+        Assert.True(n.s_basicInfo.s_cash < cash);
+        Assert.Equal(Building.STATE.MATURE, farm.state);
+        Send("MapController", "OnTap", "106,96");
+        Pump(10, () => n.s_basicInfo.s_coins != coins);
+        Assert.Equal(coins + 15, n.s_basicInfo.s_coins);
+        Assert.Equal(Building.STATE.IDLE, farm.state);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void MoveAndSellABuilding()
+    {
+        Register("homer3");
+        Nation n = GoHome();
+        Building house = n.s_buildings.First(b => b.s_typeID == "GB0");
+        MainMenuDlg.goEditingMode();
+        Send("MapController", "OnTap", "110,100");
+        Send("MapController", "OnTap", "110,98");
+        Send("MainToolBar", "clickOkBtn");
+        Pump(1);
+        Assert.Equal(new Vector2(110, 98), house.pos);
+        int coins = n.s_basicInfo.s_coins;
+        Send("MapController", "OnTap", "110,98");
+        Send("MainToolBar", "clickSellBtn");
+        Send("MainToolBar", "onClickDoneButton");
+        Pump(1);
+        Assert.DoesNotContain(house, n.s_buildings);
+        Assert.Equal(coins + house.level.sale, n.s_basicInfo.s_coins);
+        Assert.Null(MapManager.instance.getDecorAt(new Vector2(110, 98)));
+        Assert.Equal(0, MapController.instance.state);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ExpandLand()
+    {
+        Register("homer4");
+        Nation n = GoHome();
+        MainMenuDlg.openBuildingBuildDlg();
+        Send("Shop(Clone)", "selecteCategory", "Expansion");
+        Send("Shop(Clone)", "onClickExpandButton");
+        Assert.Equal(5, MapController.instance.state);
+        Vector2 plot = MapController.instance.indicator.anchorTileCord;
+        Send("MainToolBar", "clickOkBtn");
+        Assert.Equal(7, n.s_expands.Count);
+        Assert.True(n.isInExpands(plot));
+        Assert.Equal(0, n.s_basicInfo.s_coins);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TooLittleCashShowsTheNotEnoughDialog()
+    {
+        Register("homer5");
+        Nation n = GoHome();
+        n.s_basicInfo.s_cash = 1;
+        MainMenuDlg.openBuildingBuildDlg();
+        Send("Shop(Clone)", "selecteCategory", "Dectors");
+        Send("Shop(Clone)", "onCellClicked", 4);
+        Assert.NotNull(GameObject.Find("CommonDlg(Clone)"));
+        Assert.Equal(0, MapController.instance.state);
+        Assert.Equal(1, n.s_basicInfo.s_cash);
+    }
+
+    [Fact]
+    public void VisitAndHelpAFriend()
+    {
+        string alice = Register("alice7"), bob = Register("bob7");
+        GoHome();
+        Send("MapController", "OnTap", "106,96");
+        Send("ProducingDlg(Clone)", "onCellClicked", 0);
+        HTTPHelper.instance.inviteFriend(new Player { id = alice });
+        Pump(1);
+        EngineHost.LoadScene("EmptyScene");
+        Pump(0.2);
+        Account.instance.player_id = alice;
+        Account.instance.player_name = "alice7";
+        Game.instance.myNation = Game.instance.currentNation = null;
+        SocialManager.instance = null;
+        HTTPHelper.instance.confirmFriend(new Player { id = bob });
+        Pump(1);
+        Nation me = GoHome();
+        int coins = me.s_basicInfo.s_coins;
+        HomeMain.instance.visitPlayer(SocialManager.instance.getConfirmedFriends().First(p => p.id == bob));
+        Pump(5, () => Game.instance.currentNation.s_owner.id == bob && MapManager.instance.getDecorAt(new Vector2(106, 96)) != null);
+        Pump(0.5);
+        Send("MapController", "OnTap", "106,96");
+        Pump(10, () => me.s_basicInfo.s_coins > coins);
+        Assert.Equal(coins + 50, me.s_basicInfo.s_coins);
+        Assert.Equal(1, SocialLocalDataManager.instance.getSocialCount(bob));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void NpcOccupiesAndThePlayerRecaptures()
+    {
+        Register("homer6");
+        Nation n = GoHome();
+        Assert.NotNull(GameObject.Find("OccupierIcon(Clone)"));
+        Player npc = n.s_occupiers[0];
+        Assert.Contains(npc.id, Config.NPC_ID_LIST);
+        Assert.True(n.isInExpands(npc.pos));
+        GameObject.Find("OccupierIcon(Clone)").SendMessage("onAttackClick");
+        AttackContext ac = Game.instance.attackContext;
+        Assert.Equal(AttackContext.PURPOSE.AUTORETAKE, ac.purpose);
+        Assert.Same(npc, ac.enemy);
+        Assert.NotEmpty(ac.fuContexts);
+        Pump(3, () => Application.loadedLevelName != "Home");
+    }
+
+    [Fact]
+    public void PlacingOverABuildingIsAConflictAndOkDoesNothing()
+    {
+        Register("homer9");
+        Nation n = GoHome();
+        int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
+        MapController.instance.createNewBuilding("GB0");
+        Send("MapController", "OnTap", "110,100");
+        Assert.Equal(MapIndicator.IndicatorState.STATE_CONFLICT, MapController.instance.indicator.state);
+        MapController.instance.onOK();
+        Assert.Equal(count, n.s_buildings.Count);
+        Send("MainToolBar", "clickCancelBtn");
+        Assert.Equal(0, MapController.instance.state);
+        Assert.Equal(coins, n.s_basicInfo.s_coins);
+        Assert.Same(n.s_buildings.First(b => b.s_typeID == "GB0"), MapManager.instance.getDecorAt(new Vector2(110, 100)).model);
+    }
+}
