@@ -95,6 +95,7 @@ public class C1_CheckAndUploadLocalData : Task
         StringWriter sw = new StringWriter();
         XmlWriter wr = XmlWriter.Create(sw, settings);
         d.WriteContentTo(wr);
+        wr.Flush();
         String xml = sw.ToString();
         return xml;
     }

@@ -93,6 +93,21 @@ public class StartTests : IDisposable
     }
 
     [Fact]
+    public void GuestHomeUploadsTheLocalNationThenLoadsItFromTheServer()
+    {
+        Account a = Account.instance;
+        a.player_name = a.player_passwd = "";
+        HTTPHelper.instance.webCreatePlayer2(a, r => a.player_id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
+        Frames(10, () => !string.IsNullOrEmpty(a.player_id));
+        a.state = 4;
+        Play("Home");
+        Frames(300, InHome);
+        Assert.True(InHome());
+        Assert.Equal(5, Account.instance.state);
+        Assert.NotEmpty(Game.instance.myNation.s_buildings);
+    }
+
+    [Fact]
     public void BootStopsAtAntiPiracyCheckAndQuits()
     {
         Play("Boot_android");
