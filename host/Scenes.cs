@@ -62,10 +62,11 @@ public static class Scenes
 		}
 	}
 
-	// Battle: BattleMain, "BattleManagerObject" with BattleManager, the setup panels chained scene -> lineup -> fighting (the
-	// assist panel beside them), the pickers with their scrolls (the lineup picker wakes last: UnitSelectionUI.instance is
-	// the last woken), the unit info board, the missiles, no default attacker (a render of no living unit), the turn labels hidden; the scene's
-	// prefabs (units, missile, background) given the clip names the code plays and a tile atlas size, as their assets hold.
+	// Battle: BattleMain, "BattleManagerObject" with BattleManager, the setup panels chained scene -> lineup -> fighting
+	// (the assist panel beside them), the pickers with their scrolls (the lineup picker wakes last: UnitSelectionUI.instance
+	// is the last woken), the unit info board, the skill buttons, the missiles, no default attacker (a render of no living
+	// unit), the turn labels hidden; the scene's prefabs (units, missile, background) given the clip names the code plays
+	// and a tile atlas size, as their assets hold them.
 	static void Battle()
 	{
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();

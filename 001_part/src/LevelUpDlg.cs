@@ -28,7 +28,7 @@ public class LevelUpDlg : MonoBehaviour {
 	}
 	
 	public virtual void  DestroyLevelUp (){
-		if(null != Game.instance.attackContext && Game.instance.attackContext.purpose == AttackContext.PURPOSE.Raid){
+		if("Battle" == Application.loadedLevelName){
 			LoadingManager.LoadLevel("Home");
 		}
 		Object.Destroy(gameObject);

@@ -117,8 +117,9 @@ namespace UnityEngine
                 else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) && !chain.Contains(ft))
                 {
                     if (f.Name.EndsWith("refab") && (ft == typeof(GameObject) || ft == typeof(Transform)))
-                    {   // an asset reference (a cell template): the prefab file Resources/<root>/<path>/<field>
+                    {   // an asset reference (a cell template): the prefab file Resources/<root>/<path>/<field>, else none
                         var path = f.Name; for (var t = c.transform; t is not null; t = t.parentT) path = t.name + "/" + path;
+                        if (!System.IO.File.Exists(System.IO.Path.Combine(EngineHost.ResourcesRoot, path + ".prefab"))) continue;
                         var a = (GameObject)Resources.Load(path, typeof(GameObject));
                         f.SetValue(c, ft == typeof(GameObject) ? a : a.transform); continue;
                     }

@@ -1,0 +1,384 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Dialogs: missions, tutorial, backpack, store, rewards, social, inbox, from a registered player's Home.
+public class DialogsTests : IDisposable
+{
+    readonly GameServer.Server server;
+
+    public DialogsTests()
+    {
+        TestEnv.Init();
+        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
+        server.Start();
+        Config.SERVER_URL = server.Url;
+        Account.reset();
+        Game.instance.myNation = Game.instance.currentNation = null;
+        Definations.instance.inited = false;
+        typeof(MissionContainerManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Scenes.Register();
+    }
+
+    public void Dispose() => server.Stop();
+
+    protected static void Pump(double secs, Func<bool> done = null)
+    {
+        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(1)) EngineHost.Frame();
+        if (done != null) Assert.True(done());
+    }
+
+    protected static string Register(string name, int state = 3)
+    {
+        string id = null;
+        Account.instance.player_name = name; Account.instance.player_passwd = "secret1"; Account.instance.player_loginCode = "dayumi";
+        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
+        Pump(10, () => id != null);
+        Account.instance.player_id = id;
+        Account.instance.state = state;
+        return id;
+    }
+
+    protected static Nation LoginAs(string id, string name)
+    {
+        EngineHost.Reset();
+        Account.instance.player_id = id; Account.instance.player_name = name; Account.instance.state = 3;
+        SocialManager.instance = null; MsgManager.instance.reset(); SocialLocalDataManager.instance = null;
+        TotrialCenter.instance = null; MissionManager._instance = null; Game.instance.myNation = Game.instance.currentNation = null;
+        typeof(MissionContainerManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        return GoHome();
+    }
+
+    void Call(string route, string me, string friend) => new System.Net.Http.HttpClient().GetStringAsync(server.Url + route + "?player_id=" + me + "&friend_id=" + friend).Wait();
+
+    static SocialCell[] Found(string name)
+    {
+        var dlg = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InvitingDlg"));
+        dlg.GetComponent<InvitingDlg>().txtFindName.Text = name;
+        dlg.SendMessage("onSearchBtnDown");
+        Pump(3, () => PlayerListUI.instance != null);
+        var cells = PlayerListUI.instance.GetComponentsInChildren<SocialCell>();
+        PlayerListUI.instance.close();
+        Pump(0.1);
+        return cells;
+    }
+
+    static string[] Friends(string state)
+    {
+        if (SocialDlg.instance()) SocialDlg.instance().hide();
+        MainMenuDlg.openSocialDlg();
+        Pump(0.5);
+        var names = SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>().Where(c => c.player.stateFriend == state && c.player.id != Definations.instance.govfriend.id).Select(c => c.player._name).OrderBy(n => n).ToArray();
+        return names;
+    }
+
+    protected static Nation GoHome()
+    {
+        EngineHost.LoadScene("Home");
+        Pump(20, () => Game.instance.myNation != null && Game.instance.myNation.isReady && MissionManager._instance != null && MissionManager._instance.isInited);
+        Pump(1.5);
+        return Game.instance.myNation;
+    }
+
+    protected static void Send(string obj, string method, object arg = null) => GameObject.Find(obj).SendMessage(method, arg);
+
+    static void NoErrors() => Assert.Empty(EngineHost.Errors);
+
+    [Fact]
+    public void HarvestAdvancesTheRightMissionAndItsRewardIsCredited()
+    {
+        Register("misser");
+        Nation n = GoHome();
+        MissionData g = n.s_missionGroup;
+        Assert.Equal(new[] { "1001", "2001" }, g.s_missions.Select(m => m.s_ID).OrderBy(x => x));
+        MissionManager.getInstance().Process("Harvest", new CommonOutputDef(20, 0, 0, 0, 0, 0));
+        Assert.True(g.getMissionByID("1001").isFinished);
+        Assert.Equal(30, g.getMissionByID("2001").s_targets[0].s_count);
+        Pump(5, () => GameObject.Find("MissionRewardsDlg(Clone)") != null);
+        int coins = n.s_basicInfo.s_coins;
+        Send("MissionRewardsDlg(Clone)", "onOkBtn");
+        Assert.Equal(coins + 50, n.s_basicInfo.s_coins);
+        Assert.Equal(new[] { "1001" }, g.finished);
+        Assert.Equal(new[] { "1002", "2001" }, g.s_missions.Select(m => m.s_ID).OrderBy(x => x));
+        Pump(1);
+        Assert.Null(GameObject.Find("MissionRewardsDlg(Clone)"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void GuideOfAnOilTargetOpensTheIndustryShop()
+    {
+        Register("guider");
+        Nation n = GoHome();
+        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
+        Pump(0.5);
+        Assert.NotNull(MissionUI.instance);
+        Send("targetCell(Clone)", "onGuideBtnClick");
+        Pump(1);
+        Assert.Null(GameObject.Find("MissionUI(Clone)"));
+        Assert.NotNull(GameObject.Find("Shop(Clone)"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void TutorialAdvancesAsThePlayerDoesEachStepAndResumesAfterARestart()
+    {
+        Register("tutor", 5);
+        Nation n = GoHome();
+        Pump(3, () => GameObject.Find("WelcomeDlg(Clone)") != null);
+        Assert.Equal(1, n.s_missionGroup.s_totrial);
+        Send("WelcomeDlg(Clone)", "onContinueBtnClick");
+        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
+        Assert.Equal(2, n.s_missionGroup.s_totrial);
+        MissionUI.instance.onBackBtnClick();
+        Assert.Equal(3, n.s_missionGroup.s_totrial);
+        Assert.True(TotrialCenter.instance.objStep3.activeSelf);
+        NoErrors();
+        EngineHost.Reset();
+        TotrialCenter.instance = null; MissionManager._instance = null; Game.instance.myNation = Game.instance.currentNation = null;
+        typeof(MissionContainerManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        n = GoHome();
+        Assert.Equal(3, n.s_missionGroup.s_totrial);
+        Assert.True(TotrialCenter.instance.objStep3.activeSelf);
+    }
+
+    [Fact]
+    public void TutorialSkippedFromTheWelcomeDialogStaysFinished()
+    {
+        Register("skipper", 5);
+        Nation n = GoHome();
+        Pump(3, () => GameObject.Find("WelcomeDlg(Clone)") != null);
+        Send("WelcomeDlg(Clone)", "onSkipBtnClick");
+        Assert.True(TotrialCenter.instance.isFinished());
+        Assert.True(n.s_missionGroup.s_totrial > 37);
+        Assert.Equal(3, Account.instance.state);
+    }
+
+    [Fact]
+    public void StorePurchaseEndsUnpaidUnlessTheStoreAnswersPaid()
+    {
+        Register("buyer");
+        Nation n = GoHome();
+        n.s_basicInfo.s_cash = 1;
+        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
+        MisUI_Ditailed.instance.onSkipAllBtnClick();
+        CommonDlg.instance.onClick(ButtonType.OK);
+        Pump(0.5);
+        Send("SuperCarrotsDlg(Clone)", "onBuyCarrots_1");
+        CommonDlg.instance.onClick(ButtonType.OK);
+        Pump(1);
+        Assert.Equal(1, n.s_basicInfo.s_cash);
+        try
+        {
+            Evsarix.VirtualStore.VirtualStore.TestAnswersPaid = true;
+            Send("SuperCarrotsDlg(Clone)", "onBuyCarrots_2");
+            CommonDlg.instance.onClick(ButtonType.OK);
+            Pump(1);
+            Assert.Equal(56, n.s_basicInfo.s_cash);
+        }
+        finally { Evsarix.VirtualStore.VirtualStore.TestAnswersPaid = false; }
+        NoErrors();
+    }
+
+    [Fact]
+    public void FriendFoundByNameIsInvitedConfirmedVisitedRemovedAndAPvPRivalAttacked()
+    {
+        string bob = Register("bob"), carol = Register("carol"), alice = Register("alice");
+        GoHome();
+        Assert.Empty(Found("nobody"));
+        Found("bob")[0].onAddFriend();
+        Found("carol")[0].onAddFriend();
+        Pump(1);
+        Assert.Equal(new[] { "bob", "carol" }, Friends("pending"));
+        LoginAs(bob, "bob");
+        Assert.Equal(new[] { "alice" }, Friends("invite"));
+        SocialDlg.instance().friendsUI.onConfirmBtn();
+        Pump(1);
+        Assert.Equal(new[] { "alice" }, Friends("friend"));
+        SocialFriendsUI ui = SocialDlg.instance().friendsUI;
+        ui.scrollView.FloatToByIndex(ui.getPlayers().FindIndex(p => p._name == "alice"));
+        Pump(1);
+        ui.onVisitBtn();
+        Pump(5, () => Game.instance.currentNation.s_owner.id == alice);
+        LoginAs(carol, "carol");
+        Friends("invite");
+        SocialDlg.instance().friendsUI.onRejectBtn();
+        Pump(1);
+        Assert.Empty(Friends("invite"));
+        LoginAs(alice, "alice");
+        Assert.Empty(Friends("pending"));
+        Assert.Equal(new[] { "bob" }, Friends("friend"));
+        ui = SocialDlg.instance().friendsUI;
+        ui.scrollView.FloatToByIndex(ui.getPlayers().FindIndex(p => p._name == "bob"));
+        Pump(1);
+        ui.onRemoveBtn();
+        Assert.Empty(Friends("friend"));
+        HTTPHelper.instance.getRankingList();
+        Pump(3, () => PlayerListUI.instance != null);
+        Assert.Equal(3, PlayerListUI.instance.GetComponentsInChildren<SocialCell>().Length);
+        Friends("friend");
+        SocialDlg.instance().showPvpUI();
+        SocialPvPUI pvp = SocialDlg.instance().pvpUI;
+        Assert.Equal("carol", pvp.curPlayer._name);
+        NoErrors();
+        pvp.onAttackBtn();
+        Assert.Same(pvp.curPlayer.pvpContext, Game.instance.attackContext);
+    }
+
+    [Fact]
+    public void InboxShowsUnreadFirstKeepsReadMarksAndDeletes()
+    {
+        string bob = Register("bob"), carol = Register("carol"), alice = Register("alice");
+        Call("General/inviteFriend", alice, bob);
+        LoginAs(bob, "bob");
+        Pump(3, () => MsgManager.instance.unreadMsgCount == 1);
+        var badge = new GameObject("count");
+        badge.transform.parent = new GameObject("Anchor_LR_mainToolbar").transform;
+        SpriteText text = badge.AddComponent<SpriteText>();
+        badge.AddComponent<MsgCountText>();
+        Pump(0.1);
+        Assert.Equal("1", text.Text);
+        MainMenuDlg.getInstance().onInboxBtnClick();
+        Pump(0.5);
+        Assert.Equal("", text.Text);
+        MsgManager.instance.reset();
+        Assert.True(MsgManager.instance.getAllEvents()[0].read);
+        Call("General/inviteFriend", carol, bob);
+        MsgManager.instance.pullMessage();
+        Pump(3, () => text.Text == "1");
+        GameObject.Find("MsgSystemDlg(Clone)").SendMessage("hide");
+        Pump(0.1);
+        MainMenuDlg.getInstance();
+        Assert.NotNull(GameObject.Find("MainMenuDlg(Clone)"));
+        MainMenuDlg.getInstance().onInboxBtnClick();
+        Pump(0.5);
+        MsgCell[] cells = GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().allScroll.GetComponentsInChildren<MsgCell>();
+        Assert.Equal(new[] { "carol", "alice" }, cells.Select(c => c.gameMsg.player._name));
+        cells[1].onDeleteBtn();
+        MsgManager.instance.reset();
+        Assert.Equal(new[] { "carol" }, MsgManager.instance.getAllEvents().Select(m => m.player._name));
+        NoErrors();
+    }
+
+    [Fact]
+    public void StoredBuildingIsSoldAndPlacedFromTheBackpack()
+    {
+        Register("packer");
+        Nation n = GoHome();
+        n.s_bPack.addBuilding("OB0009", 2);
+        int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
+        MainMenuDlg.openBpackDlg();
+        Pump(0.5);
+        BpackDlg dlg = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
+        dlg.onDectorsBtn(dlg.dectorsBtn);
+        Pump(0.5);
+        BpackCell cell = dlg.dectorsPage.GetComponentsInChildren<BpackCell>()[0];
+        cell.sell();
+        CommonDlg.instance.onClick(ButtonType.YES);
+        Assert.Equal(1, n.s_bPack.Find("OB0009").s_count);
+        Assert.Equal(coins + 5, n.s_basicInfo.s_coins);
+        cell.clickPlaceBtn(cell.placeBtn);
+        Pump(0.5);
+        Send("MainToolBar", "clickOkBtn");
+        Pump(1);
+        Assert.Null(n.s_bPack.Find("OB0009"));
+        Assert.Equal(count + 1, n.s_buildings.Count);
+        NoErrors();
+    }
+
+    [Fact]
+    public void HotSaleIsBoughtWithCashAndRefusedWithTooLittle()
+    {
+        Register("saler");
+        Nation n = GoHome();
+        ActivityManager.getInstance().onClick();
+        Pump(0.2);
+        Send("HotSaleDlg(Clone)", "buy");
+        CommonDlg.instance.onClick(ButtonType.OK);
+        Assert.Equal(18, n.s_basicInfo.s_cash);
+        Assert.Equal(1, n.s_bPack.Find("OB0041").s_count);
+        n.s_basicInfo.s_cash = 1;
+        Pump(0.2);
+        Send("HotSaleDlg(Clone)", "buy");
+        Assert.Equal(Localization.instance.Get("NOT_ENOUGH_SUPER_CARROTS"), CommonDlg.instance.c_Title.Text);
+        CommonDlg.instance.onClick(ButtonType.CANCEL);
+        Assert.Equal(1, n.s_basicInfo.s_cash);
+        Assert.Equal(1, n.s_bPack.Find("OB0041").s_count);
+        NoErrors();
+    }
+
+    [Fact]
+    public void NewbieGiftAndDailyRewardAreClaimedAndCredited()
+    {
+        Register("newbie");
+        Nation n = GoHome();
+        NewbieBonusManager gifts = NewbieBonusManager.getInstance();
+        Pump(1);
+        Assert.True(gifts.newbieBtn.gameObject.activeSelf);
+        int coins = n.s_basicInfo.s_coins;
+        gifts.onClickNewbieBtn();
+        Send("NewbieBonusDlg(Clone)", "onOkBtn");
+        Assert.Equal(coins + 50, n.s_basicInfo.s_coins);
+        Assert.Equal(1, n.s_nbData.s_step);
+        n.s_nbData.s_step = 3;
+        UnityEngine.Object.DestroyImmediate(gifts.gameObject);
+        NewbieBonusManager._instance = null;
+        gifts = NewbieBonusManager.getInstance();
+        Pump(3, () => gifts.isDailyTime && gifts.newbieBtn.gameObject.activeSelf);
+        coins = n.s_basicInfo.s_coins;
+        gifts.onClickNewbieBtn();
+        Pump(0.1);
+        GameObject.Find("DailyRewardsDlg(Clone)").GetComponentsInChildren<DailyRewardsCell>()[0].onTouch();
+        Assert.Equal(coins + 100, n.s_basicInfo.s_coins);
+        Pump(1);
+        UnityEngine.Object.DestroyImmediate(gifts.gameObject);
+        NewbieBonusManager._instance = null;
+        NewbieBonusManager.getInstance();
+        Pump(1);
+        Assert.False(NewbieBonusManager.getInstance().isDailyTime);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LevelUpShowsThePlayerAndUnitDialogs()
+    {
+        Register("leveler");
+        Nation n = GoHome();
+        int lv = n.s_basicInfo.lv;
+        n.s_basicInfo.add(new CommonOutputDef(0, 0, 0, 0, 0, Definations.instance.getLevelXpNeed(lv)));
+        Pump(0.5);
+        LevelUpDlg dlg = GameObject.Find("XPLevelUpDlg(Clone)").GetComponent<LevelUpDlg>();
+        Assert.Equal((lv + 1).ToString(), dlg._txtLevel.Text);
+        dlg.DestroyLevelUp();
+        bool done = false;
+        var fu = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("gslPrefab/FULevelUpDlg"))).GetComponent<FULevelUpDlg>();
+        fu.Init(new[] { new FightUnit("FU0"), new FightUnit("FU230") }, new BooCallable(new Action(() => done = true)));
+        Assert.Equal(new FightUnit("FU0").def._name, fu._unitsText.Text);
+        fu.OnClickDown();
+        Assert.Equal(new FightUnit("FU230").def._name, fu._unitsText.Text);
+        fu.OnClickDown();
+        Pump(0.1);
+        Assert.True(done);
+        Assert.Null(GameObject.Find("FULevelUpDlg(Clone)"));
+        Assert.Null(GameObject.Find("XPLevelUpDlg(Clone)"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void FacebookConnectWithoutASignInShowsTheFailure()
+    {
+        Register("faced");
+        Nation n = GoHome();
+        var dlg = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InvitingDlg"));
+        Pump(0.1);
+        dlg.SendMessage("onConnectBtnDown");
+        Pump(1);
+        Assert.Equal(Localization.instance.Get("fb_login_failed"), GameObject.Find("OopsDlg(Clone)").GetComponent<OopsDlg>().text.Text);
+        Assert.Null(GameObject.Find("loadingPrefab(Clone)"));
+        Assert.True(string.IsNullOrEmpty(n.s_missionGroup.fbid));
+        NoErrors();
+    }
+}
