@@ -13,17 +13,7 @@ public class BattleTests : IDisposable
 
     public BattleTests()
     {
-        TestEnv.Init();
-        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
-        server.Start();
-        Config.SERVER_URL = server.Url;
-        Account.reset();
-        Game.instance.myNation = Game.instance.currentNation = null;
-        Game.instance.attackContext = null;
-        Definations.instance.inited = false;
-        // A load left showing by the previous test (its Home never finished loading) would ignore the next one.
-        typeof(LoadingManager).GetField("showing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-        Scenes.Register();
+        server = TestEnv.StartGame();
     }
 
     public void Dispose() => server.Stop();

@@ -13,12 +13,7 @@ public class DefsTests : IDisposable
 
     public DefsTests()
     {
-        TestEnv.Init();
-        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), Path.Combine(TestEnv.RepoRoot, "Resources"));
-        server.Start();
-        Config.SERVER_URL = server.Url;
-        Account.reset();
-        Game.instance.myNation = Game.instance.currentNation = null;
+        server = TestEnv.StartGame();
         Unload();
     }
 

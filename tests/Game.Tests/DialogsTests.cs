@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -12,15 +11,7 @@ public class DialogsTests : IDisposable
 
     public DialogsTests()
     {
-        TestEnv.Init();
-        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
-        server.Start();
-        Config.SERVER_URL = server.Url;
-        Account.reset();
-        Game.instance.myNation = Game.instance.currentNation = null;
-        Definations.instance.inited = false;
-        typeof(MissionContainerManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        Scenes.Register();
+        server = TestEnv.StartGame();
     }
 
     public void Dispose() => server.Stop();

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -12,14 +11,7 @@ public class HomeTests : IDisposable
 
     public HomeTests()
     {
-        TestEnv.Init();
-        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
-        server.Start();
-        Config.SERVER_URL = server.Url;
-        Account.reset();
-        Game.instance.myNation = Game.instance.currentNation = null;
-        Definations.instance.inited = false;
-        Scenes.Register();
+        server = TestEnv.StartGame();
     }
 
     public void Dispose() => server.Stop();

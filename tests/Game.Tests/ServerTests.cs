@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -12,15 +11,7 @@ public class ServerTests : IDisposable
 
     public ServerTests()
     {
-        TestEnv.Init();
-        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), Path.Combine(TestEnv.RepoRoot, "Resources"));
-        server.Start();
-        Config.SERVER_URL = server.Url;
-        Account.reset();
-        Game.instance.myNation = Game.instance.currentNation = null;
-        SocialManager.instance = null;
-        MsgManager.instance.reset();
-        Definations.instance.inited = false;
+        server = TestEnv.StartGame();
     }
 
     public void Dispose() { server.Stop(); }

@@ -11,13 +11,7 @@ public class SettingsTests : IDisposable
 
     public SettingsTests()
     {
-        TestEnv.Init();
-        server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
-        server.Start();
-        Config.SERVER_URL = server.Url;
-        Account.reset();
-        Game.instance.myNation = Game.instance.currentNation = null;
-        Scenes.Register();
+        server = TestEnv.StartGame();
     }
 
     public void Dispose() => server.Stop();

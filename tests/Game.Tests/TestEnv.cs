@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -20,5 +21,24 @@ public static class TestEnv
         EngineHost.Reset();
         EngineHost.ResourcesRoot = Path.Combine(RepoRoot, "Resources");
         EngineHost.DataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName;
+    }
+
+    // The server stand-in on this test's data folder, the game pointed at it, and its singletons as at a fresh start.
+    public static GameServer.Server StartGame()
+    {
+        Init();
+        var server = new GameServer.Server(Path.Combine(EngineHost.DataPath, "server"), EngineHost.ResourcesRoot);
+        server.Start();
+        Config.SERVER_URL = server.Url;
+        Account.reset();
+        Game.instance.myNation = Game.instance.currentNation = null;
+        Game.instance.attackContext = null;
+        Definations.instance.inited = false;
+        SocialManager.instance = null;
+        MsgManager.instance.reset();
+        typeof(LoadingManager).GetField("showing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(MissionContainerManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Scenes.Register();
+        return server;
     }
 }
