@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Battle: campaign stages, a PvP raid and a social PvP fight, from the attack chosen through setup, turns, result and rewards to
 // Home; the damage, AI and energy rules under them.
@@ -18,24 +19,11 @@ public class BattleTests : IDisposable
 
     public void Dispose() => server.Stop();
 
-    static void Pump(double secs, Func<bool> done = null)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(1)) EngineHost.Frame();
-        if (done != null) Assert.True(done());
-    }
 
     static void Send(string obj, string method, object arg = null) => GameObject.Find(obj).SendMessage(method, arg);
     static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
     static void Ok() { Send("CommonDlg(Clone)", "onClick", ButtonType.OK); EngineHost.Frame(); }
 
-    static string Register(string name)
-    {
-        string id = null;
-        Account.instance.player_name = name; Account.instance.player_passwd = "secret1"; Account.instance.player_loginCode = "dayumi";
-        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
-        Pump(10, () => id != null);
-        return Account.instance.player_id = id;
-    }
 
     // A registered player's nation loaded by the start-up steps, its missions loaded as Home does, the tutorial done, with the given units.
     static Nation Nation(params string[] units)

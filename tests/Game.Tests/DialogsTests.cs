@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Dialogs: missions, tutorial, backpack, store, rewards, social, inbox, from a registered player's Home.
 public class DialogsTests : IDisposable
@@ -16,22 +17,7 @@ public class DialogsTests : IDisposable
 
     public void Dispose() => server.Stop();
 
-    protected static void Pump(double secs, Func<bool> done = null)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(1)) EngineHost.Frame();
-        if (done != null) Assert.True(done());
-    }
 
-    protected static string Register(string name, int state = 3)
-    {
-        string id = null;
-        Account.instance.player_name = name; Account.instance.player_passwd = "secret1"; Account.instance.player_loginCode = "dayumi";
-        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
-        Pump(10, () => id != null);
-        Account.instance.player_id = id;
-        Account.instance.state = state;
-        return id;
-    }
 
     protected static Nation LoginAs(string id, string name)
     {

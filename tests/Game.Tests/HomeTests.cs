@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Home: a registered player's map, build shop, production, speed-up, harvest, edit mode, expansion, visits.
 public class HomeTests : IDisposable
@@ -16,22 +17,7 @@ public class HomeTests : IDisposable
 
     public void Dispose() => server.Stop();
 
-    static void Pump(double secs, Func<bool> done = null)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(1)) EngineHost.Frame();
-        if (done != null) Assert.True(done());
-    }
 
-    static string Register(string name)
-    {
-        string id = null;
-        Account.instance.player_name = name; Account.instance.player_passwd = "secret1"; Account.instance.player_loginCode = "dayumi";
-        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
-        Pump(10, () => id != null);
-        Account.instance.player_id = id;
-        Account.instance.state = 3;
-        return id;
-    }
 
     static Nation GoHome()
     {

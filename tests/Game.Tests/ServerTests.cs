@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // The game's own requests (HTTPHelper, StartUpManager, Game.save) against the server stand-in.
 public class ServerTests : IDisposable
@@ -16,11 +17,6 @@ public class ServerTests : IDisposable
 
     public void Dispose() { server.Stop(); }
 
-    static void Pump(double secs, Func<bool> done = null)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(2)) EngineHost.Frame();
-        if (done != null) Assert.True(done());
-    }
 
     static string Code(WebRequest r) { return WebUtils.getFieldFromXML(r.www.text, "code"); }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestEnv;
 
 // Settings and account (name, password, e-mail, avatar, logout, reset), the test scenes and the dev tool.
 public class SettingsTests : IDisposable
@@ -16,24 +17,8 @@ public class SettingsTests : IDisposable
 
     public void Dispose() => server.Stop();
 
-    static void Pump(double secs, Func<bool> done)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(secs); !done() && DateTime.UtcNow < end; Thread.Sleep(1)) EngineHost.Frame();
-        Assert.True(done());
-    }
 
     // As Register does: General/createPlayer, then the reply's id in the account, state 3.
-    static string Register(string name, string email = "")
-    {
-        string id = null;
-        Account.instance.player_name = name; Account.instance.player_passwd = "secret1"; Account.instance.player_loginCode = "dayumi"; Account.instance.player_email = email;
-        HTTPHelper.instance.webCreatePlayer(Account.instance, "100", r => id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
-        Pump(10, () => id != null);
-        Account.instance.player_id = id;
-        Account.instance.state = 3;
-        Account.instance.save();
-        return id;
-    }
 
     static void GoHome()
     {
@@ -80,7 +65,7 @@ public class SettingsTests : IDisposable
     [Fact]
     public void ChangeEmailStoresItOnlyWhenTheServerTakesIt()
     {
-        Register("taken1", "taken@mail.com");
+        Register("taken1", email: "taken@mail.com");
         Register("mailer1");
         EngineHost.RegisterScene("Email", () => new GameObject("email").AddComponent<SetUI_ChangeEmailPanel>());
         EngineHost.LoadScene("Email");

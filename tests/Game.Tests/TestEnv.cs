@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading;
+using Xunit;
 using System.Reflection;
 using UnityEngine;
 
@@ -40,5 +42,26 @@ public static class TestEnv
         typeof(MissionContainerManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Scenes.Register();
         return server;
+    }
+
+    // Runs frames until done (asserted) or, without one, for the given real seconds.
+    public static void Pump(double secs, Func<bool> done = null)
+    {
+        for (var end = DateTime.UtcNow.AddSeconds(secs); (done == null || !done()) && DateTime.UtcNow < end; Thread.Sleep(1)) EngineHost.Frame();
+        if (done != null) Assert.True(done());
+    }
+
+    // A player registered through the game's own request, signed in on this device.
+    public static string Register(string name, int state = 3, string email = "")
+    {
+        string id = null;
+        Account a = Account.instance;
+        a.player_name = name; a.player_passwd = "secret1"; a.player_loginCode = "dayumi"; a.player_email = email;
+        HTTPHelper.instance.webCreatePlayer(a, "100", r => id = WebUtils.getFieldFromXML(r.www.text, "player_id"));
+        Pump(10, () => id != null);
+        a.player_id = id;
+        a.state = state;
+        a.save();
+        return id;
     }
 }
