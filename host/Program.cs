@@ -39,11 +39,8 @@ public static class HostProgram
 		float waitLeft = 0;
 		while (!EngineHost.QuitRequested)
 		{
-			if (waitLeft <= 0 && lines.TryTake(out string line))
-			{
-				if (!Commands.Run(line.Trim(), ref waitLeft)) break;
-			}
-			else if (waitLeft <= 0 && lines.IsCompleted) break;
+			// Game time moves only by a command's frame and by `wait`, so a typed script runs the same each time.
+			if (waitLeft <= 0 && !(lines.TryTake(out string line, Timeout.Infinite) && Commands.Run(line.Trim(), ref waitLeft))) break;
 			EngineHost.Frame(dt);
 			waitLeft -= dt;
 			Thread.Sleep(5);

@@ -93,7 +93,7 @@ public class HomeMain : MonoBehaviour {
 		{
 			Log.Debug("Game.instance.homeSceneContext =" + Game.instance.homeSceneContext);
 			HomeSceneContext.PURPOSE context = Game.instance.homeSceneContext.purpose;
-			if (context == HomeSceneContext.PURPOSE.TO_VISIT)
+			if (context == HomeSceneContext.PURPOSE.VISIT)
 			{
 				NotificationCenter.DefaultCenter.PostNotification(null, "hideMainToolbar");
 				visitPlayer(Game.instance.homeSceneContext.playerToVisit);

@@ -8,14 +8,14 @@ using UnityEngine;
 public class AttackContext
 {
     /// <summary>
-    /// Names some callers use for the same purpose share its value: Raid is RAID, AUTORETAKE is
+    /// Names some callers use for the same purpose share its value: AUTORETAKE is
     /// RECAPTURE, PVE is PVE_BOSS, PVP_DEFENSE (the daily PvP fight) is DAILY_BATTLE.
     /// </summary>
     public enum PURPOSE
     {
         RAID, REVENGE, RECAPTURE, PVE_BOSS, DAILY_BATTLE, BATTLE_FOR_WISH, CHALLENGE_PIRATE,
         NORMAL_BATTLE, DEFEND, PVP_FOR_RANDOM, MINERS, MINERSENCOUNTER,
-        Raid = RAID, AUTORETAKE = RECAPTURE, PVE = PVE_BOSS, PVP_DEFENSE = DAILY_BATTLE
+        AUTORETAKE = RECAPTURE, PVE = PVE_BOSS, PVP_DEFENSE = DAILY_BATTLE
     }
 
     public PURPOSE purpose;

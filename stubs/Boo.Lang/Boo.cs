@@ -7,7 +7,5 @@ namespace Boo.Lang
 
     public class Hash : Hashtable
     {
-        public Hash() { }
-        public Hash(IDictionary d) : base(d) { }
     }
 }

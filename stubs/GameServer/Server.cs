@@ -330,7 +330,7 @@ namespace GameServer
                 case "General/checkBan": return Reply("0", L(me, "ban"));
                 case "General/changeName":
                     if ((u = ByName(P("name"))) != null && u != me) return Reply("6");
-                    me.SetAttributeValue("name", P("name"));
+                    me.SetAttributeValue("name", P("name")); Owner(me)?.SetAttributeValue("name", P("name"));
                     return Reply("0");
                 case "General/changePassword":
                     if (S(me, "pw") != P("op")) return Reply("45");
@@ -341,7 +341,7 @@ namespace GameServer
                     if (players.Values.Any(p => p != me && S(p, "email") == P("email"))) return Reply("10");
                     me.SetAttributeValue("email", P("email"));
                     return Reply("0");
-                case "General/changeAvatar": me.SetAttributeValue("A", P("aid")); return Reply("0");
+                case "General/changeAvatar": me.SetAttributeValue("A", P("aid")); Owner(me)?.SetAttributeValue("A", P("aid")); return Reply("0");
             }
             return null;
         }

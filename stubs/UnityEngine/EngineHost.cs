@@ -106,7 +106,7 @@ namespace UnityEngine
         internal static Component Create(Type t) => (Component)Activator.CreateInstance(t, true);
         internal static void Added(Component c)
         {
-            if (c is not MonoBehaviour m) return;
+            if (c is not MonoBehaviour m || c.go.transform.root.go.prefab) return;
             behaviours.Add(m);
             if (batch != null) batch.Add(m); else Wake(m);
         }

@@ -133,8 +133,7 @@ public class iTween : MonoBehaviour
     {
         if (!args.Contains(key)) return;
         var target = args[key + "target"] as GameObject ?? gameObject;
-        if (param == null) target.SendMessage(args[key].ToString(), SendMessageOptions.DontRequireReceiver);
-        else target.SendMessage(args[key].ToString(), param, SendMessageOptions.DontRequireReceiver);
+        target.SendMessage(args[key].ToString(), param, SendMessageOptions.DontRequireReceiver);
     }
 
     void Update()
