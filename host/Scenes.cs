@@ -27,10 +27,8 @@ public static class Scenes
 	{
 		EngineHost.RegisterScene(name, () =>
 		{
-			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-			// The app root (App: back key, common dialogs) that later scenes keep; a scene played first has it too.
-			var all = GameObject.Find("appRootNode") ? roots : roots.Prepend(("appRootNode", new[] { "App" }));
-			foreach (var (obj, scripts) in all)
+			Common();
+			foreach (var (obj, scripts) in roots)
 			{
 				GameObject go = new GameObject(obj);
 				foreach (string s in scripts)
@@ -45,9 +43,16 @@ public static class Scenes
 	}
 
 	// Home: the map object (MapManager with the shipped TMX map, the renderer of its layers) and the scripts the code finds.
-	static void Home()
+	// Every scene's camera, and the app root (App: back key, common dialogs) that later scenes keep; a scene played first has it too.
+	static void Common()
 	{
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		if (!GameObject.Find("appRootNode")) new GameObject("appRootNode").AddComponent<App>();
+	}
+
+	static void Home()
+	{
+		Common();
 		GameObject map = new GameObject("MapManager");
 		map.AddComponent<MeshFilter>();
 		map.AddComponent<MeshRenderer>();
@@ -69,7 +74,7 @@ public static class Scenes
 	// and a tile atlas size, as their assets hold them.
 	static void Battle()
 	{
-		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		Common();
 		new GameObject("battle_bg_music").AddComponent<AudioSource>();
 		var roots = new System.Collections.Generic.Dictionary<string, GameObject>();
 		Component C(string path, string script)
