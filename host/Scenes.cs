@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 
 // The scene table: per scene the code loads, its root objects and the game's own scripts on them,
