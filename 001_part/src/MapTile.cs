@@ -103,7 +103,7 @@ public class MapTile
 			{
 				return false;
 			}
-			if (FightUnit.FightUnitType.Ground == fightUnit.Type)
+			if (FightUnit.FightUnitType.HORSE == fightUnit.Type)
 			{
 				// HORSE units need ground type 1 and GREEN units need type 2; other unit types
 				// only need a free tile.
@@ -112,7 +112,7 @@ public class MapTile
 					return false;
 				}
 			}
-			else if (FightUnit.FightUnitType.Sea == fightUnit.Type && 2 != neighbor.GeoType)
+			else if (FightUnit.FightUnitType.GREEN == fightUnit.Type && 2 != neighbor.GeoType)
 			{
 				return false;
 			}

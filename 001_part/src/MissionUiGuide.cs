@@ -108,7 +108,7 @@ public class MissionUiGuide : MonoBehaviour
 		if(null!=srcBuildingDecor){
 			MapController.instance.activeDecor = srcBuildingDecor;
 			var buidling = (Building)MapController.instance.activeDecor.model;
-			if(Building.STATE.BUILDING == buidling.state){
+			if(Building.STATE.STATE_BUILDING == buidling.state){
 				// Speed-up is only offered on the player's own map; elsewhere the step is only
 				// logged.
 				if(Game.instance.atHome()){
@@ -117,10 +117,10 @@ public class MissionUiGuide : MonoBehaviour
 					Log.Debug("count down to help building");
 				
 				}
-			}else if(Building.STATE.IDLE == buidling.state){
+			}else if(Building.STATE.STATE_IDLE == buidling.state){
 				MapController.instance.setBuildingMark();
 				FocusOnMapDecor();
-			}else if(Building.STATE.PRODUCTING == buidling.state){
+			}else if(Building.STATE.STATE_PRODUCTING == buidling.state){
 				if(Game.instance.atHome()){
 					if(true==buidling.IsGovermentBuilding){
 						MapController.instance.createSpeedUpDlg("production", true);
@@ -196,17 +196,17 @@ public class MissionUiGuide : MonoBehaviour
 		if(null!=srcBuildingDecor){
 			MapController.instance.activeDecor = srcBuildingDecor;
 			var buidling = (Building)MapController.instance.activeDecor.model;
-			if(Building.STATE.BUILDING == buidling.state){
+			if(Building.STATE.STATE_BUILDING == buidling.state){
 				if(Game.instance.atHome()){
 					MapController.instance.createSpeedUpDlg("contruction", false);
 				}else{
 					Log.Debug("count down to help building");
 				
 				}
-			}else if(Building.STATE.IDLE == buidling.state){
+			}else if(Building.STATE.STATE_IDLE == buidling.state){
 				MapController.instance.setBuildingMark();
 				FocusOnMapDecor();
-			}else if(Building.STATE.PRODUCTING == buidling.state){
+			}else if(Building.STATE.STATE_PRODUCTING == buidling.state){
 				if(Game.instance.atHome()){
 					if(true==buidling.IsGovermentBuilding){
 						MapController.instance.createSpeedUpDlg("production", true);

@@ -257,6 +257,6 @@ public class FightUnit : DecorModelBase {
     public enum FightUnitType {
         Air,
         Sea,
-        Ground, LAND = Ground, SEA = Sea, SKY = Air
+        Ground, LAND = Ground, SEA = Sea, SKY = Air, HORSE = Ground, GREEN = Sea
     }
 }
