@@ -672,8 +672,8 @@ public class TotrialCenter : MonoBehaviour
         Building building = (Building)mapDecor.model;
         // Forces a busy production into the reap state so the order can be collected at once,
         // without waiting for the timer.
-        if (ProductionState.STATE.PRODUCTING == building.s_productionState.state)
-            building.s_productionState.state = ProductionState.STATE.MATURE;
+        if (ProductionState.STATE.BUSY == building.s_productionState.state)
+            building.s_productionState.state = ProductionState.STATE.REAP;
         self_.updateTotrialStepForSave();
     }
 
@@ -1116,8 +1116,8 @@ public class TotrialCenter : MonoBehaviour
         objStep28.SetActiveRecursively(true);
         MapDecor mapDecor = (MapDecor)(objStep28.transform.parent.GetComponent("MapDecor") as MapDecor);
         Building building = (Building)mapDecor.model;
-        if (ProductionState.STATE.PRODUCTING == building.s_productionState.state)
-            building.s_productionState.state = ProductionState.STATE.MATURE;
+        if (ProductionState.STATE.BUSY == building.s_productionState.state)
+            building.s_productionState.state = ProductionState.STATE.REAP;
         self_.updateTotrialStepForSave();
     }
 

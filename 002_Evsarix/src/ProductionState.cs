@@ -19,6 +19,7 @@ public class ProductionState : ModelBase
 		PRODUCTING = 1,
 		MATURE = 2,
 		HARVEST_IN_TRANSITION = 3,
+		BUSY = PRODUCTING, REAP = MATURE,
 	}
 
 	[XmlAttribute("seq_id")]
