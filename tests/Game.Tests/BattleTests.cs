@@ -8,22 +8,11 @@ using static TestEnv;
 
 // Battle: campaign stages, a PvP raid and a social PvP fight, from the attack chosen through setup, turns, result and rewards to
 // Home; the damage, AI and energy rules under them.
-public class BattleTests : IDisposable
+public class BattleTests : GameTest
 {
-    readonly GameServer.Server server;
-
-    public BattleTests()
-    {
-        server = TestEnv.StartGame();
-    }
-
-    public void Dispose() => server.Stop();
-
-
     static void Send(string obj, string method, object arg = null) => GameObject.Find(obj).SendMessage(method, arg);
     static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
     static void Ok() { Send("CommonDlg(Clone)", "onClick", ButtonType.OK); EngineHost.Frame(); }
-
 
     // A registered player's nation loaded by the start-up steps, its missions loaded as Home does, the tutorial done, with the given units.
     static Nation Nation(params string[] units)

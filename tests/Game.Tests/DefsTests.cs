@@ -7,13 +7,10 @@ using Xunit;
 
 // The definitions: S0/S05 loading them from the server stand-in and from their cache, a nation
 // saved and read back offline, and the rules read off the shipped _StaticDef2.xml.
-public class DefsTests : IDisposable
+public class DefsTests : GameTest
 {
-    readonly GameServer.Server server;
-
     public DefsTests()
     {
-        server = TestEnv.StartGame();
         Unload();
     }
 
@@ -22,8 +19,6 @@ public class DefsTests : IDisposable
         Definations.instance.inited = false;
         typeof(PveMapDef).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
-
-    public void Dispose() { server.Stop(); }
 
     static void Run(params Task[] steps)
     {

@@ -6,19 +6,8 @@ using Xunit;
 using static TestEnv;
 
 // Dialogs: missions, tutorial, backpack, store, rewards, social, inbox, from a registered player's Home.
-public class DialogsTests : IDisposable
+public class DialogsTests : GameTest
 {
-    readonly GameServer.Server server;
-
-    public DialogsTests()
-    {
-        server = TestEnv.StartGame();
-    }
-
-    public void Dispose() => server.Stop();
-
-
-
     protected static Nation LoginAs(string id, string name)
     {
         EngineHost.Reset();

@@ -6,19 +6,8 @@ using Xunit;
 using static TestEnv;
 
 // Home: a registered player's map, build shop, production, speed-up, harvest, edit mode, expansion, visits.
-public class HomeTests : IDisposable
+public class HomeTests : GameTest
 {
-    readonly GameServer.Server server;
-
-    public HomeTests()
-    {
-        server = TestEnv.StartGame();
-    }
-
-    public void Dispose() => server.Stop();
-
-
-
     static Nation GoHome()
     {
         EngineHost.LoadScene("Home");

@@ -6,18 +6,8 @@ using Xunit;
 using static TestEnv;
 
 // The game's own requests (HTTPHelper, StartUpManager, Game.save) against the server stand-in.
-public class ServerTests : IDisposable
+public class ServerTests : GameTest
 {
-    readonly GameServer.Server server;
-
-    public ServerTests()
-    {
-        server = TestEnv.StartGame();
-    }
-
-    public void Dispose() { server.Stop(); }
-
-
     static string Code(WebRequest r) { return WebUtils.getFieldFromXML(r.www.text, "code"); }
 
     static string Guest(Account a)

@@ -6,18 +6,8 @@ using Xunit;
 using static TestEnv;
 
 // Settings and account (name, password, e-mail, avatar, logout, reset), the test scenes and the dev tool.
-public class SettingsTests : IDisposable
+public class SettingsTests : GameTest
 {
-    readonly GameServer.Server server;
-
-    public SettingsTests()
-    {
-        server = TestEnv.StartGame();
-    }
-
-    public void Dispose() => server.Stop();
-
-
     // As Register does: General/createPlayer, then the reply's id in the account, state 3.
 
     static void GoHome()

@@ -4,17 +4,9 @@ using UnityEngine;
 using Xunit;
 
 // The start through the host's scene table and typed commands: boot, register and log in into Home.
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
-    readonly GameServer.Server server;
     readonly List<string> scenes = new List<string>();
-
-    public StartTests()
-    {
-        server = TestEnv.StartGame();
-    }
-
-    public void Dispose() => server.Stop();
 
     void Play(string scene, params string[] commands)
     {

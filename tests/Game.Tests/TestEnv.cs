@@ -65,3 +65,10 @@ public static class TestEnv
         return id;
     }
 }
+
+// A test class whose every test starts on a fresh game with its own server stand-in.
+public abstract class GameTest : IDisposable
+{
+    protected readonly GameServer.Server server = TestEnv.StartGame();
+    public void Dispose() => server.Stop();
+}
