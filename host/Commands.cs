@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 // Typed input, one line a command, as a player's taps and keys would arrive.
@@ -9,7 +11,7 @@ public static class Commands
 	{
 		if (line.Length == 0 || line.StartsWith("#")) return true;
 		string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-		GameObject go = w.Length > 1 ? GameObject.Find(w[1]) : null;
+		GameObject go = w.Length > 1 ? Find(w[1]) : null;
 		switch (w[0])
 		{
 			case "quit": return false;
@@ -19,7 +21,7 @@ public static class Commands
 			case "send":
 				if (go == null) { Console.WriteLine("host: no object " + w[1]); break; }
 				string[] m = w[2].Split(' ', 2);
-				if (m.Length > 1) go.SendMessage(m[0], m[1]); else go.SendMessage(m[0]);
+				if (m.Length > 1) go.SendMessage(m[0], Arg(go, m[0], m[1])); else go.SendMessage(m[0]);
 				break;
 			case "type":
 				UITextField field = go != null ? go.GetComponent<UITextField>() : null;
@@ -34,6 +36,33 @@ public static class Commands
 			default: Console.WriteLine("host: unknown command " + w[0]); break;
 		}
 		return true;
+	}
+
+	// "NAME#N": the Nth live object of that name (or path).
+	static GameObject Find(string spec)
+	{
+		int h = spec.LastIndexOf('#');
+		return h > 0 && int.TryParse(spec.Substring(h + 1), out int n) ? EngineHost.FindAll(spec.Substring(0, h)).Skip(n - 1).FirstOrDefault() : GameObject.Find(spec);
+	}
+
+	// A typed argument as the method's parameter takes it: a number, an object by name or path (the object, its
+	// Transform, or its component of the parameter's type), else the text.
+	static object Arg(GameObject go, string method, string arg)
+	{
+		foreach (MonoBehaviour c in go.GetComponentsInChildren<MonoBehaviour>().Where(c => c.gameObject == go))
+			foreach (MethodInfo mi in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (mi.Name != method || mi.GetParameters().Length != 1) continue;
+				Type p = mi.GetParameters()[0].ParameterType;
+				if (p.IsPrimitive) try { return Convert.ChangeType(arg, p, CultureInfo.InvariantCulture); } catch (FormatException) { continue; }
+				if (p == typeof(GameObject) || typeof(Component).IsAssignableFrom(p))
+				{
+					GameObject g = Find(arg);
+					object v = g == null ? null : p == typeof(GameObject) ? g : p == typeof(Transform) ? g.transform : g.GetComponent(p);
+					if (v != null) return v;
+				}
+			}
+		return arg;
 	}
 
 	static void Show(Transform t, int depth)

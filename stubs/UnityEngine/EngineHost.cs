@@ -26,6 +26,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         static List<MonoBehaviour> batch;
         static string nextScene, guiPressed, guiLabel;
+        static int guiPressedIndex, guiIndex, guiCount, guiTextAt;
+        static readonly List<string> guiTexts = new List<string>();
         static readonly HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static float fixedAcc;
@@ -33,17 +35,42 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
         public static void LoadScene(string name) => nextScene = name;
-        public static void PressGuiButton(string label) => guiPressed = label;
+        // "LABEL#N": the Nth OnGUI button with that label.
+        public static void PressGuiButton(string label)
+        {
+            int h = label.LastIndexOf('#');
+            bool nth = h > 0 && int.TryParse(label.Substring(h + 1), out guiPressedIndex);
+            guiPressed = nth ? label.Substring(0, h) : label;
+            if (!nth) guiPressedIndex = 1;
+        }
         public static void PressKey(KeyCode k) => keysPressed.Add(k);
         public static GameObject[] RootObjects() => objects.Where(g => g.transform.parentT is null).ToArray();
-        internal static bool GuiButton(string text) { if (text != guiLabel || text == null) return false; guiLabel = null; return true; }
+        internal static bool GuiButton(string text) { if (text != guiLabel || text == null || ++guiCount < guiIndex) return false; guiLabel = null; return true; }
+        // The renderer's part, text only: an OnGUI label or box is written out when its text changes.
+        internal static void GuiText(string text)
+        {
+            if (guiTextAt == guiTexts.Count) guiTexts.Add(null);
+            if (guiTexts[guiTextAt] != text) Console.WriteLine("GUI: " + (guiTexts[guiTextAt] = text));
+            guiTextAt++;
+        }
+        // The live objects that GameObject.Find would find, in the order they were made.
+        public static IEnumerable<GameObject> FindAll(string name)
+        {
+            var parts = name.TrimStart('/').Split('/');
+            foreach (var g in objects.ToList())
+            {
+                if (g.name != parts[0] || !g.Alive || name.StartsWith("/") && g.transform.parentT is not null) continue;
+                var t = parts.Length == 1 ? g.transform : g.transform.Find(string.Join("/", parts.Skip(1)));
+                if (t is not null && t.go.activeInHierarchy) yield return t.go;
+            }
+        }
 
         public static void Reset()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); routines.Clear(); doomed.Clear(); pending.Clear(); Errors.Clear();
             keysPressed.Clear(); keysDown.Clear(); Resources.cache.Clear(); PlayerPrefs.data = null;
-            nextScene = guiPressed = guiLabel = null; loadedLevel = ""; QuitRequested = false;
+            nextScene = guiPressed = guiLabel = null; guiTexts.Clear(); loadedLevel = ""; QuitRequested = false;
             FrameCount = 0; fixedAcc = 0; Time.time = Time.deltaTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0;
         }
 
@@ -73,7 +100,7 @@ namespace UnityEngine
                 else if (!c.done && c.frame != FrameCount && Ready(c)) Step(c);
             routines.RemoveAll(c => c.done);
             foreach (var m in live) if (Runnable(m)) Call(m, "LateUpdate");
-            guiLabel = guiPressed; guiPressed = null;
+            guiLabel = guiPressed; guiPressed = null; guiIndex = guiPressedIndex; guiCount = guiTextAt = 0;
             foreach (var m in behaviours.ToList()) if (Runnable(m) && m.started) Call(m, "OnGUI");
             guiLabel = null; keysDown.Clear();
             foreach (var d in doomed.ToList()) if (d.due <= Time.time) { doomed.Remove(d); DestroyNow(d.obj); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI: nothing is drawn; a button is pressed when the host pressed its label.
+// Stand-in for Unity's immediate-mode GUI: labels and boxes are written out as text; a button is pressed when the host pressed its label.
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -21,7 +21,7 @@ namespace UnityEngine
     {
         public static GUISkin skin { get; set; } = new GUISkin();
         public static bool Button(Rect position, string text) => EngineHost.GuiButton(text);
-        public static void Label(Rect position, string text) { }
+        public static void Label(Rect position, string text) => EngineHost.GuiText(text);
     }
 
     public static class GUILayout
@@ -33,8 +33,8 @@ namespace UnityEngine
         public static GUILayoutOption MaxWidth(float w) => option;
         public static GUILayoutOption MinHeight(float h) => option;
         public static bool Button(string text, params GUILayoutOption[] options) => EngineHost.GuiButton(text);
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) => EngineHost.GuiText(text);
+        public static void Box(string text, params GUILayoutOption[] options) => EngineHost.GuiText(text);
         public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static void Space(float pixels) { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }

@@ -49,17 +49,7 @@ namespace UnityEngine
             EngineHost.Send(new[] { this }, methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
-        public static GameObject Find(string name)
-        {
-            var parts = name.TrimStart('/').Split('/');
-            foreach (var g in EngineHost.objects.ToList())
-            {
-                if (g.name != parts[0] || !g.Alive || name.StartsWith("/") && g.transform.parentT is not null) continue;
-                var t = parts.Length == 1 ? g.transform : g.transform.Find(string.Join("/", parts.Skip(1)));
-                if (t is not null && t.go.activeInHierarchy) return t.go;
-            }
-            return null;
-        }
+        public static GameObject Find(string name) => EngineHost.FindAll(name).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
