@@ -543,8 +543,8 @@ public class HomeMain : MonoBehaviour {
 			return;
 		if(null!=Game.instance.myNation && null!=Game.instance.myNation.s_owner)
 			Game.instance.myNation.s_owner.initNeutralState();
-		// Asks the server only when there is no NPC occupier and the player is not already
-		// occupied; the reply comes back through autoAttack.
+		// Asks the server only when there is no NPC occupier and the player is not under neutral
+		// protection; the reply comes back through autoAttack.
 		if(Game.instance.myNation.GetNPCOccupierNum()<1 && NeutralState.STATE.NEUTRAL!=Game.instance.myNation.s_owner.neutral.s_state)
 			HTTPHelper.instance.queryAutoOccupy();	
 	}

@@ -158,7 +158,7 @@ public class Player : ModelBase
 	 
 	#region get set
 	/// <summary>
-	/// Requires Definations.instance.govfriend to be set. The government friend's name is shown
+	/// Once Definations.instance.govfriend is set, the government friend's name is shown
 	/// localized and cannot be changed.
 	/// </summary>
 	[XmlIgnore]

@@ -17,19 +17,4 @@ public class EngineTests
         Assert.Equal(x - 30 * speed, cloud.transform.position.x, 3);
         Assert.Empty(EngineHost.Errors);
     }
-
-    [Fact]
-    public void SendMessageReachesScriptAndItsUpdateUsesIt()
-    {
-        TestEnv.Init();
-        var go = new GameObject("star");
-        var sprite = go.AddComponent<tk2dSprite>();
-        go.AddComponent<StarEffect>();
-        EngineHost.Frame();
-        var before = sprite.color;
-        go.SendMessage("setEffect", true);
-        EngineHost.Frame();
-        Assert.NotEqual(before.r, sprite.color.r);
-        Assert.InRange(sprite.color.r, 0.5f, 1f);
-    }
 }

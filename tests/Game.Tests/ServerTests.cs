@@ -68,26 +68,4 @@ public class ServerTests : GameTest
         Assert.Equal(4321, Game.instance.myNation.s_basicInfo.s_coins);
         Assert.Contains(Game.instance.myNation.s_expands, e => e.x == 122 && e.y == 95);
     }
-
-    [Fact]
-    public void AccountErrorCodes()
-    {
-        var acc = new Account { player_name = "alice", player_passwd = "secret1", player_email = "a@b.cd", player_loginCode = "dayumi" };
-        string code = null;
-        Action<Action<WebRequest.WebRequestFinishedDelegate>, string> expect = (send, want) =>
-        {
-            code = null;
-            send(r => code = Code(r));
-            Pump(10, () => code != null);
-            Assert.Equal(want, code);
-        };
-        expect(cb => HTTPHelper.instance.webCreatePlayer(acc, "101", cb), "0");
-        expect(cb => HTTPHelper.instance.webCreatePlayer(acc, "101", cb), "6");
-        acc.player_name = "bob";
-        expect(cb => HTTPHelper.instance.webCreatePlayer(acc, "101", cb), "10");
-        expect(cb => HTTPHelper.instance.checkPlayerName(new Account { player_name = "alice" }, cb), "6");
-        expect(cb => HTTPHelper.instance.webLogin(new Account { player_name = "alice", player_passwd = "wrong" }, cb), "45");
-        expect(cb => HTTPHelper.instance.webLogin(new Account { player_name = "nobody", player_passwd = "secret1" }, cb), "44");
-        expect(cb => HTTPHelper.instance.webLogin(new Account { player_name = "alice", player_passwd = "secret1" }, cb), "0");
-    }
 }

@@ -76,6 +76,20 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void ForgottenPasswordNeedsALinkedEmailAndIsSentToIt()
+    {
+        NewPlayer("carol1", "secret1");
+        Account.instance.player_email = "dave@mail.test";
+        NewPlayer("dave12", "secret1");
+        foreach (var (name, want) in new[] { ("carol1", Localization.instance.Get("please_binding_email_first")), ("dave12", "A new password has been sent to dave@mail.test.") })
+        {
+            Play("LoginScene", "type ezNickname " + name, "send Login onRecoverPasswordButtonClick");
+            Frames(30, () => GameObject.Find("OopsDlg(Clone)"));
+            Assert.Equal(want, GameObject.Find("OopsDlg(Clone)").GetComponent<OopsDlg>().text.Text);
+        }
+    }
+
+    [Fact]
     public void GuestHomeUploadsTheLocalNationThenLoadsItFromTheServer()
     {
         Account a = Account.instance;
