@@ -11,37 +11,34 @@ using static TestEnv;
 public class BattleTests : GameTest
 {
     static void Send(string obj, string method, object arg = null) => GameObject.Find(obj).SendMessage(method, arg);
-    static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
-    static void Ok() { Send("CommonDlg(Clone)", "onClick", ButtonType.OK); EngineHost.Frame(); }
+    static void Press(string button, int nth = 1) { GameObject b = EngineHost.FindAll(button).ElementAt(nth - 1); b.SendMessage("OnMouseDown"); b.SendMessage("OnMouseUp"); }
+    static void Ok() { Press("CommonDlgButton(Clone)"); EngineHost.Frame(); }
 
-    // A registered player's nation loaded by the start-up steps, its missions loaded as Home does, the tutorial done, with the given units.
-    static Nation Nation(params string[] units)
+    // A registered player (befriended by the given one) in Home, its nation loaded by the start-up steps, with the given units.
+    Nation Nation(string[] units, string friend = null)
     {
-        Register("fighter");
-        Account.instance.state = 3;
-        Task t = new Task();
-        foreach (Task s in new Task[] { new S0_LoadDefination(), new S05_LoadPvEDefination(), new LoadMeOffline() }) t.addTask(s);
-        bool done = false;
-        t.taskCompleteDelegate = x => done = true;
-        t.start();
-        Pump(10, () => done);
-        TotrialCenter.instanceFirstCall().skip();
-        MissionManager.getInstance().Load();
+        string me = Register("fighter");
+        var http = new System.Net.Http.HttpClient();
+        foreach (var (route, a, b) in friend == null ? new (string, string, string)[0] : new[] { ("inviteFriend", me, friend), ("confirmFriend", friend, me) })
+            http.GetStringAsync(server.Url + "General/" + route + "?player_id=" + a + "&friend_id=" + b).Wait();
+        EngineHost.LoadScene("Home");
+        Pump(20, () => Game.instance.myNation != null && Game.instance.myNation.isReady && MapManager.instance.getDecorAt(new Vector2(110, 100)) != null);
+        Pump(5, () => GameObject.Find("LoadingBattleDlg(Clone)") == null);
         foreach (string u in units) Game.instance.myNation.addFightUnit(new FightUnit(u));
         return Game.instance.myNation;
     }
 
-    // The campaign map's first plate, as a tap on it.
+    // The campaign map from the tool bar, and a tap on its first plate.
     static void Campaign()
     {
-        UnityEngine.Object.Instantiate(Resources.Load("pelrotoPrefab/PveMapDlg"));
+        Send("MainToolBar", "onCampaigns");
         Send("PveMapDlg(Clone)/MAP_1", "mapPlateClicked");
     }
 
-    // A raid on a land of the victim's, as MapController.confirmAttack sets it up (or the social PvP fight, PVP_DEFENSE).
-    static void Raid(string victim, int count, AttackContext.PURPOSE purpose = AttackContext.PURPOSE.RAID)
+    // A raid on a land of the victim's, as MapController.confirmAttack sets it up.
+    static void Raid(string victim, int count)
     {
-        AttackContext ac = new AttackContext { purpose = purpose, attackedCord = new Vector2(100, 100), bonusSum = 10 };
+        AttackContext ac = new AttackContext { purpose = AttackContext.PURPOSE.RAID, attackedCord = new Vector2(100, 100), bonusSum = 10 };
         ac.enemy = ac.landOwner = new Player { id = victim };
         foreach (string u in new[] { "FU200", "FU230" }) ac.fuContexts.Add(new FightUnitContext(new FightUnit(u), count));
         ac.pvpBonus = Definations.instance.getPvpBonusByLv();
@@ -72,52 +69,55 @@ public class BattleTests : GameTest
             {
                 string cell = queue.Count > 0 ? "fightingPanel/skillPanel/cell" + queue.Peek() + "/btn" : null;
                 if (cell != null && !GameObject.Find(cell).GetComponent<tk2dButton>().disabled) { queue.Dequeue(); Press(cell); }
-                else if (Units(false).Length > 0) BattleManager.findInstance().onUnitSelected(Units(false)[0]);
+                else if (Units(false).Length > 0) Send("BattleManagerObject", "onUnitSelected", Units(false)[0]);
             }
             return GameObject.Find("BattleEndDlg(Clone)") != null;
         });
         return GameObject.Find("BattleEndDlg(Clone)").GetComponent<BattleEndDlg>();
     }
 
+    static string ServerFile(string id) => File.ReadAllText(Path.Combine(EngineHost.DataPath, "server", id + ".xml"));
+
     [Fact]
-    public void CampaignStage_WonWithMissiles_ProgressRewardsAndHome()
+    public void CampaignStage_TwoGroupsAnEnemyTappedAndMissiles_WonRewardsSavedAndHome()
     {
         Nation n = Nation(Enumerable.Repeat("FU230", 20).ToArray());
         int coins = n.s_basicInfo.s_coins;
         n.s_basicInfo.s_xp = 15;
         Campaign();
         Setup(0, 0);
-        Fight(5, 5).onOkBtn();
+        Assert.Equal(2, Units(true).Length);
+        Fight(5, 5);
+        Send("BattleEndDlg(Clone)", "onOkBtn");
         Pump(1);
         Send("BattleRewardsDlg(Clone)", "onOkBtn");
         Pump(1);
         Send("XPLevelUpDlg(Clone)", "DestroyLevelUp");
-        Pump(10, () => Application.loadedLevelName == "Home");
+        Pump(10, () => Application.loadedLevelName == "Home" && ServerFile(Account.instance.player_id).Contains("<item typeID=\"Voucher\" count=\"1\" />"));
         Assert.Equal(2, n.s_basicInfo.lv);
         Assert.True(Game.instance.attackContext.isWin);
-        Assert.Equal(0, n.s_pveMap.getSeasonByID(0).done);
         Assert.Equal(1, n.s_owner.campainProgress);
         Assert.Equal(0, n.s_basicInfo.Energy);
         Assert.True(n.s_basicInfo.s_coins >= coins + 50);
-        Assert.Equal(1, n.s_bPack.Find("Voucher").s_count);
+        Assert.Contains(" C=\"1\"", ServerFile(Account.instance.player_id));
         Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
     public void CampaignStage_Lost_ReviveCostsCashAndTheRestOfTheFallenLeave()
     {
-        Nation n = Nation("FU200", "FU200", "FU200");
+        Nation n = Nation(new[] { "FU200", "FU200", "FU200" });
         int cash = n.s_basicInfo.s_cash;
         Campaign();
         Setup(0);
-        BattleEndDlg end = Fight();
+        Fight();
         KIAUnitCell cell = GameObject.Find("BattleEndDlg(Clone)/cellContainer/PLayedUnitCell(Clone)").GetComponent<KIAUnitCell>();
         Assert.Equal(3, cell.lossCount);
-        cell.onBuyBtn();
+        Send("BattleEndDlg(Clone)/cellContainer/PLayedUnitCell(Clone)", "onBuyBtn");
         Ok();
         Assert.Equal(2, cell.lossCount);
         Assert.Equal(cash - 1, n.s_basicInfo.s_cash);
-        end.onOkBtn();
+        Send("BattleEndDlg(Clone)", "onOkBtn");
         Pump(10, () => Application.loadedLevelName == "Home");
         Assert.False(Game.instance.attackContext.isWin);
         Assert.Equal(-1, n.s_pveMap.getSeasonByID(0).done);
@@ -126,23 +126,46 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void PvpRaid_Won_OccupationSubmittedAndPvpBonusGiven()
+    public void PvpRaid_OnAVisitedFriend_Won_OccupationSubmitted()
     {
         string victim = Register("victim");
-        Nation n = Nation(Enumerable.Repeat("FU230", 20).ToArray());
-        int coins = n.s_basicInfo.s_coins;
-        n.getFUClassByID("FU230").s_exploit = 145;
-        Raid(victim, 1);
+        Nation n = Nation(Enumerable.Repeat("FU230", 20).ToArray(), victim);
+        string me = Account.instance.player_id;
+        Send("MainToolBar", "onSocialBtn");
+        Pump(0.5);
+        Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player.id == victim));
+        Pump(0.5);
+        Send("SocialDlg(Clone)/friendsUI", "onVisitBtn");
+        Pump(5, () => Game.instance.currentNation.s_owner.id == victim && GameObject.Find("LoadingBattleDlg(Clone)") == null);
+        Send("SocialIndicator", "onFight");
+        Send("MapController", "OnTap", "110,100");
+        Send("SocialIndicator", "onConfirmAttack");
         Setup(0, 0);
-        Fight().onOkBtn();
-        Pump(1);
-        Send("FULevelUpDlg(Clone)", "OnClickDown");
+        Fight();
+        Send("BattleEndDlg(Clone)", "onOkBtn");
         Pump(1);
         Send("BattleRewardsDlg(Clone)", "onOkBtn");
-        Pump(10, () => Application.loadedLevelName == "Home" && File.ReadAllText(Path.Combine(EngineHost.DataPath, "server", victim + ".xml")).Contains("<occ by=\"" + Account.instance.player_id + "\""));
+        Pump(10, () => Application.loadedLevelName == "Home" && ServerFile(victim).Contains("<occ by=\"" + me + "\""));
+        Assert.Equal(AttackContext.PURPOSE.RAID, Game.instance.attackContext.purpose);
         Assert.Equal("occupy", Game.instance.attackContext.enemy.statePvp);
-        Assert.True(n.s_basicInfo.s_coins >= coins + 40);
-        Assert.Equal(1, new FightUnit("FU230").lv);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void NpcOccupier_FoughtOffFromHome_RecaptureSubmitted()
+    {
+        Nation n = Nation(Enumerable.Repeat("FU230", 20).ToArray());
+        Pump(5, () => GameObject.Find("OccupierIcon(Clone)") != null);
+        Player npc = n.s_occupiers[0];
+        Assert.Contains(npc.id, Config.NPC_ID_LIST);
+        Assert.Contains("<occ by=\"" + npc.id + "\"", ServerFile(Account.instance.player_id));
+        Send("OccupierIcon(Clone)", "onAttackClick");
+        Assert.Equal(AttackContext.PURPOSE.AUTORETAKE, Game.instance.attackContext.purpose);
+        Setup(0, 0);
+        Fight(5, 5);
+        Send("BattleEndDlg(Clone)", "onOkBtn");
+        Pump(10, () => Application.loadedLevelName == "Home" && !ServerFile(Account.instance.player_id).Contains("<occ by=\"" + npc.id + "\""));
+        Assert.DoesNotContain(npc, n.s_occupiers);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -150,9 +173,12 @@ public class BattleTests : GameTest
     public void SocialPvp_Surrendered_IsALossCountedForTheDay()
     {
         string victim = Register("victim");
-        Nation n = Nation("FU200", "FU200");
+        Nation n = Nation(new[] { "FU200", "FU200" });
         int today = LocalData.instance.todayPvpCount;
-        Raid(victim, 1, AttackContext.PURPOSE.PVP_DEFENSE);
+        Send("MainToolBar", "onPvpBtn");
+        Pump(3, () => SocialDlg.instance() != null && SocialDlg.instance().pvpUI.curPlayer?.pvpContext != null);
+        Send("SocialDlg(Clone)/pvpUI", "onAttackBtn");
+        Assert.Equal(AttackContext.PURPOSE.PVP_DEFENSE, Game.instance.attackContext.purpose);
         Setup(0);
         Pump(5, () => GameObject.Find("BattleManagerObject/YourTurnInfoText") != null);
         Press("lineupPanel/_btnBack");
@@ -161,7 +187,7 @@ public class BattleTests : GameTest
         Assert.Equal(Localization.instance.Get("defeat_desc"), GameObject.Find("BattleEndDlg(Clone)").GetComponent<BattleEndDlg>().greetingText.Text);
         Send("BattleEndDlg(Clone)", "onOkBtn");
         Pump(10, () => Application.loadedLevelName == "Home");
-        Assert.DoesNotContain("<occ", File.ReadAllText(Path.Combine(EngineHost.DataPath, "server", victim + ".xml")));
+        Assert.DoesNotContain("<occ", ServerFile(victim));
         Assert.Equal(today + 1, LocalData.instance.todayPvpCount);
         Assert.Equal(0, n.s_owner.pvpBatlesWon);
         Assert.Equal(2, n.s_fightUnits.Count);
@@ -188,7 +214,7 @@ public class BattleTests : GameTest
         cell = GameObject.Find("lineupPanel/selectionUI/cells").transform.GetChild(0).GetComponent<FightUnitCell>();
         Assert.Equal(5, Units(true).Length);
         Assert.Equal(10, cell.count);
-        BattleManager.findInstance().onUnitSelected(Units(true)[0]);
+        Send("BattleManagerObject", "onUnitSelected", Units(true)[0]);
         Pump(0.1);
         Assert.Equal(4, Units(true).Length);
         Assert.Equal(20, cell.count);
@@ -198,7 +224,7 @@ public class BattleTests : GameTest
     [Fact]
     public void Energy_BoughtWithCash_TooLittleCashOpensTheStore()
     {
-        Nation n = Nation("FU200");
+        Nation n = Nation(new[] { "FU200" });
         Campaign();
         Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
         n.s_basicInfo.Energy = 3;

@@ -164,23 +164,6 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void NpcOccupiesAndThePlayerRecaptures()
-    {
-        Register("homer6");
-        Nation n = GoHome();
-        Assert.NotNull(GameObject.Find("OccupierIcon(Clone)"));
-        Player npc = n.s_occupiers[0];
-        Assert.Contains(npc.id, Config.NPC_ID_LIST);
-        Assert.True(n.isInExpands(npc.pos));
-        GameObject.Find("OccupierIcon(Clone)").SendMessage("onAttackClick");
-        AttackContext ac = Game.instance.attackContext;
-        Assert.Equal(AttackContext.PURPOSE.AUTORETAKE, ac.purpose);
-        Assert.Same(npc, ac.enemy);
-        Assert.NotEmpty(ac.fuContexts);
-        Pump(3, () => Application.loadedLevelName != "Home");
-    }
-
-    [Fact]
     public void PlacingOverABuildingIsAConflictAndOkDoesNothing()
     {
         Register("homer9");

@@ -34,7 +34,7 @@ public static class TestEnv
         Config.SERVER_URL = server.Url;
         Account.reset();
         Game.instance.myNation = Game.instance.currentNation = null;
-        Game.instance.attackContext = null;
+        Game.instance.attackContext = null; Game.instance.homeSceneContext = null;
         Definations.instance.inited = false;
         SocialManager.instance = null;
         MsgManager.instance.reset();
