@@ -50,6 +50,16 @@ public class DialogsTests : GameTest
     }
 
     protected static void Send(string obj, string method, object arg = null) => GameObject.Find(obj).SendMessage(method, arg);
+    static void Press(int nth) { EngineHost.Frame(); GameObject b = EngineHost.FindAll("CommonDlgButton(Clone)").ElementAt(nth - 1); b.SendMessage("OnMouseDown"); b.SendMessage("OnMouseUp"); EngineHost.Frame(); }
+
+    // The friends tab's cell of that name brought to the centre, and the tab's button pressed.
+    static void Friend(string name, string button)
+    {
+        Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player._name == name));
+        Pump(1);
+        Send("SocialDlg(Clone)/friendsUI", button);
+        Pump(1);
+    }
 
     static void NoErrors() => Assert.Empty(EngineHost.Errors);
 
@@ -79,7 +89,7 @@ public class DialogsTests : GameTest
     {
         Register("guider");
         Nation n = GoHome();
-        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
+        Send("MissionBar", "CellSelected", MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
         Pump(0.5);
         Assert.NotNull(MissionUI.instance);
         Send("targetCell(Clone)", "onGuideBtnClick");
@@ -150,7 +160,7 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
-    public void FriendFoundByNameIsInvitedConfirmedVisitedRemovedAndAPvPRivalAttacked()
+    public void FriendFoundByNameIsInvitedConfirmedOrRejectedAndAPvPRivalAttacked()
     {
         string bob = Register("bob"), carol = Register("carol"), alice = Register("alice");
         GoHome();
@@ -161,27 +171,15 @@ public class DialogsTests : GameTest
         Assert.Equal(new[] { "bob", "carol" }, Friends("pending"));
         LoginAs(bob, "bob");
         Assert.Equal(new[] { "alice" }, Friends("invite"));
-        SocialDlg.instance().friendsUI.onConfirmBtn();
-        Pump(1);
+        Friend("alice", "onConfirmBtn");
         Assert.Equal(new[] { "alice" }, Friends("friend"));
-        SocialFriendsUI ui = SocialDlg.instance().friendsUI;
-        ui.scrollView.FloatToByIndex(ui.getPlayers().FindIndex(p => p._name == "alice"));
-        Pump(1);
-        ui.onVisitBtn();
-        Pump(5, () => Game.instance.currentNation.s_owner.id == alice);
         LoginAs(carol, "carol");
         Friends("invite");
-        SocialDlg.instance().friendsUI.onRejectBtn();
-        Pump(1);
+        Friend("alice", "onRejectBtn");
         Assert.Empty(Friends("invite"));
         LoginAs(alice, "alice");
         Assert.Empty(Friends("pending"));
         Assert.Equal(new[] { "bob" }, Friends("friend"));
-        ui = SocialDlg.instance().friendsUI;
-        ui.scrollView.FloatToByIndex(ui.getPlayers().FindIndex(p => p._name == "bob"));
-        Pump(1);
-        ui.onRemoveBtn();
-        Assert.Empty(Friends("friend"));
         HTTPHelper.instance.getRankingList();
         Pump(3, () => PlayerListUI.instance != null);
         Assert.Equal(3, PlayerListUI.instance.GetComponentsInChildren<SocialCell>().Length);
@@ -230,20 +228,21 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
-    public void StoredBuildingIsSoldAndPlacedFromTheBackpack()
+    public void StoredBuildingIsSoldAfterItsYesAndPlacedFromTheBackpack()
     {
         Register("packer");
         Nation n = GoHome();
         n.s_bPack.addBuilding("OB0009", 2);
         int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
-        MainMenuDlg.openBpackDlg();
+        Send("MainToolBar", "clickUpBtn");
+        Send("MainMenuDlg(Clone)", "onInventoryBtnClick");
         Pump(0.5);
         BpackDlg dlg = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
-        dlg.onDectorsBtn(dlg.dectorsBtn);
+        Send("BpackDlg(Clone)", "onDectorsBtn", dlg.dectorsBtn);
         Pump(0.5);
         BpackCell cell = dlg.dectorsPage.GetComponentsInChildren<BpackCell>()[0];
-        cell.sell();
-        CommonDlg.instance.onClick(ButtonType.YES);
+        Send("BpackDlg(Clone)", "onCellClick", cell.transform);
+        Press(2);
         Assert.Equal(1, n.s_bPack.Find("OB0009").s_count);
         Assert.Equal(coins + 5, n.s_basicInfo.s_coins);
         cell.clickPlaceBtn(cell.placeBtn);
@@ -256,21 +255,24 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
-    public void HotSaleIsBoughtWithCashAndRefusedWithTooLittle()
+    public void HotSaleCancelledThenBoughtWithCashAndRefusedWithTooLittle()
     {
         Register("saler");
         Nation n = GoHome();
         ActivityManager.getInstance().onClick();
         Pump(0.2);
         Send("HotSaleDlg(Clone)", "buy");
-        CommonDlg.instance.onClick(ButtonType.OK);
+        Press(2);
+        Assert.Equal(20, n.s_basicInfo.s_cash);
+        Send("HotSaleDlg(Clone)", "buy");
+        Press(1);
         Assert.Equal(18, n.s_basicInfo.s_cash);
         Assert.Equal(1, n.s_bPack.Find("OB0041").s_count);
         n.s_basicInfo.s_cash = 1;
         Pump(0.2);
         Send("HotSaleDlg(Clone)", "buy");
         Assert.Equal(Localization.instance.Get("NOT_ENOUGH_SUPER_CARROTS"), CommonDlg.instance.c_Title.Text);
-        CommonDlg.instance.onClick(ButtonType.CANCEL);
+        Press(2);
         Assert.Equal(1, n.s_basicInfo.s_cash);
         Assert.Equal(1, n.s_bPack.Find("OB0041").s_count);
         NoErrors();

@@ -22,6 +22,16 @@ public class HomeTests : GameTest
         Pump(0.1);
     }
 
+    // The social dialog from the tool bar, the friends tab's cell of that player brought to the centre, and the tab's button pressed.
+    static void Friend(string id, string button)
+    {
+        Send("MainToolBar", "onSocialBtn");
+        Pump(0.5);
+        Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player.id == id));
+        Pump(0.5);
+        Send("SocialDlg(Clone)/friendsUI", button);
+    }
+
     [Fact]
     public void MapIsBuiltZoomedAndPanned()
     {
@@ -135,12 +145,15 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void VisitAndHelpAFriend()
+    public void FriendPickedInTheListVisitedItsRipeOrderHelpedAndRemoved()
     {
         string alice = Register("alice7"), bob = Register("bob7");
         GoHome();
         Send("MapController", "OnTap", "106,96");
         Send("ProducingDlg(Clone)", "onCellClicked", 0);
+        Pump(5, () => !string.IsNullOrEmpty(Game.instance.myNation.s_buildings.First(b => b.s_typeID == "RB4").s_productionState.seq_id));
+        Send("MapController", "OnTap", "106,96");
+        Send("SpeedUpDlg(Clone)", "onBtnOk");
         HTTPHelper.instance.inviteFriend(new Player { id = alice });
         Pump(1);
         EngineHost.LoadScene("EmptyScene");
@@ -153,13 +166,15 @@ public class HomeTests : GameTest
         Pump(1);
         Nation me = GoHome();
         int coins = me.s_basicInfo.s_coins;
-        HomeMain.instance.visitPlayer(SocialManager.instance.getConfirmedFriends().First(p => p.id == bob));
-        Pump(5, () => Game.instance.currentNation.s_owner.id == bob && MapManager.instance.getDecorAt(new Vector2(106, 96)) != null);
-        Pump(0.5);
+        Friend(bob, "onVisitBtn");
+        Pump(5, () => Game.instance.currentNation.s_owner.id == bob && GameObject.Find("LoadingBattleDlg(Clone)") == null);
         Send("MapController", "OnTap", "106,96");
         Pump(10, () => me.s_basicInfo.s_coins > coins);
         Assert.Equal(coins + 50, me.s_basicInfo.s_coins);
         Assert.Equal(1, SocialLocalDataManager.instance.getSocialCount(bob));
+        Friend(bob, "onRemoveBtn");
+        Pump(3, () => !SocialManager.instance.getFriends().Exists(p => p.id == bob));
+        Assert.DoesNotContain("friend id=\"" + bob + "\"", System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.DataPath, "server", alice + ".xml")));
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -1,4 +1,4 @@
-using System.Reflection;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,21 +8,27 @@ public class SdkTests
     static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(); }
 
     [Fact]
-    public void DemoCallbacksReachMyCallback()
+    public void DemoShowsMyCallbacksAnswersForItsButtons()
     {
         TestEnv.Init();
-        EvsarixUnityDemo demo = null;
-        EngineHost.RegisterScene("EvsarixDemo", () => demo = new GameObject("demo").AddComponent<EvsarixUnityDemo>());
-        EngineHost.LoadScene("EvsarixDemo");
-        Frames(1);
-        foreach (string b in new[] { "Add \nCallback", "Purchase \nconsumable", "Log in", "LoadBannerAd" }) { EngineHost.PressGuiButton(b); Frames(1); }
-        Frames(2);
-        string text = (string)typeof(EvsarixUnityDemo).GetField("text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(demo);
-        Assert.Contains("method:OnProductPackagePurchase", text);
-        Assert.Contains("not paid", text);
-        Assert.Contains("method:OnFacebookLogin", text);
-        Assert.Contains("Facebook: not logged in", text);
-        Assert.Contains("method:OnBannerAdFail", text);
+        Scenes.Register();
+        var output = new StringWriter();
+        TextWriter stdout = System.Console.Out;
+        System.Console.SetOut(output);
+        try
+        {
+            EngineHost.LoadScene("EvsarixUnityDemo");
+            Frames(1);
+            foreach (string b in new[] { "Add \nCallback", "Purchase \nconsumable", "Log in", "Login#2", "LoadBannerAd" }) { EngineHost.PressGuiButton(b); Frames(1); }
+            Frames(2);
+        }
+        finally { System.Console.SetOut(stdout); }
+        string shown = output.ToString().Substring(output.ToString().LastIndexOf("GUI: Callback Debug Information"));
+        Assert.Contains("method:OnProductPackagePurchase", shown);
+        Assert.Contains("not paid", shown);
+        Assert.Contains("Facebook: not logged in", shown);
+        Assert.Contains("method:OnGooglePlusLogin", shown);
+        Assert.Contains("method:OnBannerAdFail", shown);
         Assert.Empty(EngineHost.Errors);
     }
 }

@@ -38,7 +38,7 @@ public static class TestEnv
         Definations.instance.inited = false;
         SocialManager.instance = null;
         MsgManager.instance.reset();
-        typeof(LoadingManager).GetField("showing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(LoadingManager).GetField("showing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); LoadingManager.levelName = null;
         typeof(MissionContainerManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Scenes.Register();
         return server;
