@@ -51,6 +51,7 @@ public class HomeMain : MonoBehaviour {
 		NotificationCenter.DefaultCenter.AddObserver(this, "MusicBgPlay");
 		NotificationCenter.DefaultCenter.AddObserver(this, "MusicBgStop");
 		NotificationCenter.DefaultCenter.AddObserver(this, "FinishBuilding");
+		NotificationCenter.DefaultCenter.AddObserver(this, "LootCallback");
 		
 		// The handlers bound here belong to the first HomeMain instance, so later instances never
 		// receive these events directly through their own delegates.
@@ -478,6 +479,13 @@ public class HomeMain : MonoBehaviour {
 		MissionManager.getInstance().Process("CreateBuilding", bid, 1);
 		if(null != BuildingBuildDlg.instance())
 			BuildingBuildDlg.instance().UpdateState();
+	}
+	
+	// A loot of a player this one occupies pays its tax in coins (HTTPHelper.lootDelegate).
+	void LootCallback(Notification notif)
+	{
+		Game.instance.myNation.s_basicInfo.add("coin", (int)notif.data["tax"]);
+		Game.instance.save(true, "INFO", false);
 	}
 	
 	public virtual void addCoin() {

@@ -89,7 +89,6 @@ public class ProducingDlg : MonoBehaviour
 		}
 		Game.instance.myNation.s_basicInfo.sub(cost);
 		building.s_buildState.levelUp();
-		HTTPHelper.instance.submitModifyBuiliding(building);
 		Game.instance.save(true);
 		hide();
 	}

@@ -842,6 +842,10 @@ public class BuildState : ModelBase
         ++building.s_lv;
         s_buildTill = System.DateTime.UtcNow + def.levels[building.s_lv].cost.time;
         state = STATE.BUILDING;
+        // Sent as a build of the new level: the reply's order gives the seq_id a speed-up and the
+        // harvest need, and the server keeps the order across a reload.
+        isCreateOBOrByBPack = false;
+        submitCreateBuiliding();
     }
     public void build(bool isCreateOB, bool isPlacingBPackItem)
     {

@@ -111,7 +111,12 @@ namespace GameServer
                 A("C", L(o, "C")), A("P", L(o, "P")), A("OC", L(o, "OC")), A("SC", L(o, "SC")), A("elite", S(o, "elite")), A("N", L(p, "neutral") > Now ? "1" : "0"), more);
         }
 
-        XElement OccPE(XElement occ, string id, string state) => PE(id, A("state", state), occ.Attributes().Where(a => a.Name != "by"));
+        // Loots left today: four a day (an occupied message carries loots="4" time="0", RogerOvenTest.cs; one each six hours, Player.getLeftTime),
+        // refilled on the first read of a day later than the last loot's.
+        const int Loots = 4;
+        static XElement Today(XElement occ) { if (L(occ, "time") / 86400 < Now / 86400) occ.SetAttributeValue("loots", Loots); return occ; }
+
+        XElement OccPE(XElement occ, string id, string state) => PE(id, A("state", state), Today(occ).Attributes().Where(a => a.Name != "by"));
 
         void Msg(XElement to, int type, XElement player, object extra = null)
         {
@@ -228,8 +233,10 @@ namespace GameServer
                     }
                     return Reply("0");
                 case "General/createBuilding":
-                    var nb = new XElement("building", A("typeId", P("prod_id")), A("buildingId", Next(me)), A("lvl", N("level")), A("x", N("x")), A("y", N("y")), A("f", N("f")));
-                    nat.Element("buildings").Add(nb);
+                    // A build of a higher level where the same building stands is its upgrade (BuildState.levelUp).
+                    var nb = nat.Element("buildings").Elements().FirstOrDefault(b => S(b, "typeId") == P("prod_id") && L(b, "x") == N("x") && L(b, "y") == N("y") && L(b, "lvl") < N("level"));
+                    if (nb != null) nb.SetAttributeValue("lvl", N("level"));
+                    else nat.Element("buildings").Add(nb = new XElement("building", A("typeId", P("prod_id")), A("buildingId", Next(me)), A("lvl", N("level")), A("x", N("x")), A("y", N("y")), A("f", N("f"))));
                     return Reply("0", null, P("prod_id").StartsWith("OB") ? null : AddOrder(me, P("prod_id"), S(nb, "buildingId"), Now + Secs(P("prod_id"), (int)L(nb, "lvl"))),
                         new XElement("building", nb.Attribute("buildingId"), nb.Attribute("typeId")));
                 case "General/modifyBuilding":
@@ -284,13 +291,13 @@ namespace GameServer
                     u = Find(P("victim_id"));
                     if (P("result") != "W" || u == null) return Reply("0");
                     u.Elements("occ").Where(o => S(o, "by") == myId).Remove();
-                    var occ = new XElement("occ", A("by", myId), A("guid", myId + "_" + Next(me)), A("x", N("x")), A("y", N("y")), A("tax", N("tax")), A("time", Now), A("loots", 0));
+                    var occ = new XElement("occ", A("by", myId), A("guid", myId + "_" + Next(me)), A("x", N("x")), A("y", N("y")), A("tax", N("tax")), A("time", 0), A("loots", Loots));
                     u.Add(occ);
                     Msg(u, 20, PE(myId, A("x", N("x")), A("y", N("y"))));
                     return Reply("0", OccPE(occ, S(u, "id"), "occupy"));
                 case "General/commitAutoOccupy":
                     me.Elements("occ").Where(o => S(o, "by") == P("victim_id")).Remove();
-                    me.Add(occ = new XElement("occ", A("by", P("victim_id")), A("guid", myId + "_" + Next(me)), A("x", N("x")), A("y", N("y")), A("tax", N("tax")), A("time", Now), A("loots", 0)));
+                    me.Add(occ = new XElement("occ", A("by", P("victim_id")), A("guid", myId + "_" + Next(me)), A("x", N("x")), A("y", N("y")), A("tax", N("tax")), A("time", 0), A("loots", Loots)));
                     me.SetAttributeValue("auto", Now);
                     return Reply("0", OccPE(occ, P("victim_id"), "occupied"));
                 case "General/queryAutoOccupy":
@@ -304,8 +311,9 @@ namespace GameServer
                 case "General/loot":
                     u = players.Values.FirstOrDefault(v => v.Elements("occ").Any(o => S(o, "by") == myId && S(o, "guid") == P("guid")));
                     if (u == null) return Reply("1");
-                    occ = u.Elements("occ").First(o => S(o, "guid") == P("guid"));
-                    occ.SetAttributeValue("loots", L(occ, "loots") + 1);
+                    occ = Today(u.Elements("occ").First(o => S(o, "guid") == P("guid")));
+                    if (L(occ, "loots") <= 0) return Reply("1");
+                    occ.SetAttributeValue("loots", L(occ, "loots") - 1);
                     occ.SetAttributeValue("time", Now);
                     Msg(Find(S(u, "id")), 22, PE(myId, A("loots", L(occ, "loots"))));
                     return Reply("0", OccPE(occ, S(u, "id"), "occupy"));

@@ -195,6 +195,26 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void PlayerOccupiedByARaidIsLootedForItsTaxOnceTillTheNextLoot()
+    {
+        string victim = Register("victim"), raider = Register("raider");
+        Call("General/submitOccupy", raider, "&result=W&tax=12&x=100&y=100&victim_id=" + victim);   // the raid's end, as BattleEndDlg sends it
+        Nation n = GoHome();
+        int coins = n.s_basicInfo.s_coins;
+        Send("MainToolBar", "clickUpBtn");
+        Send("MainMenuDlg(Clone)", "onSocialBtnClick");
+        Pump(0.5);
+        SocialDlg.instance().onHitListBtn(SocialDlg.instance().histListBtn);
+        Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
+        Pump(3, () => n.s_basicInfo.s_coins != coins);
+        Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
+        Pump(1);
+        Assert.Equal(coins + 12, n.s_basicInfo.s_coins);
+        Assert.Equal(3, SocialDlg.instance().hitListUI.curPlayer.loots);
+        NoErrors();
+    }
+
+    [Fact]
     public void InboxShowsUnreadFirstKeepsReadMarksAndDeletes()
     {
         string bob = Register("bob"), carol = Register("carol"), alice = Register("alice");

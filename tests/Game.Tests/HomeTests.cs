@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -76,6 +77,23 @@ public class HomeTests : GameTest
         Pump(10, () => n.s_basicInfo.s_coins != coins);
         Assert.Equal(coins + 15, n.s_basicInfo.s_coins);
         Assert.Equal(Building.STATE.IDLE, farm.state);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void BuildingUpgradedSpedUpAndKeptAtItsNewLevel()
+    {
+        string id = Register("homer10");
+        Nation n = GoHome();
+        Building farm = n.s_buildings.First(b => b.s_typeID == "RB4");
+        string saved() => File.ReadAllText(Path.Combine(EngineHost.DataPath, "server", id + ".xml"));
+        Send("MapController", "OnTap", "106,96");
+        Send("ProducingDlg(Clone)", "onUpgradeBtn");
+        Pump(5, () => !string.IsNullOrEmpty(farm.s_buildState.seq_id) && saved().Contains("typeID=\"RB4\""));
+        Send("MapController", "OnTap", "106,96");
+        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Pump(5, () => farm.state == Building.STATE.IDLE && !saved().Contains("<order"));
+        Assert.Contains("typeId=\"RB4\" buildingId=\"" + farm.uid + "\" lvl=\"1\"", saved());
         Assert.Empty(EngineHost.Errors);
     }
 
