@@ -259,6 +259,20 @@ public class SocialDlg : MonoBehaviour
         this.hide();
     }
 
+    // Finding a player by name and the top fame (InvitingDlg) open over this dialog; the ranking
+    // opens when the server's list arrives (HomeMain.getRankingList).
+    public virtual void onFindBtn()
+    {
+        var obj = (GameObject)Resources.Load("InvitingDlg");
+        var dlg = (InvitingDlg)Instantiate(obj).GetComponent("InvitingDlg");
+        dlg.show();
+    }
+
+    public virtual void onRankingBtn()
+    {
+        HTTPHelper.instance.getRankingList();
+    }
+
     public virtual void showPvpUI()
     {
         this.onPvpBtn(pvpBtn);

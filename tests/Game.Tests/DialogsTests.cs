@@ -20,11 +20,19 @@ public class DialogsTests : GameTest
 
     void Call(string route, string me, string friend) => new System.Net.Http.HttpClient().GetStringAsync(server.Url + route + "?player_id=" + me + "&friend_id=" + friend).Wait();
 
-    static SocialCell[] Found(string name)
+    static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
+
+    // Players listed from the social dialog's buttons: found by a name typed in, the top fame (no name), or the ranking.
+    static SocialCell[] Found(string name, string button = "findBtn")
     {
-        var dlg = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InvitingDlg"));
-        dlg.GetComponent<InvitingDlg>().txtFindName.Text = name;
-        dlg.SendMessage("onSearchBtnDown");
+        if (!SocialDlg.instance()) MainMenuDlg.openSocialDlg();
+        Press("SocialDlg(Clone)/" + button);
+        if (button == "findBtn")
+        {
+            EngineHost.Frame();
+            GameObject.Find("InvitingDlg(Clone)/txtFindName").GetComponent<UITextField>().SetInputText(name);
+            Press(name == null ? "InvitingDlg(Clone)/moreFBtn" : "InvitingDlg(Clone)/searchBtn");
+        }
         Pump(3, () => PlayerListUI.instance != null);
         var cells = PlayerListUI.instance.GetComponentsInChildren<SocialCell>();
         PlayerListUI.instance.close();
@@ -182,9 +190,8 @@ public class DialogsTests : GameTest
         Pump(1);
         ui.onRemoveBtn();
         Assert.Empty(Friends("friend"));
-        HTTPHelper.instance.getRankingList();
-        Pump(3, () => PlayerListUI.instance != null);
-        Assert.Equal(3, PlayerListUI.instance.GetComponentsInChildren<SocialCell>().Length);
+        Assert.Equal(3, Found(null, "rankingBtn").Length);
+        Assert.Equal(new[] { "bob", "carol" }, Found(null).Select(c => c.player._name).OrderBy(n => n));
         Friends("friend");
         SocialDlg.instance().showPvpUI();
         SocialPvPUI pvp = SocialDlg.instance().pvpUI;
