@@ -104,6 +104,7 @@ public class MapController : MonoBehaviour
 			Game.instance.myNation.s_bPack.addUnit(orderId);
 			ps.MB_Harvest_step1();
 			ps.MB_Harvest_step2();
+			MissionManager.getInstance().Process("CreateFightUnit", orderId);
 		}
 		else
 			ps.GB_RB_Harvest();

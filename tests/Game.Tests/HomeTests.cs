@@ -80,6 +80,27 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void TrainingATankAdvancesMission1002AndUnlocks1003()
+    {
+        Register("trainer");
+        Nation n = GoHome();
+        foreach ((string tile, int cell) in new[] { ("106,96", 0), ("106,96", 0), ("114,104", 1) })
+        {
+            Send("MapController", "OnTap", tile);
+            Send("ProducingDlg(Clone)", "onCellClicked", cell);
+            Pump(5, () => !string.IsNullOrEmpty(((Building)MapController.instance.activeDecor.model).s_productionState.seq_id));
+            Send("MapController", "OnTap", tile);
+            Send("SpeedUpDlg(Clone)", "onBtnOk");
+            Send("MapController", "OnTap", tile);
+            Pump(1);
+            if (GameObject.Find("MissionRewardsDlg(Clone)")) Send("MissionRewardsDlg(Clone)", "onOkBtn");
+        }
+        Assert.Equal(new[] { "1001", "1002" }, n.s_missionGroup.finished);
+        Assert.NotNull(n.s_missionGroup.getMissionByID("1003"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void MoveAndSellABuilding()
     {
         Register("homer3");
