@@ -197,6 +197,7 @@ public class BpackCell : MonoBehaviour
 
 	public virtual void showFightUnitCell(BPackItem bpackItem)
 	{
+		typeID = bpackItem.s_typeID;
 		FightUnitDef fightUnitDef = Definations.instance.getFightUnitDef(bpackItem.s_typeID);
 		initCanPlaceCell(fightUnitDef, bpackItem.s_count, fightUnitDef._name);
 		string spriteName = "headicon_" + fightUnitDef.typeID;

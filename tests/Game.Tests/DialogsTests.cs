@@ -256,6 +256,25 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void UnitPlacedFromTheBackpackIsUsedUp()
+    {
+        string id = Register("unitpacker");
+        Nation n = GoHome();
+        n.s_bPack.addUnit("FU230", 2);
+        MainMenuDlg.openBpackDlg();
+        Pump(0.5);
+        Send("BpackCell_PlaceUnit(Clone)/placeBtn", "OnMouseDown");
+        Send("BpackCell_PlaceUnit(Clone)/placeBtn", "OnMouseUp");
+        Pump(0.5);
+        Send("MainToolBar", "clickOkBtn");
+        Pump(2);
+        NoErrors();
+        n = LoginAs(id, "unitpacker");
+        Assert.Equal(1, n.s_bPack.Find("FU230").s_count);
+        Assert.Single(n.s_fightUnits);
+    }
+
+    [Fact]
     public void HotSaleIsBoughtWithCashAndRefusedWithTooLittle()
     {
         Register("saler");
