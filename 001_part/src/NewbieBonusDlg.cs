@@ -74,10 +74,10 @@ public class NewbieBonusDlg : MonoBehaviour
 
 	public virtual void onOkBtn()
 	{
-		// The bonus is credited before GoNext so that the saved data already holds the resources
-		// when the manager moves on to the next step.
-		addBonusToBasicInfo(bonus);
+		// GoNext moves the step on before the bonus is credited, so the saves that hold the
+		// resources hold the new step too.
 		NewbieBonusManager.getInstance().GoNext();
+		addBonusToBasicInfo(bonus);
 		UnityEngine.Object.Destroy(gameObject);
 	}
 	

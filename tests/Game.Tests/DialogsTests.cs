@@ -328,6 +328,21 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void ClaimedNewbieGiftIsNotOfferedAgainAfterARestart()
+    {
+        string id = Register("giftee");
+        GoHome();
+        Send("NewbieBonusManager(Clone)", "onClickNewbieBtn");
+        Send("NewbieBonusDlg(Clone)", "onOkBtn");
+        Pump(1);
+        NewbieBonusManager._instance = null;
+        Nation n = LoginAs(id, "giftee");
+        Assert.Equal(new[] { 1, 550 }, new[] { n.s_nbData.s_step, n.s_basicInfo.s_coins });
+        Assert.False(NewbieBonusManager.getInstance().newbieBtn.gameObject.activeSelf);
+        NoErrors();
+    }
+
+    [Fact]
     public void LevelUpShowsThePlayerAndUnitDialogs()
     {
         Register("leveler");
