@@ -254,6 +254,7 @@ public class MapController : MonoBehaviour
 		creating = true;
 		activeDecor = d;
 		Vector2 c = render.worldToTile(Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, 0)));
+		c = new Vector2(Mathf.Clamp(c.x, 0, render.tmx.mapWidth - 1), Mathf.Clamp(c.y, 0, render.tmx.mapHeight - 1));
 		Vector2 free = c;
 		for (int r = 0; r < 16 && free == c; r++)
 			for (int i = -r; i <= r && free == c; i++)

@@ -57,6 +57,23 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void BuyingAtTheMapsEdgePlacesAndChargesNothing()
+    {
+        Register("edger");
+        Nation n = GoHome();
+        int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
+        Send("MapController", "OnDrag", "100000,100000");
+        MainMenuDlg.openBuildingBuildDlg();
+        Send("Shop(Clone)", "selecteCategory", "Goverment");
+        Send("Shop(Clone)", "onCellClicked", 0);
+        Send("MainToolBar", "clickOkBtn");
+        Pump(1);
+        Assert.Equal(count, n.s_buildings.Count);
+        Assert.Equal(coins, n.s_basicInfo.s_coins);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void OrderSpeedUpAndHarvest()
     {
         Register("homer2");
