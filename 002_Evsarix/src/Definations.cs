@@ -69,7 +69,8 @@ public class Definations
     {
         switch (e.Name)
         {
-            case "govfriend": govfriend = new Player(e); break;
+            // Player's rule can't know it while it is built, so the government friend is made a friend here.
+            case "govfriend": govfriend = new Player(e); govfriend.stateFriend = Player.STATE_friend; break;
             case "XpLevel":
                 levelXp.Add(int.Parse(e.GetAttribute("xp")));
                 levelEnergy.Add(int.Parse(e.GetAttribute("energy")));

@@ -90,6 +90,21 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void GuideOfTheVisitTargetVisitsTheGovernorAsAFriend()
+    {
+        Register("visitor");
+        Nation n = GoHome();
+        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
+        Pump(0.5);
+        EngineHost.FindAll("targetCell(Clone)").Skip(1).First().SendMessage("onGuideBtnClick");
+        Pump(5, () => Game.instance.currentNation.s_owner.id == "98" && Game.instance.currentNation.isReady);
+        Assert.True(Game.instance.currentNation.canSocial());
+        Assert.False(SocialIndicator.instance.stateInvateFriend.activeSelf);
+        Assert.Equal(0, n.s_missionGroup.getMissionByID("2001").s_targets[1].s_count);
+        NoErrors();
+    }
+
+    [Fact]
     public void TutorialAdvancesAsThePlayerDoesEachStepAndResumesAfterARestart()
     {
         Register("tutor", 5);
