@@ -98,6 +98,21 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void GuideOfTheVisitTargetVisitsTheGovernorAsAFriend()
+    {
+        Register("visitor");
+        Nation n = GoHome();
+        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
+        Pump(0.5);
+        EngineHost.FindAll("targetCell(Clone)").Skip(1).First().SendMessage("onGuideBtnClick");
+        Pump(5, () => Game.instance.currentNation.s_owner.id == "98" && Game.instance.currentNation.isReady);
+        Assert.True(Game.instance.currentNation.canSocial());
+        Assert.False(SocialIndicator.instance.stateInvateFriend.activeSelf);
+        Assert.Equal(0, n.s_missionGroup.getMissionByID("2001").s_targets[1].s_count);
+        NoErrors();
+    }
+
+    [Fact]
     public void TutorialAdvancesAsThePlayerDoesEachStepAndResumesAfterARestart()
     {
         Register("tutor", 5);
@@ -283,6 +298,25 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void UnitPlacedFromTheBackpackIsUsedUp()
+    {
+        string id = Register("unitpacker");
+        Nation n = GoHome();
+        n.s_bPack.addUnit("FU230", 2);
+        MainMenuDlg.openBpackDlg();
+        Pump(0.5);
+        Send("BpackCell_PlaceUnit(Clone)/placeBtn", "OnMouseDown");
+        Send("BpackCell_PlaceUnit(Clone)/placeBtn", "OnMouseUp");
+        Pump(0.5);
+        Send("MainToolBar", "clickOkBtn");
+        Pump(2);
+        NoErrors();
+        n = LoginAs(id, "unitpacker");
+        Assert.Equal(1, n.s_bPack.Find("FU230").s_count);
+        Assert.Single(n.s_fightUnits);
+    }
+
+    [Fact]
     public void HotSaleIsBoughtWithCashAndRefusedWithTooLittle()
     {
         Register("saler");
@@ -332,6 +366,21 @@ public class DialogsTests : GameTest
         NewbieBonusManager.getInstance();
         Pump(1);
         Assert.False(NewbieBonusManager.getInstance().isDailyTime);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ClaimedNewbieGiftIsNotOfferedAgainAfterARestart()
+    {
+        string id = Register("giftee");
+        GoHome();
+        Send("NewbieBonusManager(Clone)", "onClickNewbieBtn");
+        Send("NewbieBonusDlg(Clone)", "onOkBtn");
+        Pump(1);
+        NewbieBonusManager._instance = null;
+        Nation n = LoginAs(id, "giftee");
+        Assert.Equal(new[] { 1, 550 }, new[] { n.s_nbData.s_step, n.s_basicInfo.s_coins });
+        Assert.False(NewbieBonusManager.getInstance().newbieBtn.gameObject.activeSelf);
         NoErrors();
     }
 

@@ -58,6 +58,23 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void BuyingAtTheMapsEdgePlacesAndChargesNothing()
+    {
+        Register("edger");
+        Nation n = GoHome();
+        int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
+        Send("MapController", "OnDrag", "100000,100000");
+        MainMenuDlg.openBuildingBuildDlg();
+        Send("Shop(Clone)", "selecteCategory", "Goverment");
+        Send("Shop(Clone)", "onCellClicked", 0);
+        Send("MainToolBar", "clickOkBtn");
+        Pump(1);
+        Assert.Equal(count, n.s_buildings.Count);
+        Assert.Equal(coins, n.s_basicInfo.s_coins);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void OrderSpeedUpAndHarvest()
     {
         Register("homer2");
@@ -94,6 +111,27 @@ public class HomeTests : GameTest
         Send("SpeedUpDlg(Clone)", "onBtnOk");
         Pump(5, () => farm.state == Building.STATE.IDLE && !saved().Contains("<order"));
         Assert.Contains("typeId=\"RB4\" buildingId=\"" + farm.uid + "\" lvl=\"1\"", saved());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TrainingATankAdvancesMission1002AndUnlocks1003()
+    {
+        Register("trainer");
+        Nation n = GoHome();
+        foreach ((string tile, int cell) in new[] { ("106,96", 0), ("106,96", 0), ("114,104", 1) })
+        {
+            Send("MapController", "OnTap", tile);
+            Send("ProducingDlg(Clone)", "onCellClicked", cell);
+            Pump(5, () => !string.IsNullOrEmpty(((Building)MapController.instance.activeDecor.model).s_productionState.seq_id));
+            Send("MapController", "OnTap", tile);
+            Send("SpeedUpDlg(Clone)", "onBtnOk");
+            Send("MapController", "OnTap", tile);
+            Pump(1);
+            if (GameObject.Find("MissionRewardsDlg(Clone)")) Send("MissionRewardsDlg(Clone)", "onOkBtn");
+        }
+        Assert.Equal(new[] { "1001", "1002" }, n.s_missionGroup.finished);
+        Assert.NotNull(n.s_missionGroup.getMissionByID("1003"));
         Assert.Empty(EngineHost.Errors);
     }
 
