@@ -10,16 +10,17 @@ public static class Scenes
 	{
 		Scene("Boot_android", ("Boot", new[] { "BootScripts" }));
 		Scene("OpenAnim");
-		Scene("LoginScene", ("Login", new[] { "Login", "@ezNickname", "@ezPassword" }));
-		Scene("CreateAccountScene", ("Register", new[] { "Register", "@nickName=nickNameUITextField", "@password=password1UITextField", "@confirmPassword=password2UITextField", "@email=emailUITextField" }));
+		Scene("LoginScene", ("Login", new[] { "Login", "LoginUI", "@ezNickname", "@ezPassword" }), ("LoginUiScript", new[] { "LoginUiScript", ">backBtn=BackToMainUiScene" }));
+		Scene("CreateAccountScene", ("Register", new[] { "Register", "Regisister", "@nickName=nickNameUITextField", "@password=password1UITextField", "@confirmPassword=password2UITextField", "@email=emailUITextField", ">backBtn=backToFirstEnterScene" }));
 		Scene("EmptyScene");
 		EngineHost.RegisterScene("Home", Home);
 		EngineHost.RegisterScene("Battle", Battle);
-		foreach (string test in new[] { "TestbedMain", "TaskTest", "CommonDlgTest", "TransTestPro", "ttttt", "test", "EvsarixUnityDemo", "XmlAndRtf" })
+		foreach (string test in new[] { "TestbedMain", "TaskTest", "CommonDlgTest", "TransTestPro", "ttttt", "EvsarixUnityDemo", "XmlAndRtf" })
 			Scene(test, (test, new[] { test }));
 		Scene("selfupdatetest", ("selfupdatetest", new[] { "SpriteText", "selfupdatetest" }));
 		Scene("tint", ("tint", new[] { "tk2dSprite", "tint" }));
 		Scene("RogerOvenTest", ("RogerOvenTest", new[] { "RogerOvenTest" }), ("MapController", new[] { "MapController" }));
+		EngineHost.RegisterScene("test", () => { Common(); S(C("test", "test"), "bur", ((GameObject)UnityEngine.Object.Instantiate(Units()[0])).GetComponent("BattleUnitRender")); });
 	}
 
 	static void Scene(string name, params (string obj, string[] scripts)[] roots)
@@ -29,10 +30,11 @@ public static class Scenes
 			Common();
 			foreach (var (obj, scripts) in roots)
 			{
-				GameObject go = new GameObject(obj);
+				GameObject go = C(obj, "Transform").gameObject;
 				foreach (string s in scripts)
 				{
 					if (s.StartsWith("@")) { TextField(go, s.Substring(1).Split('=')); continue; }
+					if (s.StartsWith(">")) { string[] b = s.Substring(1).Split('='); Button(obj + "/" + b[0], go, b[1]); continue; }
 					Type t = typeof(Config).Assembly.GetType(s);
 					if (t == null) Console.WriteLine("host: scene " + name + ": no script " + s + " in this build");
 					else go.AddComponent(t);
@@ -41,14 +43,17 @@ public static class Scenes
 		});
 	}
 
-	// Home: the map object (MapManager with the shipped TMX map, the renderer of its layers) and the scripts the code finds.
 	// Every scene's camera, and the app root (App: back key, common dialogs) that later scenes keep; a scene played first has it too.
 	static void Common()
 	{
+		roots.Clear();
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		if (!GameObject.Find("appRootNode")) new GameObject("appRootNode").AddComponent<App>();
 	}
 
+	// Home: the map object (MapManager with the shipped TMX map, the renderer of its layers) and the scripts the code finds;
+	// the tool bar: the menu button, campaign, social, PvP and the unread badge on its right anchor, the edit buttons, done,
+	// the player panel with its avatar button on its left; each button sending its message to its script.
 	static void Home()
 	{
 		Common();
@@ -59,11 +64,22 @@ public static class Scenes
 		{
 			Type t = typeof(Config).Assembly.GetType(s);
 			if (t == null) { Console.WriteLine("host: scene Home: no script " + s + " in this build"); continue; }
-			Component c = (s == "MapManager" || s == "TMXMapRender" ? map : new GameObject(s)).AddComponent(t);
+			Component c = (s == "MapManager" || s == "TMXMapRender" ? map : C(s, "Transform").gameObject).AddComponent(t);
 			if (c.gameObject != map) continue;
 			foreach (var (f, v) in new (string, object)[] { ("tmxFile", Resources.Load("HomeMap", typeof(TextAsset))), ("mat", new[] { new Material((Shader)null) { name = "HomeTiles" } }), ("layerRenderPref", Resources.Load("prefabs/TMXLayerRender")) })
 				t.GetField(f)?.SetValue(c, v);
 		}
+		GameObject bar = roots["MainToolBar"];
+		foreach (var (b, m) in new[] { ("mainToolbar/Anchor_LR_mainToolbar/upBtn", "clickUpBtn"), ("mainToolbar/Anchor_LR_mainToolbar/btnBattle", "onCampaigns"), ("mainToolbar/Anchor_LR_mainToolbar/socialBtn", "onSocialBtn"),
+			("mainToolbar/Anchor_LR_mainToolbar/pvpBtn", "onPvpBtn"), ("group_Level_2/btnOK", "clickOkBtn"), ("group_Level_2/btnCancel", "clickCancelBtn"), ("group_Level_2/btnFlip", "clickRotateBtn"),
+			("group_Level_2/btnSell", "clickSellBtn"), ("doneBtn", "onClickDoneButton") })
+		{
+			tk2dButton btn = Button("MainToolBar/" + b, bar, m);
+			typeof(MainToolBar).GetField(btn.name)?.SetValue(bar.GetComponent<MainToolBar>(), btn);
+		}
+		C("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/msgCount", "SpriteText");
+		C("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/msgCount", "MsgCountText");
+		Button("MainToolBar/group_Left/PlayerInfoPanel/_imgPortrait", C("MainToolBar/group_Left/PlayerInfoPanel", "PlayerInfoPanel").gameObject, "onSelectAvatar");
 	}
 
 	// Battle: BattleMain, "BattleManagerObject" with BattleManager, the setup panels chained scene -> lineup -> fighting
@@ -75,27 +91,7 @@ public static class Scenes
 	{
 		Common();
 		new GameObject("battle_bg_music").AddComponent<AudioSource>();
-		var roots = new System.Collections.Generic.Dictionary<string, GameObject>();
-		Component C(string path, string script)
-		{
-			GameObject g = null;
-			foreach (string n in path.Split('/'))
-			{
-				Transform t = g == null ? (roots.TryGetValue(n, out GameObject r) ? r.transform : null) : g.transform.Find(n);
-				if (t == null) { t = new GameObject(n).transform; if (g == null) roots[n] = t.gameObject; else t.parent = g.transform; }
-				g = t.gameObject;
-			}
-			Type type = typeof(Config).Assembly.GetType(script) ?? typeof(Camera).Assembly.GetType("UnityEngine." + script);
-			return g.GetComponent(type) ?? g.AddComponent(type);
-		}
-		void S(object o, string field, object v) => o.GetType().GetField(field).SetValue(o, v);
-		foreach (string f in Directory.GetFiles(Path.Combine(EngineHost.ResourcesRoot, "FightUnits"), "pref_*.prefab"))
-		{
-			GameObject unit = (GameObject)Resources.Load("FightUnits/" + Path.GetFileNameWithoutExtension(f));
-			tk2dAnimatedSprite anim = unit.transform.Find("anim").GetComponent<tk2dAnimatedSprite>(), buff = unit.transform.Find("buff").GetComponent<tk2dAnimatedSprite>();
-			foreach (tk2dAnimatedSprite s in new[] { anim, buff }) Clips(s, "run1", "run2", "attack1", "attack2", "hurt1", "hurt2", "dead1", "dead2", "buff");
-			S(unit.GetComponent("BattleUnitRender"), "effs", new[] { buff });
-		}
+		Units();
 		GameObject missile = (GameObject)Resources.Load("Battle/pref_missile"), bg = (GameObject)Resources.Load("Battle/pref_bg");
 		Clips(missile.transform.Find("body").GetComponent<tk2dAnimatedSprite>(), "explode");
 		Material mat = (Material)bg.GetComponent("Scrollbackground").GetType().GetField("mat").GetValue(bg.GetComponent("Scrollbackground"));
@@ -125,7 +121,11 @@ public static class Scenes
 		S(scene, "battleManager", mgr); S(scene, "nextPanel", lineup.gameObject);
 		S(lineup, "previousPanel", scene.gameObject); S(lineup, "nextPanel", fight.gameObject);
 		S(lineup, "attachBoard", board); S(assist, "attachBoard", board);
-		foreach (string b in new[] { "airBtn", "seeBtn", "landBtn" }) C("scenePanel/" + b, "ButtonSelectedEffect");
+		foreach (var (b, m) in new[] { ("airBtn", "onStartSkyBattle"), ("seeBtn", "onStartSeaBattle"), ("landBtn", "onResetSession") })
+		{
+			C("scenePanel/" + b, "ButtonSelectedEffect");
+			S(scene, b, Button("scenePanel/" + b, scene.gameObject, m));
+		}
 		S(scene, "currentBtn", C("scenePanel/landBtn", "tk2dButton"));
 		Component skills = C("fightingPanel/skillPanel", "SkillPanel");
 		S(skills, "mgr", mgr); S(fight, "attackSkillPanel", skills); S(fight, "defendSkillPanel", skills);
@@ -133,11 +133,48 @@ public static class Scenes
 		for (int i = 1; i <= 6; i++)
 		{
 			cells.SetValue(C("fightingPanel/skillPanel/cell" + i, "SkillCell"), i - 1);
-			Component btn = C("fightingPanel/skillPanel/cell" + i + "/btn", "tk2dButton");
-			S(btn, "targetObject", skills.gameObject); S(btn, "messageName", "onSkill" + i);
+			Button("fightingPanel/skillPanel/cell" + i + "/btn", skills.gameObject, "onSkill" + i);
 		}
 		S(skills, "cells", cells);
 		S(C("BattleMain", "BattleMain"), "bottomBoard", fight);
+	}
+
+	// The fight units' prefabs given the clip names the code plays, as their assets hold them.
+	static GameObject[] Units()
+	{
+		return Array.ConvertAll(Directory.GetFiles(Path.Combine(EngineHost.ResourcesRoot, "FightUnits"), "pref_*.prefab"), f =>
+		{
+			GameObject unit = (GameObject)Resources.Load("FightUnits/" + Path.GetFileNameWithoutExtension(f));
+			tk2dAnimatedSprite anim = unit.transform.Find("anim").GetComponent<tk2dAnimatedSprite>(), buff = unit.transform.Find("buff").GetComponent<tk2dAnimatedSprite>();
+			foreach (tk2dAnimatedSprite s in new[] { anim, buff }) Clips(s, "run1", "run2", "attack1", "attack2", "hurt1", "hurt2", "dead1", "dead2", "buff");
+			S(unit.GetComponent("BattleUnitRender"), "effs", new[] { buff });
+			return unit;
+		});
+	}
+
+	// The scene's objects by path from its roots, made as needed, with the named script (a game class or an engine one).
+	static readonly System.Collections.Generic.Dictionary<string, GameObject> roots = new System.Collections.Generic.Dictionary<string, GameObject>();
+	static Component C(string path, string script)
+	{
+		GameObject g = null;
+		foreach (string n in path.Split('/'))
+		{
+			Transform t = g == null ? (roots.TryGetValue(n, out GameObject r) ? r.transform : null) : g.transform.Find(n);
+			if (t == null) { t = new GameObject(n).transform; if (g == null) roots[n] = t.gameObject; else t.parent = g.transform; }
+			g = t.gameObject;
+		}
+		Type type = typeof(Config).Assembly.GetType(script) ?? typeof(Camera).Assembly.GetType("UnityEngine." + script);
+		return g.GetComponent(type) ?? g.AddComponent(type);
+	}
+	static void S(object o, string field, object v) => o.GetType().GetField(field).SetValue(o, v);
+
+	// A 2D Toolkit button at the path, with its sprite, sending the message to the target when pressed.
+	static tk2dButton Button(string path, GameObject target, string message)
+	{
+		C(path, "tk2dSprite");
+		tk2dButton b = (tk2dButton)C(path, "tk2dButton");
+		b.targetObject = target; b.messageName = message;
+		return b;
 	}
 
 	static void Clips(tk2dAnimatedSprite s, params string[] names)

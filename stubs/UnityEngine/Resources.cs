@@ -68,14 +68,22 @@ namespace UnityEngine
                     else Console.WriteLine($"Resources: prefab {name} names unknown component {tn}");
                 }
             }
-            foreach (var v in values)   // "child/path.field = value": a serialized value (numbers, enum names, vectors as "x y z")
+            foreach (var v in values)   // "child/path.field = value": a serialized value (numbers, enum names, vectors as "x y z", "@other/path" or "@" the root: that object, its Transform or component)
             {
                 string k = v.Substring(0, v.IndexOf('=')).Trim(), text = v.Substring(v.IndexOf('=') + 1).Trim();
                 int dot = k.LastIndexOf('.');
                 var at = dot < 0 ? root.transform : root.transform.Find(k.Substring(0, dot));
                 var f = at?.go.comps.Select(c => (c, f: c.GetType().GetField(k.Substring(dot + 1)))).FirstOrDefault(x => x.f != null);
                 if (f?.f == null) { Console.WriteLine($"Resources: prefab {name} has no field {k}"); continue; }
-                var ft = f.Value.f.FieldType; var n = text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray;
+                var ft = f.Value.f.FieldType;
+                if (text.StartsWith("@") && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
+                {
+                    var o = text == "@" ? root.transform : root.transform.Find(text.Substring(1));
+                    object r = o is null ? null : ft == typeof(GameObject) ? o.go : ft == typeof(Transform) ? o : o.go.GetComponent(ft);
+                    if (r is null) Console.WriteLine($"Resources: prefab {name} has no {ft.Name} at {text}"); else f.Value.f.SetValue(f.Value.c, r);
+                    continue;
+                }
+                var n = text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray;
                 f.Value.f.SetValue(f.Value.c, ft == typeof(Vector2) ? new Vector2(n()[0], n()[1]) : ft == typeof(Vector3) ? new Vector3(n()[0], n()[1], n()[2]) : ft.IsEnum ? Enum.Parse(ft, text) : Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture));
             }
             foreach (var m in root.GetComponentsInChildren<MonoBehaviour>(true)) if (!m.filled) Placeholders.Fill(m, 0, new HashSet<Type> { m.GetType() });
