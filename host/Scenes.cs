@@ -20,9 +20,11 @@ public static class Scenes
 		Scene("selfupdatetest", ("selfupdatetest", new[] { "SpriteText", "selfupdatetest" }));
 		Scene("tint", ("tint", new[] { "tk2dSprite", "tint" }));
 		Scene("RogerOvenTest", ("RogerOvenTest", new[] { "RogerOvenTest" }), ("MapController", new[] { "MapController" }));
+		// test: its unit a fight unit's prefab with the clips it plays; the login and register scenes' back buttons lead to boot.
 		EngineHost.RegisterScene("test", () => { Common(); S(C("test", "test"), "bur", ((GameObject)UnityEngine.Object.Instantiate(Units()[0])).GetComponent("BattleUnitRender")); });
 	}
 
+	// A root's scripts by name, "@text=field" a text field (TextField below), ">child=message" a button child sending that message to them.
 	static void Scene(string name, params (string obj, string[] scripts)[] roots)
 	{
 		EngineHost.RegisterScene(name, () =>
@@ -46,7 +48,7 @@ public static class Scenes
 	// Every scene's camera, and the app root (App: back key, common dialogs) that later scenes keep; a scene played first has it too.
 	static void Common()
 	{
-		roots.Clear();
+		made.Clear();
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		if (!GameObject.Find("appRootNode")) new GameObject("appRootNode").AddComponent<App>();
 	}
@@ -69,7 +71,7 @@ public static class Scenes
 			foreach (var (f, v) in new (string, object)[] { ("tmxFile", Resources.Load("HomeMap", typeof(TextAsset))), ("mat", new[] { new Material((Shader)null) { name = "HomeTiles" } }), ("layerRenderPref", Resources.Load("prefabs/TMXLayerRender")) })
 				t.GetField(f)?.SetValue(c, v);
 		}
-		GameObject bar = roots["MainToolBar"];
+		GameObject bar = made["MainToolBar"];
 		foreach (var (b, m) in new[] { ("mainToolbar/Anchor_LR_mainToolbar/upBtn", "clickUpBtn"), ("mainToolbar/Anchor_LR_mainToolbar/btnBattle", "onCampaigns"), ("mainToolbar/Anchor_LR_mainToolbar/socialBtn", "onSocialBtn"),
 			("mainToolbar/Anchor_LR_mainToolbar/pvpBtn", "onPvpBtn"), ("group_Level_2/btnOK", "clickOkBtn"), ("group_Level_2/btnCancel", "clickCancelBtn"), ("group_Level_2/btnFlip", "clickRotateBtn"),
 			("group_Level_2/btnSell", "clickSellBtn"), ("doneBtn", "onClickDoneButton") })
@@ -153,14 +155,14 @@ public static class Scenes
 	}
 
 	// The scene's objects by path from its roots, made as needed, with the named script (a game class or an engine one).
-	static readonly System.Collections.Generic.Dictionary<string, GameObject> roots = new System.Collections.Generic.Dictionary<string, GameObject>();
+	static readonly System.Collections.Generic.Dictionary<string, GameObject> made = new System.Collections.Generic.Dictionary<string, GameObject>();
 	static Component C(string path, string script)
 	{
 		GameObject g = null;
 		foreach (string n in path.Split('/'))
 		{
-			Transform t = g == null ? (roots.TryGetValue(n, out GameObject r) ? r.transform : null) : g.transform.Find(n);
-			if (t == null) { t = new GameObject(n).transform; if (g == null) roots[n] = t.gameObject; else t.parent = g.transform; }
+			Transform t = g == null ? (made.TryGetValue(n, out GameObject r) ? r.transform : null) : g.transform.Find(n);
+			if (t == null) { t = new GameObject(n).transform; if (g == null) made[n] = t.gameObject; else t.parent = g.transform; }
 			g = t.gameObject;
 		}
 		Type type = typeof(Config).Assembly.GetType(script) ?? typeof(Camera).Assembly.GetType("UnityEngine." + script);

@@ -249,4 +249,18 @@ public class BattleTests : GameTest
         Assert.Single(Units(true), r => r._fuCurHp < r._fuTotalHp);
         Assert.Empty(EngineHost.Errors);
     }
+
+    [Fact]
+    public void TerrainTabsSwitchTheBattleWhenPressed()
+    {
+        Nation("FU200");
+        Campaign();
+        Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
+        BattleManager mgr = GameObject.Find("BattleManagerObject").GetComponent<BattleManager>();
+        Press("scenePanel/seeBtn");
+        Assert.Equal(Global.BattleType.SEA, mgr.battleTypePlayer);
+        Press("scenePanel/airBtn");
+        Assert.Equal(Global.BattleType.SKY, mgr.battleTypePlayer);
+        Assert.Empty(EngineHost.Errors);
+    }
 }

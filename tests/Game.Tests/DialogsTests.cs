@@ -201,10 +201,7 @@ public class DialogsTests : GameTest
         Call("General/inviteFriend", alice, bob);
         LoginAs(bob, "bob");
         Pump(3, () => MsgManager.instance.unreadMsgCount == 1);
-        var badge = new GameObject("count");
-        badge.transform.parent = new GameObject("Anchor_LR_mainToolbar").transform;
-        SpriteText text = badge.AddComponent<SpriteText>();
-        badge.AddComponent<MsgCountText>();
+        SpriteText text = GameObject.Find("Anchor_LR_mainToolbar/msgCount").GetComponent<SpriteText>();
         Pump(0.1);
         Assert.Equal("1", text.Text);
         MainMenuDlg.getInstance().onInboxBtnClick();
@@ -226,6 +223,30 @@ public class DialogsTests : GameTest
         cells[1].onDeleteBtn();
         MsgManager.instance.reset();
         Assert.Equal(new[] { "carol" }, MsgManager.instance.getAllEvents().Select(m => m.player._name));
+        NoErrors();
+    }
+
+    [Fact]
+    public void SocialBackpackAndInboxTabsSwitchWhenPressed()
+    {
+        Register("tabber");
+        GoHome();
+        void Press(string b) { Send(b, "OnMouseDown"); Send(b, "OnMouseUp"); Pump(0.1); }
+        Press("Anchor_LR_mainToolbar/socialBtn");
+        SocialDlg social = SocialDlg.instance();
+        Press("SocialDlg(Clone)/pvpBtn");
+        Assert.Equal(new[] { 0f, -2000f }, new[] { social.pvpUI.transform.localPosition.y, social.friendsUI.transform.localPosition.y });
+        social.onClickBackBtn();
+        MainMenuDlg.getInstance().onInventoryBtnClick();
+        Pump(0.5);
+        Press("BpackDlg(Clone)/dectorsBtn");
+        BpackDlg pack = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
+        Assert.Equal(new[] { 308f, -2000f }, new[] { pack.dectorsPage.transform.localPosition.y, pack.unitsPage.transform.localPosition.y });
+        pack.onBackBtn();
+        MainMenuDlg.getInstance().onInboxBtnClick();
+        Pump(0.5);
+        Press("MsgSystemDlg(Clone)/inviteBtn");
+        Assert.Equal("inviteScroll", GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().curScroll.name);
         NoErrors();
     }
 

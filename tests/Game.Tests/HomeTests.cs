@@ -80,6 +80,34 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void TrainedUnitShowsInTheBackpackAndIsPlacedOnTheMap()
+    {
+        Register("homer9");
+        Nation n = GoHome();
+        void Press(string b) { Send(b, "OnMouseDown"); Send(b, "OnMouseUp"); }
+        Send("MapController", "OnTap", "114,104");
+        Send("ProducingDlg(Clone)", "onCellClicked", 0);
+        Pump(5, () => !string.IsNullOrEmpty(n.s_buildings.First(b => b.s_typeID == "MB0_0").s_productionState.seq_id));
+        Send("MapController", "OnTap", "114,104");
+        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Send("MapController", "OnTap", "114,104");
+        Pump(5, () => n.s_bPack.s_units.Count == 1);
+        Press("Anchor_LR_mainToolbar/upBtn");
+        Send("MainMenuDlg(Clone)", "onInventoryBtnClick");
+        Pump(0.5);
+        BpackCell cell = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>().unitsPage.GetComponentsInChildren<BpackCell>()[0];
+        Assert.Equal("Rifle Bunny", cell.nameText.Text);
+        Press("BpackCell_PlaceUnit(Clone)/placeBtn");
+        Send("MapController", "OnTap", "114,104");
+        Press("group_Level_2/btnOK");
+        Assert.Empty(n.s_fightUnits);
+        Send("MapController", "OnTap", "102,97");
+        Press("group_Level_2/btnOK");
+        Assert.Equal(new Vector2(102, 97), n.s_fightUnits.Single().pos);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void MoveAndSellABuilding()
     {
         Register("homer3");

@@ -16,12 +16,20 @@ public class SettingsTests : GameTest
         Pump(20, () => Game.instance.myNation != null && Game.instance.myNation.isReady && !GameObject.Find("LoadingBattleDlg(Clone)"));
     }
 
-    // Home, then the settings dialog as the main menu's button opens it.
+    // Typed commands, as the host reads them, a frame after each.
+    static void Run(params string[] commands)
+    {
+        float wait = 0;
+        foreach (string c in commands) { Commands.Run(c, ref wait); EngineHost.Frame(); }
+    }
+    static string[] Press(string button) => new[] { "send " + button + " OnMouseDown", "send " + button + " OnMouseUp" };
+
+    // Home, then the settings dialog through the tool bar's menu button and the menu's settings button.
     static void OpenSettings()
     {
         GoHome();
-        MainMenuDlg.openSettingUI();
-        EngineHost.Frame();
+        Run(Press("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/upBtn"));
+        Run("send MainMenuDlg(Clone) onSettingBtnClick");
     }
 
     static void Send(string path, string method, object arg = null) { GameObject.Find(path).SendMessage(method, arg); EngineHost.Frame(); }
@@ -34,21 +42,20 @@ public class SettingsTests : GameTest
         Register("taken1");
         Register("setty1");
         OpenSettings();
-        Label("objChangeName/nickName").Text = "abc";
-        Send("objChangeName/nickNameUITextField", "LostFocus");
+        Run("send SettingUI(Clone) onChangeNameBtnClick", "type objChangeName/nickName", "type objChangeName/newPassword");
+        Assert.Equal(L("nickname_cannot_be_empty"), Label("objChangeName/txtCheckName").Text);
+        Run("type objChangeName/nickName abc", "type objChangeName/newPassword");
         Assert.Equal(L("nickname_outof_range"), Label("objChangeName/txtCheckName").Text);
-        Label("objChangeName/nickName").Text = "taken1";
-        Send("objChangeName/nickNameUITextField", "LostFocus");
+        Run("type objChangeName/nickName taken1", "type objChangeName/newPassword");
         Pump(5, () => Label("objChangeName/txtCheckName").Text == L("nickname_exists"));
-        Label("objChangeName/nickName").Text = "renamed1";
-        Label("objChangeName/newPassword").Text = Label("objChangeName/confirmPassword").Text = "newpass1";
-        Send("objChangeName", "onChangeBtn");
+        Run("type objChangeName/nickName renamed1", "type objChangeName/newPassword newpass1", "type objChangeName/confirmPassword newpass1", "send objChangeName onChangeBtn");
         Pump(5, () => Label("OopsDlg(Clone)/text")?.Text == L("userinfo_successfully_changed"));
+        Game.instance.myNation = Game.instance.currentNation = null;
+        EngineHost.LoadScene("LoginScene");
+        EngineHost.Frame();
+        Run("type ezNickname renamed1", "type ezPassword newpass1", "send Login onLoginButtonClick");
+        Pump(20, () => Application.loadedLevelName == "Home" && Game.instance.myNation != null && Game.instance.myNation.isReady);
         Assert.Equal("renamed1", Game.instance.myNation.s_owner._name);
-        string code = null;
-        HTTPHelper.instance.webLogin(new Account { player_name = "renamed1", player_passwd = "newpass1" }, r => code = WebUtils.getFieldFromXML(r.www.text, "code"));
-        Pump(5, () => code != null);
-        Assert.Equal("0", code);
         Assert.Equal("newpass1", Account.instance.player_passwd);
     }
 
@@ -78,13 +85,10 @@ public class SettingsTests : GameTest
     {
         string id = Register("avatar1");
         GoHome();
-        var dlg = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("SelectAvatarDlg"))).GetComponent<SelectAvatarDlg>();
-        // The avatar ids the prefab's cells hold.
-        for (int i = 0; i < 12; i++) dlg.avatarContainer.transform.GetChild(i).GetComponent<AvatarSelected>().spId = 100 + i;
-        EngineHost.Frame();
-        Assert.Equal(100, dlg.getCurAvatar().spId);
-        dlg.SendMessage("onSelect", dlg.avatarContainer.transform.GetChild(2).GetComponent<tk2dButton>());
-        dlg.SendMessage("onOkBtn");
+        Run(Press("PlayerInfoPanel/_imgPortrait"));
+        Assert.Equal(100, GameObject.Find("SelectAvatarDlg(Clone)").GetComponent<SelectAvatarDlg>().getCurAvatar().spId);
+        Run(Press("SelectAvatarDlg(Clone)/avatarContainer/avatar2"));
+        Run("send SelectAvatarDlg(Clone) onOkBtn");
         string file = Path.Combine(EngineHost.DataPath, "server", id + ".xml");
         Pump(5, () => File.ReadAllText(file).Contains(" A=\"102\""));
         Assert.Equal(102, Game.instance.myNation.s_owner.avatarId);
@@ -134,6 +138,15 @@ public class SettingsTests : GameTest
         Pump(20, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
         Assert.True(Definations.instance.inited);
         Assert.Equal("tester1", Game.instance.myNation.s_owner._name);
+    }
+
+    [Fact]
+    public void TestSceneUnitPlaysAttack2()
+    {
+        EngineHost.LoadScene("test");
+        Run("gui attack2");
+        tk2dAnimatedSprite s = GameObject.Find("test").GetComponent<test>().bur.unitSprite;
+        Assert.Equal("attack2", s.anim.clips[s.clipId].name);
     }
 
     [Fact]

@@ -37,15 +37,16 @@ public class StartTests : GameTest
     bool InHome() => Application.loadedLevelName == "Home" && Game.instance.myNation != null && Game.instance.myNation.isReady && !GameObject.Find("LoadingBattleDlg(Clone)");
 
     [Fact]
-    public void RegisterTakesNewPlayerThroughLoadingIntoHome()
+    public void RegisterTakesNewPlayerWithTheThirdAvatarThroughLoadingIntoHome()
     {
-        Play("CreateAccountScene", "type nickName alice1", "type password secret1", "type confirmPassword secret1",
-            "send Register onCreateButtonClick", "send SelectAvatarDlg(Clone) onOkBtn");
+        Play("CreateAccountScene", "type nickName alice1", "type password secret1", "type confirmPassword secret1", "send Register onCreateButtonClick",
+            "send SelectAvatarDlg(Clone)/avatarContainer/avatar2 OnMouseDown", "send SelectAvatarDlg(Clone)/avatarContainer/avatar2 OnMouseUp", "send SelectAvatarDlg(Clone) onOkBtn");
         Frames(300, InHome);
         Assert.True(InHome());
         Assert.Equal(new[] { "CreateAccountScene", "EmptyScene", "Home" }, scenes);
         Assert.Equal(3, Account.instance.state);
         Assert.Equal("alice1", Game.instance.myNation.s_owner._name);
+        Assert.Contains(" A=\"102\"", System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.DataPath, "server", Account.instance.player_id + ".xml")));
     }
 
     [Fact]
@@ -88,6 +89,14 @@ public class StartTests : GameTest
         Assert.True(InHome());
         Assert.Equal(5, Account.instance.state);
         Assert.NotEmpty(Game.instance.myNation.s_buildings);
+    }
+
+    [Fact]
+    public void BackButtonsOfLoginAndRegisterReachTheBootScene()
+    {
+        Play("LoginScene", "send LoginUiScript/backBtn OnMouseDown", "send LoginUiScript/backBtn OnMouseUp");
+        Play("CreateAccountScene", "send Register/backBtn OnMouseDown", "send Register/backBtn OnMouseUp");
+        Assert.Equal(new[] { "LoginScene", "Boot_android", "CreateAccountScene", "Boot_android" }, scenes);
     }
 
     [Fact]
