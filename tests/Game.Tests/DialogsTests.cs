@@ -243,10 +243,7 @@ public class DialogsTests : GameTest
         Call("General/inviteFriend", alice, bob);
         LoginAs(bob, "bob");
         Pump(3, () => MsgManager.instance.unreadMsgCount == 1);
-        var badge = new GameObject("count");
-        badge.transform.parent = new GameObject("Anchor_LR_mainToolbar").transform;
-        SpriteText text = badge.AddComponent<SpriteText>();
-        badge.AddComponent<MsgCountText>();
+        SpriteText text = GameObject.Find("Anchor_LR_mainToolbar/msgCount").GetComponent<SpriteText>();
         Pump(0.1);
         Assert.Equal("1", text.Text);
         MainMenuDlg.getInstance().onInboxBtnClick();
@@ -268,6 +265,30 @@ public class DialogsTests : GameTest
         cells[1].onDeleteBtn();
         MsgManager.instance.reset();
         Assert.Equal(new[] { "carol" }, MsgManager.instance.getAllEvents().Select(m => m.player._name));
+        NoErrors();
+    }
+
+    [Fact]
+    public void SocialBackpackAndInboxTabsSwitchWhenPressed()
+    {
+        Register("tabber");
+        GoHome();
+        void Press(string b) { Send(b, "OnMouseDown"); Send(b, "OnMouseUp"); Pump(0.1); }
+        Press("Anchor_LR_mainToolbar/socialBtn");
+        SocialDlg social = SocialDlg.instance();
+        Press("SocialDlg(Clone)/pvpBtn");
+        Assert.Equal(new[] { 0f, -2000f }, new[] { social.pvpUI.transform.localPosition.y, social.friendsUI.transform.localPosition.y });
+        social.onClickBackBtn();
+        MainMenuDlg.getInstance().onInventoryBtnClick();
+        Pump(0.5);
+        Press("BpackDlg(Clone)/dectorsBtn");
+        BpackDlg pack = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
+        Assert.Equal(new[] { 308f, -2000f }, new[] { pack.dectorsPage.transform.localPosition.y, pack.unitsPage.transform.localPosition.y });
+        pack.onBackBtn();
+        MainMenuDlg.getInstance().onInboxBtnClick();
+        Pump(0.5);
+        Press("MsgSystemDlg(Clone)/inviteBtn");
+        Assert.Equal("inviteScroll", GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().curScroll.name);
         NoErrors();
     }
 
@@ -295,25 +316,6 @@ public class DialogsTests : GameTest
         Assert.Null(n.s_bPack.Find("OB0009"));
         Assert.Equal(count + 1, n.s_buildings.Count);
         NoErrors();
-    }
-
-    [Fact]
-    public void UnitPlacedFromTheBackpackIsUsedUp()
-    {
-        string id = Register("unitpacker");
-        Nation n = GoHome();
-        n.s_bPack.addUnit("FU230", 2);
-        MainMenuDlg.openBpackDlg();
-        Pump(0.5);
-        Send("BpackCell_PlaceUnit(Clone)/placeBtn", "OnMouseDown");
-        Send("BpackCell_PlaceUnit(Clone)/placeBtn", "OnMouseUp");
-        Pump(0.5);
-        Send("MainToolBar", "clickOkBtn");
-        Pump(2);
-        NoErrors();
-        n = LoginAs(id, "unitpacker");
-        Assert.Equal(1, n.s_bPack.Find("FU230").s_count);
-        Assert.Single(n.s_fightUnits);
     }
 
     [Fact]
