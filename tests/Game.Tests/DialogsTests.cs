@@ -226,7 +226,7 @@ public class DialogsTests : GameTest
         Send("MainToolBar", "clickUpBtn");
         Send("MainMenuDlg(Clone)", "onSocialBtnClick");
         Pump(0.5);
-        SocialDlg.instance().onHitListBtn(SocialDlg.instance().histListBtn);
+        Press("SocialDlg(Clone)/histListBtn");
         Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
         Pump(3, () => n.s_basicInfo.s_coins != coins);
         Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
