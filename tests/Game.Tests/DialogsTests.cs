@@ -20,11 +20,19 @@ public class DialogsTests : GameTest
 
     void Call(string route, string me, string friend) => new System.Net.Http.HttpClient().GetStringAsync(server.Url + route + "?player_id=" + me + "&friend_id=" + friend).Wait();
 
-    static SocialCell[] Found(string name)
+    static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
+
+    // Players listed from the social dialog's buttons: found by a name typed in, the top fame (no name), or the ranking.
+    static SocialCell[] Found(string name, string button = "findBtn")
     {
-        var dlg = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InvitingDlg"));
-        dlg.GetComponent<InvitingDlg>().txtFindName.Text = name;
-        dlg.SendMessage("onSearchBtnDown");
+        if (!SocialDlg.instance()) MainMenuDlg.openSocialDlg();
+        Press("SocialDlg(Clone)/" + button);
+        if (button == "findBtn")
+        {
+            EngineHost.Frame();
+            GameObject.Find("InvitingDlg(Clone)/txtFindName").GetComponent<UITextField>().SetInputText(name);
+            Press(name == null ? "InvitingDlg(Clone)/moreFBtn" : "InvitingDlg(Clone)/searchBtn");
+        }
         Pump(3, () => PlayerListUI.instance != null);
         var cells = PlayerListUI.instance.GetComponentsInChildren<SocialCell>();
         PlayerListUI.instance.close();
@@ -96,6 +104,21 @@ public class DialogsTests : GameTest
         Pump(1);
         Assert.Null(GameObject.Find("MissionUI(Clone)"));
         Assert.NotNull(GameObject.Find("Shop(Clone)"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void GuideOfTheVisitTargetVisitsTheGovernorAsAFriend()
+    {
+        Register("visitor");
+        Nation n = GoHome();
+        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
+        Pump(0.5);
+        EngineHost.FindAll("targetCell(Clone)").Skip(1).First().SendMessage("onGuideBtnClick");
+        Pump(5, () => Game.instance.currentNation.s_owner.id == "98" && Game.instance.currentNation.isReady);
+        Assert.True(Game.instance.currentNation.canSocial());
+        Assert.False(SocialIndicator.instance.stateInvateFriend.activeSelf);
+        Assert.Equal(0, n.s_missionGroup.getMissionByID("2001").s_targets[1].s_count);
         NoErrors();
     }
 
@@ -180,9 +203,8 @@ public class DialogsTests : GameTest
         LoginAs(alice, "alice");
         Assert.Empty(Friends("pending"));
         Assert.Equal(new[] { "bob" }, Friends("friend"));
-        HTTPHelper.instance.getRankingList();
-        Pump(3, () => PlayerListUI.instance != null);
-        Assert.Equal(3, PlayerListUI.instance.GetComponentsInChildren<SocialCell>().Length);
+        Assert.Equal(3, Found(null, "rankingBtn").Length);
+        Assert.Equal(new[] { "bob", "carol" }, Found(null).Select(c => c.player._name).OrderBy(n => n));
         Friends("friend");
         SocialDlg.instance().showPvpUI();
         SocialPvPUI pvp = SocialDlg.instance().pvpUI;
@@ -193,16 +215,33 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void PlayerOccupiedByARaidIsLootedForItsTaxOnceTillTheNextLoot()
+    {
+        string victim = Register("victim"), raider = Register("raider");
+        Call("General/submitOccupy", raider, "&result=W&tax=12&x=100&y=100&victim_id=" + victim);   // the raid's end, as BattleEndDlg sends it
+        Nation n = GoHome();
+        int coins = n.s_basicInfo.s_coins;
+        Send("MainToolBar", "clickUpBtn");
+        Send("MainMenuDlg(Clone)", "onSocialBtnClick");
+        Pump(0.5);
+        Press("SocialDlg(Clone)/histListBtn");
+        Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
+        Pump(3, () => n.s_basicInfo.s_coins != coins);
+        Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
+        Pump(1);
+        Assert.Equal(coins + 12, n.s_basicInfo.s_coins);
+        Assert.Equal(3, SocialDlg.instance().hitListUI.curPlayer.loots);
+        NoErrors();
+    }
+
+    [Fact]
     public void InboxShowsUnreadFirstKeepsReadMarksAndDeletes()
     {
         string bob = Register("bob"), carol = Register("carol"), alice = Register("alice");
         Call("General/inviteFriend", alice, bob);
         LoginAs(bob, "bob");
         Pump(3, () => MsgManager.instance.unreadMsgCount == 1);
-        var badge = new GameObject("count");
-        badge.transform.parent = new GameObject("Anchor_LR_mainToolbar").transform;
-        SpriteText text = badge.AddComponent<SpriteText>();
-        badge.AddComponent<MsgCountText>();
+        SpriteText text = GameObject.Find("Anchor_LR_mainToolbar/msgCount").GetComponent<SpriteText>();
         Pump(0.1);
         Assert.Equal("1", text.Text);
         MainMenuDlg.getInstance().onInboxBtnClick();
@@ -224,6 +263,30 @@ public class DialogsTests : GameTest
         cells[1].onDeleteBtn();
         MsgManager.instance.reset();
         Assert.Equal(new[] { "carol" }, MsgManager.instance.getAllEvents().Select(m => m.player._name));
+        NoErrors();
+    }
+
+    [Fact]
+    public void SocialBackpackAndInboxTabsSwitchWhenPressed()
+    {
+        Register("tabber");
+        GoHome();
+        void Press(string b) { Send(b, "OnMouseDown"); Send(b, "OnMouseUp"); Pump(0.1); }
+        Press("Anchor_LR_mainToolbar/socialBtn");
+        SocialDlg social = SocialDlg.instance();
+        Press("SocialDlg(Clone)/pvpBtn");
+        Assert.Equal(new[] { 0f, -2000f }, new[] { social.pvpUI.transform.localPosition.y, social.friendsUI.transform.localPosition.y });
+        social.onClickBackBtn();
+        MainMenuDlg.getInstance().onInventoryBtnClick();
+        Pump(0.5);
+        Press("BpackDlg(Clone)/dectorsBtn");
+        BpackDlg pack = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
+        Assert.Equal(new[] { 308f, -2000f }, new[] { pack.dectorsPage.transform.localPosition.y, pack.unitsPage.transform.localPosition.y });
+        pack.onBackBtn();
+        MainMenuDlg.getInstance().onInboxBtnClick();
+        Pump(0.5);
+        Press("MsgSystemDlg(Clone)/inviteBtn");
+        Assert.Equal("inviteScroll", GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().curScroll.name);
         NoErrors();
     }
 
@@ -307,6 +370,21 @@ public class DialogsTests : GameTest
         NewbieBonusManager.getInstance();
         Pump(1);
         Assert.False(NewbieBonusManager.getInstance().isDailyTime);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ClaimedNewbieGiftIsNotOfferedAgainAfterARestart()
+    {
+        string id = Register("giftee");
+        GoHome();
+        Send("NewbieBonusManager(Clone)", "onClickNewbieBtn");
+        Send("NewbieBonusDlg(Clone)", "onOkBtn");
+        Pump(1);
+        NewbieBonusManager._instance = null;
+        Nation n = LoginAs(id, "giftee");
+        Assert.Equal(new[] { 1, 550 }, new[] { n.s_nbData.s_step, n.s_basicInfo.s_coins });
+        Assert.False(NewbieBonusManager.getInstance().newbieBtn.gameObject.activeSelf);
         NoErrors();
     }
 

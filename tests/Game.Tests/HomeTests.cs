@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -67,6 +68,23 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void BuyingAtTheMapsEdgePlacesAndChargesNothing()
+    {
+        Register("edger");
+        Nation n = GoHome();
+        int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
+        Send("MapController", "OnDrag", "100000,100000");
+        MainMenuDlg.openBuildingBuildDlg();
+        Send("Shop(Clone)", "selecteCategory", "Goverment");
+        Send("Shop(Clone)", "onCellClicked", 0);
+        Send("MainToolBar", "clickOkBtn");
+        Pump(1);
+        Assert.Equal(count, n.s_buildings.Count);
+        Assert.Equal(coins, n.s_basicInfo.s_coins);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void OrderSpeedUpAndHarvest()
     {
         Register("homer2");
@@ -87,6 +105,78 @@ public class HomeTests : GameTest
         Assert.Equal(coins + 15, n.s_basicInfo.s_coins);
         Assert.Equal(Building.STATE.IDLE, farm.state);
         Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void BuildingUpgradedSpedUpAndKeptAtItsNewLevel()
+    {
+        string id = Register("homer10");
+        Nation n = GoHome();
+        Building farm = n.s_buildings.First(b => b.s_typeID == "RB4");
+        string saved() => File.ReadAllText(Path.Combine(EngineHost.DataPath, "server", id + ".xml"));
+        Send("MapController", "OnTap", "106,96");
+        Send("ProducingDlg(Clone)", "onUpgradeBtn");
+        Pump(5, () => !string.IsNullOrEmpty(farm.s_buildState.seq_id) && saved().Contains("typeID=\"RB4\""));
+        Send("MapController", "OnTap", "106,96");
+        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Pump(5, () => farm.state == Building.STATE.IDLE && !saved().Contains("<order"));
+        Assert.Contains("typeId=\"RB4\" buildingId=\"" + farm.uid + "\" lvl=\"1\"", saved());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TrainingATankAdvancesMission1002AndUnlocks1003()
+    {
+        Register("trainer");
+        Nation n = GoHome();
+        foreach ((string tile, int cell) in new[] { ("106,96", 0), ("106,96", 0), ("114,104", 1) })
+        {
+            Send("MapController", "OnTap", tile);
+            Send("ProducingDlg(Clone)", "onCellClicked", cell);
+            Pump(5, () => !string.IsNullOrEmpty(((Building)MapController.instance.activeDecor.model).s_productionState.seq_id));
+            Send("MapController", "OnTap", tile);
+            Send("SpeedUpDlg(Clone)", "onBtnOk");
+            Send("MapController", "OnTap", tile);
+            Pump(1);
+            if (GameObject.Find("MissionRewardsDlg(Clone)")) Send("MissionRewardsDlg(Clone)", "onOkBtn");
+        }
+        Assert.Equal(new[] { "1001", "1002" }, n.s_missionGroup.finished);
+        Assert.NotNull(n.s_missionGroup.getMissionByID("1003"));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void TrainedUnitShowsInTheBackpackAndIsPlacedOnTheMap()
+    {
+        Register("homer9");
+        Nation n = GoHome();
+        void Press(string b) { Send(b, "OnMouseDown"); Send(b, "OnMouseUp"); }
+        Send("MapController", "OnTap", "114,104");
+        Send("ProducingDlg(Clone)", "onCellClicked", 0);
+        Pump(5, () => !string.IsNullOrEmpty(n.s_buildings.First(b => b.s_typeID == "MB0_0").s_productionState.seq_id));
+        Send("MapController", "OnTap", "114,104");
+        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Send("MapController", "OnTap", "114,104");
+        Pump(5, () => n.s_bPack.s_units.Count == 1);
+        Press("Anchor_LR_mainToolbar/upBtn");
+        Send("MainMenuDlg(Clone)", "onInventoryBtnClick");
+        Pump(0.5);
+        BpackCell cell = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>().unitsPage.GetComponentsInChildren<BpackCell>()[0];
+        Assert.Equal("Rifle Bunny", cell.nameText.Text);
+        Press("BpackCell_PlaceUnit(Clone)/placeBtn");
+        Send("MapController", "OnTap", "114,104");
+        Press("group_Level_2/btnOK");
+        Assert.Empty(n.s_fightUnits);
+        Send("MapController", "OnTap", "102,97");
+        Press("group_Level_2/btnOK");
+        Assert.Equal(new Vector2(102, 97), n.s_fightUnits.Single().pos);
+        Pump(2);
+        Assert.Empty(EngineHost.Errors);
+        EngineHost.LoadScene("EmptyScene");
+        Game.instance.myNation = Game.instance.currentNation = null;
+        StartUpManager.instance.startUpLoad();
+        Pump(10, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
+        Assert.Empty(Game.instance.myNation.s_bPack.s_units);
     }
 
     [Fact]
