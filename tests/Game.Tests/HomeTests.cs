@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -14,6 +13,18 @@ public class HomeTests : GameTest
         EngineHost.LoadScene("Home");
         Pump(20, () => Game.instance.myNation != null && Game.instance.myNation.isReady && MapManager.instance.getDecorAt(new Vector2(110, 100)) != null);
         Pump(5, () => GameObject.Find("LoadingBattleDlg(Clone)") == null && Game.instance.myNation.s_occupiers.Count > 0);
+        return Game.instance.myNation;
+    }
+
+    // The nation as the server keeps it, loaded again as at a restart, once this session's requests are done without errors.
+    static Nation Reload()
+    {
+        Pump(2);
+        Assert.Empty(EngineHost.Errors);
+        EngineHost.LoadScene("EmptyScene");
+        Game.instance.myNation = Game.instance.currentNation = null;
+        StartUpManager.instance.startUpLoad();
+        Pump(10, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
         return Game.instance.myNation;
     }
 
@@ -110,18 +121,18 @@ public class HomeTests : GameTest
     [Fact]
     public void BuildingUpgradedSpedUpAndKeptAtItsNewLevel()
     {
-        string id = Register("homer10");
+        Register("homer10");
         Nation n = GoHome();
         Building farm = n.s_buildings.First(b => b.s_typeID == "RB4");
-        string saved() => File.ReadAllText(Path.Combine(EngineHost.DataPath, "server", id + ".xml"));
         Send("MapController", "OnTap", "106,96");
         Send("ProducingDlg(Clone)", "onUpgradeBtn");
-        Pump(5, () => !string.IsNullOrEmpty(farm.s_buildState.seq_id) && saved().Contains("typeID=\"RB4\""));
+        Pump(5, () => !string.IsNullOrEmpty(farm.s_buildState.seq_id));
         Send("MapController", "OnTap", "106,96");
         Send("SpeedUpDlg(Clone)", "onBtnOk");
-        Pump(5, () => farm.state == Building.STATE.IDLE && !saved().Contains("<order"));
-        Assert.Contains("typeId=\"RB4\" buildingId=\"" + farm.uid + "\" lvl=\"1\"", saved());
-        Assert.Empty(EngineHost.Errors);
+        Pump(5, () => farm.state == Building.STATE.IDLE);
+        Building after = Reload().getBuildingByID(farm.uid);
+        Assert.Equal(1, after.s_lv);
+        Assert.Equal(Building.STATE.IDLE, after.state);
     }
 
     [Fact]
@@ -170,13 +181,7 @@ public class HomeTests : GameTest
         Send("MapController", "OnTap", "102,97");
         Press("group_Level_2/btnOK");
         Assert.Equal(new Vector2(102, 97), n.s_fightUnits.Single().pos);
-        Pump(2);
-        Assert.Empty(EngineHost.Errors);
-        EngineHost.LoadScene("EmptyScene");
-        Game.instance.myNation = Game.instance.currentNation = null;
-        StartUpManager.instance.startUpLoad();
-        Pump(10, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
-        Assert.Empty(Game.instance.myNation.s_bPack.s_units);
+        Assert.Empty(Reload().s_bPack.s_units);
     }
 
     [Fact]
