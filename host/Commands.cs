@@ -16,7 +16,7 @@ public static class Commands
 		{
 			case "quit": return false;
 			case "wait": wait = float.Parse(w[1], CultureInfo.InvariantCulture); break;
-			case "gui": EngineHost.PressGuiButton(line.Substring(4).Replace("\\n", "\n")); break;
+			case "gui": string label = Nth(line.Substring(4).Replace("\\n", "\n"), out int nth); EngineHost.PressGuiButton(label, nth); break;
 			case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
 			case "send":
 				if (go == null) { Console.WriteLine("host: no object " + w[1]); break; }
@@ -38,12 +38,17 @@ public static class Commands
 		return true;
 	}
 
-	// "NAME#N": the Nth live object of that name (or path).
-	static GameObject Find(string spec)
+	// "NAME#N": NAME and N (1 without the suffix).
+	static string Nth(string spec, out int n)
 	{
 		int h = spec.LastIndexOf('#');
-		return h > 0 && int.TryParse(spec.Substring(h + 1), out int n) ? EngineHost.FindAll(spec.Substring(0, h)).Skip(n - 1).FirstOrDefault() : GameObject.Find(spec);
+		if (h > 0 && int.TryParse(spec.Substring(h + 1), out n)) return spec.Substring(0, h);
+		n = 1;
+		return spec;
 	}
+
+	// The Nth live object of that name (or path).
+	static GameObject Find(string spec) => EngineHost.FindAll(Nth(spec, out int n)).Skip(n - 1).FirstOrDefault();
 
 	// A typed argument as the method's parameter takes it: a number, an object by name or path (the object, its
 	// Transform, or its component of the parameter's type), else the text.

@@ -20,7 +20,7 @@ public static class Scenes
 		Scene("selfupdatetest", ("selfupdatetest", new[] { "SpriteText", "selfupdatetest" }));
 		Scene("tint", ("tint", new[] { "tk2dSprite", "tint" }));
 		Scene("RogerOvenTest", ("RogerOvenTest", new[] { "RogerOvenTest" }), ("MapController", new[] { "MapController" }));
-		// test: its unit a fight unit's prefab with the clips it plays; the login and register scenes' back buttons lead to boot.
+		// test: its unit a fight unit's prefab with the clips it plays.
 		EngineHost.RegisterScene("test", () => { Common(); S(C("test", "test"), "bur", ((GameObject)UnityEngine.Object.Instantiate(Units()[0])).GetComponent("BattleUnitRender")); });
 	}
 

@@ -35,14 +35,8 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
         public static void LoadScene(string name) => nextScene = name;
-        // "LABEL#N": the Nth OnGUI button with that label.
-        public static void PressGuiButton(string label)
-        {
-            int h = label.LastIndexOf('#');
-            bool nth = h > 0 && int.TryParse(label.Substring(h + 1), out guiPressedIndex);
-            guiPressed = nth ? label.Substring(0, h) : label;
-            if (!nth) guiPressedIndex = 1;
-        }
+        // The nth OnGUI button with that label, pressed in the next frame.
+        public static void PressGuiButton(string label, int nth = 1) { guiPressed = label; guiPressedIndex = nth; }
         public static void PressKey(KeyCode k) => keysPressed.Add(k);
         public static GameObject[] RootObjects() => objects.Where(g => g.transform.parentT is null).ToArray();
         internal static bool GuiButton(string text) { if (text != guiLabel || text == null || ++guiCount < guiIndex) return false; guiLabel = null; return true; }

@@ -22,10 +22,7 @@ public class HomeTests : GameTest
         Pump(2);
         Assert.Empty(EngineHost.Errors);
         EngineHost.LoadScene("EmptyScene");
-        Game.instance.myNation = Game.instance.currentNation = null;
-        StartUpManager.instance.startUpLoad();
-        Pump(10, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
-        return Game.instance.myNation;
+        return LoadNation();
     }
 
     static void Send(string obj, string method, object arg = null)

@@ -19,7 +19,7 @@ public class SdkTests
         {
             EngineHost.LoadScene("EvsarixUnityDemo");
             Frames(1);
-            foreach (string b in new[] { "Add \nCallback", "Purchase \nconsumable", "Log in", "Login#2", "LoadBannerAd" }) { EngineHost.PressGuiButton(b); Frames(1); }
+            foreach (string b in new[] { "Add \nCallback", "Purchase \nconsumable", "Log in", "Login#2", "LoadBannerAd" }) { float wait = 0; Commands.Run("gui " + b, ref wait); Frames(1); }
             Frames(2);
         }
         finally { System.Console.SetOut(stdout); }

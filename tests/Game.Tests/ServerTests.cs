@@ -22,13 +22,6 @@ public class ServerTests : GameTest
         return a.player_id;
     }
 
-    static void Load()
-    {
-        Game.instance.myNation = Game.instance.currentNation = null;
-        StartUpManager.instance.startUpLoad();
-        Pump(10, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
-    }
-
     [Fact]
     public void GuestStartUpLoadsDefinitionsNationOrdersAndSocial()
     {
@@ -37,7 +30,7 @@ public class ServerTests : GameTest
         HTTPHelper.instance.inviteFriend(new Player { id = me });
         Account.instance.player_id = me;
         SocialManager.instance = null;
-        Load();
+        LoadNation();
         Assert.True(Definations.instance.inited);
         Assert.NotNull(PveMapDef.instance);
         Assert.Equal(me, Game.instance.myNation.s_owner.id);
@@ -46,7 +39,7 @@ public class ServerTests : GameTest
         farm.s_productionState.produce("RO400");
         Pump(10, () => !string.IsNullOrEmpty(farm.s_productionState.seq_id));
 
-        Load();
+        LoadNation();
         ProductionState ps = Game.instance.myNation.getBuildingByID(farm.uid).s_productionState;
         Assert.Equal(farm.s_productionState.seq_id, ps.seq_id);
         Assert.Equal("RO400", ps.s_orderID);
@@ -59,12 +52,12 @@ public class ServerTests : GameTest
     public void SaveOfOnlineAccountIsReadBackByLaterLoad()
     {
         Guest(Account.instance);
-        Load();
+        LoadNation();
         Game.instance.myNation.s_basicInfo.s_coins = 4321;
         Game.instance.myNation.s_expands.Add(new MyVector2(new Vector2(122, 95)));
         Game.instance.save(true);
         Pump(0.5);
-        Load();
+        LoadNation();
         Assert.Equal(4321, Game.instance.myNation.s_basicInfo.s_coins);
         Assert.Contains(Game.instance.myNation.s_expands, e => e.x == 122 && e.y == 95);
     }

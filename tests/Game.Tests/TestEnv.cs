@@ -44,6 +44,15 @@ public static class TestEnv
         return server;
     }
 
+    // The nation as the server keeps it, loaded again by the start-up steps.
+    public static Nation LoadNation()
+    {
+        Game.instance.myNation = Game.instance.currentNation = null;
+        StartUpManager.instance.startUpLoad();
+        Pump(10, () => Game.instance.myNation != null && Game.instance.myNation.isReady);
+        return Game.instance.myNation;
+    }
+
     // Runs frames until done (asserted) or, without one, for the given real seconds.
     public static void Pump(double secs, Func<bool> done = null)
     {
