@@ -70,10 +70,13 @@ public static class Commands
 		return arg;
 	}
 
+	// The tree with its texts, and each joined button with the message it sends.
 	static void Show(Transform t, int depth)
 	{
 		SpriteText text = t.GetComponent<SpriteText>();
-		Console.WriteLine(new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (inactive)") + (text != null ? " \"" + text.Text + "\"" : ""));
+		tk2dButton button = t.GetComponent<tk2dButton>();
+		Console.WriteLine(new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (inactive)") + (text != null ? " \"" + text.Text + "\"" : "")
+			+ (button != null && button.targetObject != null && button.messageName != "" ? " [" + button.messageName + "]" : ""));
 		foreach (Transform c in t) Show(c, depth + 1);
 	}
 }

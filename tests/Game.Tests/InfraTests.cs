@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -102,30 +101,25 @@ public class InfraTests
         Assert.Null(got.code);
     }
 
-    class AppStandIn : MonoBehaviour
-    {
-        public Hashtable shown;
-        void ShowCommonDlg(Notification n) { shown = n.data; }
-    }
-
     [Fact]
-    public void UnreachableServerReportsErrorAndAsksAppForNetworkDialog()
+    public void UnreachableServerShowsTheNetworkDialogWhoseOkSendsTheAppBackToBoot()
     {
         TestEnv.Init();
         Account.reset();
-        var app = new GameObject("appRootNode").AddComponent<AppStandIn>();
-        NotificationCenter.DefaultCenter.AddObserver(app, "ShowCommonDlg");
+        Scenes.Register();
+        EngineHost.LoadScene("EmptyScene");
+        EngineHost.Frame();
         var (http, url) = Listen("");
         http.Stop();
         Config.SERVER_URL = url;
         WebRequest got = Send("General/forgetPasswd", true);
         Assert.False(got.www.Response.IsSuccess);
-        Assert.Equal("netErrorHandler", app.shown["function"]);
-        app.shown = null;
-        UnityEngine.Object.Destroy(app.gameObject);
+        GameObject ok = GameObject.Find("CommonDlgButton(Clone)");
+        ok.SendMessage("OnMouseDown");
+        ok.SendMessage("OnMouseUp");
         EngineHost.Frame();
-        NotificationCenter.DefaultCenter.PostNotification(null, "ShowCommonDlg");
-        Assert.Null(app.shown);
+        Assert.True(App.getInstance().isNetworkDown);
+        Assert.Equal("Boot_android", Application.loadedLevelName);
     }
 
     [Fact]

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The SDK demo scene: its buttons reach the platform SDK and MyCallback shows the answers.
+// The SDK demo scene: its buttons reach the platform SDK and MyCallback shows each answer's method and failure.
 public class SdkTests
 {
     static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(); }
@@ -24,11 +24,10 @@ public class SdkTests
         }
         finally { System.Console.SetOut(stdout); }
         string shown = output.ToString().Substring(output.ToString().LastIndexOf("GUI: Callback Debug Information"));
-        Assert.Contains("method:OnProductPackagePurchase", shown);
-        Assert.Contains("not paid", shown);
-        Assert.Contains("Facebook: not logged in", shown);
-        Assert.Contains("method:OnGooglePlusLogin", shown);
-        Assert.Contains("method:OnBannerAdFail", shown);
+        Assert.Matches("method:OnProductPackagePurchase \n parameters:paramType:ProductPackage value:[^\n]*\nparamType:VirtualStoreException", shown);
+        Assert.Contains("method:OnFacebookLogin \n parameters:paramType:FacebookSessionException", shown);
+        Assert.Contains("method:OnGooglePlusLogin \n parameters:paramType:GooglePlusSessionException", shown);
+        Assert.Matches("method:OnBannerAdFail \n parameters:paramType:BannerAdEvent value:[^\n]*\nparamType:BannerAdException", shown);
         Assert.Empty(EngineHost.Errors);
     }
 }
