@@ -139,6 +139,12 @@ public static class Scenes
 		}
 		S(skills, "cells", cells);
 		S(C("BattleMain", "BattleMain"), "bottomBoard", fight);
+		// The pickers' OK, the lineup's cancel and back (OK re-points back to Surrender), surrender, the skill tabs, energy, the skills' close.
+		foreach (var (b, t, m) in new[] { ("lineupPanel/selectionUI/btnOk", lineup, "onOkBtnClicked"), ("assistPanel/assistSelectionUI/btnOk", assist, "onOkBtnClicked"),
+			("lineupPanel/btnCancel", lineup, "onCancelBtnClicked"), ("lineupPanel/_btnBack", lineup, "onBackBtnClicked"), ("BattleManagerObject/backBtn", mgr, "Surrender"),
+			("fightingPanel/skillBtn", fight, "onAttackSkillBtn"), ("fightingPanel/defendSkillBtn", fight, "onDefendSkilllBtn"), ("fightingPanel/energyBtn", fight, "onEnergyBtn"),
+			("fightingPanel/skillPanel/closeBtn", skills, "onCloseBtn") })
+			Button(b, t.gameObject, m);
 	}
 
 	// The fight units' prefabs given the clip names the code plays, as their assets hold them.

@@ -5,7 +5,7 @@ public class HomeSceneContext {
     
     public enum PURPOSE {
         NONE,
-        TO_VISIT, VISIT = TO_VISIT, GENERAL_VISIT = TO_VISIT, DEFAULT = NONE
+        TO_VISIT, VISIT = TO_VISIT, GENERAL_VISIT = TO_VISIT, DEFAULT = TO_VISIT
     }
     
     public PURPOSE purpose = PURPOSE.NONE;

@@ -31,7 +31,7 @@ public class BattleTests : GameTest
     // The campaign map from the tool bar, and a tap on its first plate.
     static void Campaign()
     {
-        Send("MainToolBar", "onCampaigns");
+        Press("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/btnBattle");
         Send("PveMapDlg(Clone)/MAP_1", "mapPlateClicked");
     }
 
@@ -52,10 +52,10 @@ public class BattleTests : GameTest
     static void Setup(params int[] cells)
     {
         Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
-        Send("scenePanel", "onResetSession", GameObject.Find("scenePanel/landBtn").GetComponent<tk2dButton>());
+        Press("scenePanel/landBtn");
         EngineHost.Frame();
         foreach (int i in cells) Send("lineupPanel/selectionUI", "onCellClickd", i);
-        Send("lineupPanel", "onOkBtnClicked");
+        Press("lineupPanel/selectionUI/btnOk");
         if (GameObject.Find("CommonDlg(Clone)") != null) Ok();
     }
 
@@ -79,20 +79,25 @@ public class BattleTests : GameTest
     static string ServerFile(string id) => File.ReadAllText(Path.Combine(EngineHost.DataPath, "server", id + ".xml"));
 
     [Fact]
-    public void CampaignStage_TwoGroupsAnEnemyTappedAndMissiles_WonRewardsSavedAndHome()
+    public void CampaignStage_TwoGroupsAnEnemyTappedAndMissiles_WonUnitAndPlayerLevelUpsRewardsSavedAndHome()
     {
         Nation n = Nation(Enumerable.Repeat("FU230", 20).ToArray());
         int coins = n.s_basicInfo.s_coins;
         n.s_basicInfo.s_xp = 15;
+        n.getFUClassByID("FU230").s_exploit = 145;
         Campaign();
         Setup(0, 0);
         Assert.Equal(2, Units(true).Length);
         Fight(5, 5);
-        Send("BattleEndDlg(Clone)", "onOkBtn");
+        Press("BattleEndDlg(Clone)/okBtn");
+        FULevelUpDlg fu = GameObject.Find("FULevelUpDlg(Clone)").GetComponent<FULevelUpDlg>();
+        Assert.Equal(new[] { "Tank", "1" }, new[] { fu._unitsText.Text, fu._levelText.Text });
+        Press("FULevelUpDlg(Clone)/okBtn");
         Pump(1);
-        Send("BattleRewardsDlg(Clone)", "onOkBtn");
+        Press("BattleRewardsDlg(Clone)/okBtn");
         Pump(1);
-        Send("XPLevelUpDlg(Clone)", "DestroyLevelUp");
+        Assert.Equal("2", GameObject.Find("XPLevelUpDlg(Clone)").GetComponent<LevelUpDlg>()._txtLevel.Text);
+        Press("XPLevelUpDlg(Clone)/okBtn");
         Pump(10, () => Application.loadedLevelName == "Home" && ServerFile(Account.instance.player_id).Contains("<item typeID=\"Voucher\" count=\"1\" />"));
         Assert.Equal(2, n.s_basicInfo.lv);
         Assert.True(Game.instance.attackContext.isWin);
@@ -104,7 +109,7 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void CampaignStage_Lost_ReviveCostsCashAndTheRestOfTheFallenLeave()
+    public void CampaignStage_Lost_ReviveOneThenAllForCash_TheArmyKept()
     {
         Nation n = Nation(new[] { "FU200", "FU200", "FU200" });
         int cash = n.s_basicInfo.s_cash;
@@ -113,20 +118,23 @@ public class BattleTests : GameTest
         Fight();
         KIAUnitCell cell = GameObject.Find("BattleEndDlg(Clone)/cellContainer/PLayedUnitCell(Clone)").GetComponent<KIAUnitCell>();
         Assert.Equal(3, cell.lossCount);
-        Send("BattleEndDlg(Clone)/cellContainer/PLayedUnitCell(Clone)", "onBuyBtn");
+        Press("BattleEndDlg(Clone)/cellContainer/PLayedUnitCell(Clone)/buyBtn");
         Ok();
         Assert.Equal(2, cell.lossCount);
         Assert.Equal(cash - 1, n.s_basicInfo.s_cash);
-        Send("BattleEndDlg(Clone)", "onOkBtn");
+        Press("BattleEndDlg(Clone)/restoreAllBtn");
+        Ok();
+        Assert.Equal(cash - 3, n.s_basicInfo.s_cash);
+        Press("BattleEndDlg(Clone)/okBtn");
         Pump(10, () => Application.loadedLevelName == "Home");
         Assert.False(Game.instance.attackContext.isWin);
         Assert.Equal(-1, n.s_pveMap.getSeasonByID(0).done);
-        Assert.Single(n.s_fightUnits);
+        Assert.Equal(3, n.s_fightUnits.Count);
         Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
-    public void PvpRaid_OnAVisitedFriend_Won_OccupationSubmitted()
+    public void PvpRaid_OnAVisitedFriend_Won_OccupationSubmittedAndBackToTheFriendsCity()
     {
         string victim = Register("victim");
         Nation n = Nation(Enumerable.Repeat("FU230", 20).ToArray(), victim);
@@ -142,10 +150,13 @@ public class BattleTests : GameTest
         Send("SocialIndicator", "onConfirmAttack");
         Setup(0, 0);
         Fight();
-        Send("BattleEndDlg(Clone)", "onOkBtn");
+        Press("BattleEndDlg(Clone)/okBtn");
         Pump(1);
-        Send("BattleRewardsDlg(Clone)", "onOkBtn");
+        Press("BattleRewardsDlg(Clone)/okBtn");
         Pump(10, () => Application.loadedLevelName == "Home" && ServerFile(victim).Contains("<occ by=\"" + me + "\""));
+        Pump(5, () => MapManager.instance.isReady && MapManager.instance.getDecorAt(new Vector2(110, 100)) != null && GameObject.Find("LoadingBattleDlg(Clone)") == null);
+        Assert.Equal(victim, Game.instance.currentNation.s_owner.id);
+        Assert.Contains("victim", SocialIndicator.instance._txtName.Text);
         Assert.Equal(AttackContext.PURPOSE.RAID, Game.instance.attackContext.purpose);
         Assert.Equal("occupy", Game.instance.attackContext.enemy.statePvp);
         Assert.Empty(EngineHost.Errors);
@@ -163,7 +174,7 @@ public class BattleTests : GameTest
         Assert.Equal(AttackContext.PURPOSE.AUTORETAKE, Game.instance.attackContext.purpose);
         Setup(0, 0);
         Fight(5, 5);
-        Send("BattleEndDlg(Clone)", "onOkBtn");
+        Press("BattleEndDlg(Clone)/okBtn");
         Pump(10, () => Application.loadedLevelName == "Home" && !ServerFile(Account.instance.player_id).Contains("<occ by=\"" + npc.id + "\""));
         Assert.DoesNotContain(npc, n.s_occupiers);
         Assert.Empty(EngineHost.Errors);
@@ -185,7 +196,7 @@ public class BattleTests : GameTest
         Ok();
         Pump(5, () => GameObject.Find("BattleEndDlg(Clone)") != null);
         Assert.Equal(Localization.instance.Get("defeat_desc"), GameObject.Find("BattleEndDlg(Clone)").GetComponent<BattleEndDlg>().greetingText.Text);
-        Send("BattleEndDlg(Clone)", "onOkBtn");
+        Press("BattleEndDlg(Clone)/okBtn");
         Pump(10, () => Application.loadedLevelName == "Home");
         Assert.DoesNotContain("<occ", ServerFile(victim));
         Assert.Equal(today + 1, LocalData.instance.todayPvpCount);
@@ -222,22 +233,26 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void Energy_BoughtWithCash_TooLittleCashOpensTheStore()
+    public void Energy_BoughtWithCash_TooLittleCashOpensTheStoreThatClosesByItsBack()
     {
         Nation n = Nation(new[] { "FU200" });
         Campaign();
         Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
         n.s_basicInfo.Energy = 3;
         n.s_basicInfo.s_cash = 20;
-        Send("fightingPanel", "onEnergyBtn");
+        Press("fightingPanel/energyBtn");
         Ok();
         Assert.Equal(new[] { 10, 18 }, new[] { n.s_basicInfo.Energy, n.s_basicInfo.s_cash });
         n.s_basicInfo.Energy = 0;
         n.s_basicInfo.s_cash = 0;
-        Send("fightingPanel", "onEnergyBtn");
+        Press("fightingPanel/energyBtn");
         Ok();
         Pump(0.1);
-        Assert.NotNull(GameObject.Find("SuperCarrotsDlg(Clone)"));
+        Assert.NotNull(GameObject.Find("TopBar(Clone)"));
+        Press("SuperCarrotsDlg(Clone)/backBtn");
+        Pump(0.1);
+        Assert.Null(GameObject.Find("SuperCarrotsDlg(Clone)"));
+        Assert.Null(GameObject.Find("TopBar(Clone)"));
         Assert.Equal(0, n.s_basicInfo.Energy);
     }
 

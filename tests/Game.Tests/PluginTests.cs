@@ -8,8 +8,7 @@ public class PluginTests
     {
         TestEnv.Init();
         var unit = new GameObject("unit");
-        var r = new GameObject("Restraint").AddComponent<Restraint>();
-        r.txtAgainst = r.gameObject.AddComponent<SpriteText>();
+        Restraint r = Restraint.getInstance();
         r.run(unit.transform, "x2");
         EngineHost.Run(0.6f);
         Assert.Same(unit.transform, r.transform.parent);
