@@ -139,7 +139,7 @@ public class BattleTests : GameTest
         string victim = Register("victim");
         Nation n = Nation(Enumerable.Repeat("FU230", 20).ToArray(), victim);
         string me = Account.instance.player_id;
-        Send("MainToolBar", "onSocialBtn");
+        Press("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/socialBtn");
         Pump(0.5);
         Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player.id == victim));
         Pump(0.5);
@@ -186,7 +186,7 @@ public class BattleTests : GameTest
         string victim = Register("victim");
         Nation n = Nation(new[] { "FU200", "FU200" });
         int today = LocalData.instance.todayPvpCount;
-        Send("MainToolBar", "onPvpBtn");
+        Press("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/pvpBtn");
         Pump(3, () => SocialDlg.instance() != null && SocialDlg.instance().pvpUI.curPlayer?.pvpContext != null);
         Send("SocialDlg(Clone)/pvpUI", "onAttackBtn");
         Assert.Equal(AttackContext.PURPOSE.PVP_DEFENSE, Game.instance.attackContext.purpose);
@@ -212,14 +212,15 @@ public class BattleTests : GameTest
         Campaign();
         Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
         Assert.Equal(new[] { "60", "2", "0" }, new[] { "txtCountLand", "txtCountSea", "txtCountSky" }.Select(t => GameObject.Find("scenePanel/" + t).GetComponent<SpriteText>().Text));
-        tk2dButton sea = GameObject.Find("scenePanel/seeBtn").GetComponent<tk2dButton>(), land = GameObject.Find("scenePanel/landBtn").GetComponent<tk2dButton>();
-        Send("scenePanel", "onStartSeaBattle", sea);
+        Press("scenePanel/airBtn");
+        Assert.Equal(Global.BattleType.SKY, GameObject.Find("BattleManagerObject").GetComponent<BattleManager>().battleTypePlayer);
+        Press("scenePanel/seeBtn");
         EngineHost.Frame();
         FightUnitCell cell = GameObject.Find("lineupPanel/selectionUI/cells").transform.GetChild(0).GetComponent<FightUnitCell>();
         Assert.Equal("FU100", cell.originalFightUnit.s_typeID);
-        Send("scenePanel", "onResetSession", land);
+        Press("scenePanel/landBtn");
         EngineHost.Frame();
-        Send("scenePanel", "onResetSession", land);
+        Press("scenePanel/landBtn");
         EngineHost.Frame();
         for (int i = 0; i < 6; i++) Send("lineupPanel/selectionUI", "onCellClickd", 0);
         cell = GameObject.Find("lineupPanel/selectionUI/cells").transform.GetChild(0).GetComponent<FightUnitCell>();
@@ -288,20 +289,6 @@ public class BattleTests : GameTest
         Assert.All(Units(true), r => Assert.Equal(0.2f, r.unit.ability.criticleHitRate, 3));
         Pump(5, () => GameObject.Find("BattleManagerObject/YourTurnInfoText") != null);
         Assert.Single(Units(true), r => r._fuCurHp < r._fuTotalHp);
-        Assert.Empty(EngineHost.Errors);
-    }
-
-    [Fact]
-    public void TerrainTabsSwitchTheBattleWhenPressed()
-    {
-        Nation(new[] { "FU200" });
-        Campaign();
-        Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
-        BattleManager mgr = GameObject.Find("BattleManagerObject").GetComponent<BattleManager>();
-        Press("scenePanel/seeBtn");
-        Assert.Equal(Global.BattleType.SEA, mgr.battleTypePlayer);
-        Press("scenePanel/airBtn");
-        Assert.Equal(Global.BattleType.SKY, mgr.battleTypePlayer);
         Assert.Empty(EngineHost.Errors);
     }
 }
