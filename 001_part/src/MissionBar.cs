@@ -106,7 +106,11 @@ public class MissionBar : MonoBehaviour, IMissionContainer {
         {
             // Opening a mission removes the ad cell and sets blockAds; MissionUI clears blockAds
             // again when it closes.
-            scroll.RemoveCell(findIndexByMission(null));
+            int ad = findIndexByMission(null);
+            scroll.RemoveCell(ad);
+            // The cells behind the ad cell move up one.
+            if (-1 != ad && ad < index) index--;
+            if (-1 != ad && ad < clickIndex) clickIndex--;
 			EvsarixManager.getInstance().blockAds = true;
 
 			if(MainToolBar.instance.is_level_2_showing && MainToolBar.instance.is_level_2_zshowing) {
