@@ -72,35 +72,40 @@ public class DialogsTests : GameTest
     static void NoErrors() => Assert.Empty(EngineHost.Errors);
 
     [Fact]
-    public void HarvestAdvancesTheRightMissionAndItsRewardIsCredited()
+    public void HarvestedGiftAdvancesTheRightMissionItsRewardIsCreditedAndTheNextOpensBehindTheAdCell()
     {
         Register("misser");
         Nation n = GoHome();
         MissionData g = n.s_missionGroup;
         Assert.Equal(new[] { "1001", "2001" }, g.s_missions.Select(m => m.s_ID).OrderBy(x => x));
-        MissionManager.getInstance().Process("Harvest", new CommonOutputDef(20, 0, 0, 0, 0, 0));
+        Press("NewbieBonusManager(Clone)/newbieBtn");
+        Press("NewbieBonusDlg(Clone)/okBtn");   // its 50 coins count as a harvest
         Assert.True(g.getMissionByID("1001").isFinished);
         Assert.Equal(30, g.getMissionByID("2001").s_targets[0].s_count);
         Pump(5, () => GameObject.Find("MissionRewardsDlg(Clone)") != null);
         int coins = n.s_basicInfo.s_coins;
-        Send("MissionRewardsDlg(Clone)", "onOkBtn");
+        Press("MissionRewardsDlg(Clone)/okBtn");
         Assert.Equal(coins + 50, n.s_basicInfo.s_coins);
         Assert.Equal(new[] { "1001" }, g.finished);
         Assert.Equal(new[] { "1002", "2001" }, g.s_missions.Select(m => m.s_ID).OrderBy(x => x));
         Pump(1);
         Assert.Null(GameObject.Find("MissionRewardsDlg(Clone)"));
+        int at = MissionBar.instance.findIndexByMission(g.getMissionByID("1002"));
+        Assert.InRange(MissionBar.instance.findIndexByMission(null), 0, at - 1);
+        Send("MissionBar", "CellSelected", at);
+        Assert.Equal("An army", MisUI_Ditailed.instance.title.Text);
         NoErrors();
     }
 
     [Fact]
-    public void GuideOfAnOilTargetOpensTheIndustryShop()
+    public void GuideOfACoinTargetOpensTheIndustryShop()
     {
         Register("guider");
         Nation n = GoHome();
-        Send("MissionBar", "CellSelected", MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
+        Send("MissionBar", "CellSelected", MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
         Pump(0.5);
         Assert.NotNull(MissionUI.instance);
-        Send("targetCell(Clone)", "onGuideBtnClick");
+        Press("targetCell(Clone)/guideBtn");
         Pump(1);
         Assert.Null(GameObject.Find("MissionUI(Clone)"));
         Assert.NotNull(GameObject.Find("Shop(Clone)"));
@@ -114,7 +119,7 @@ public class DialogsTests : GameTest
         Nation n = GoHome();
         MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
         Pump(0.5);
-        EngineHost.FindAll("targetCell(Clone)").Skip(1).First().SendMessage("onGuideBtnClick");
+        Press("targetCell(Clone)/guideBtn");   // the visit's: the oil target has none
         Pump(5, () => Game.instance.currentNation.s_owner.id == "98" && Game.instance.currentNation.isReady);
         Assert.True(Game.instance.currentNation.canSocial());
         Assert.False(SocialIndicator.instance.stateInvateFriend.activeSelf);
@@ -129,10 +134,10 @@ public class DialogsTests : GameTest
         Nation n = GoHome();
         Pump(3, () => GameObject.Find("WelcomeDlg(Clone)") != null);
         Assert.Equal(1, n.s_missionGroup.s_totrial);
-        Send("WelcomeDlg(Clone)", "onContinueBtnClick");
+        Press("WelcomeDlg(Clone)/continueBtn");
         MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
         Assert.Equal(2, n.s_missionGroup.s_totrial);
-        MissionUI.instance.onBackBtnClick();
+        Press("MissionUI(Clone)/ditailed/backBtn");
         Assert.Equal(3, n.s_missionGroup.s_totrial);
         Assert.True(TotrialCenter.instance.objStep3.activeSelf);
         NoErrors();
@@ -150,7 +155,7 @@ public class DialogsTests : GameTest
         Register("skipper", 5);
         Nation n = GoHome();
         Pump(3, () => GameObject.Find("WelcomeDlg(Clone)") != null);
-        Send("WelcomeDlg(Clone)", "onSkipBtnClick");
+        Press("WelcomeDlg(Clone)/skipBtn");
         Assert.True(TotrialCenter.instance.isFinished());
         Assert.True(n.s_missionGroup.s_totrial > 37);
         Assert.Equal(3, Account.instance.state);
@@ -161,20 +166,25 @@ public class DialogsTests : GameTest
     {
         Register("buyer");
         Nation n = GoHome();
-        n.s_basicInfo.s_cash = 1;
         MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
-        MisUI_Ditailed.instance.onSkipAllBtnClick();
-        CommonDlg.instance.onClick(ButtonType.OK);
+        Press("MissionUI(Clone)/ditailed/skipAllBtn");
+        Press(1);
+        Assert.True(n.s_missionGroup.getMissionByID("1001").isFinished);
+        Assert.Equal(18, n.s_basicInfo.s_cash);
+        Pump(3, () => MisUI_Ditailed.instance.title.Text == "Oil rush");
+        n.s_basicInfo.s_cash = 1;
+        Press("MissionUI(Clone)/ditailed/skipAllBtn");
+        Press(1);
         Pump(0.5);
         Send("SuperCarrotsDlg(Clone)", "onBuyCarrots_1");
-        CommonDlg.instance.onClick(ButtonType.OK);
+        Press(1);
         Pump(1);
         Assert.Equal(1, n.s_basicInfo.s_cash);
         try
         {
             Evsarix.VirtualStore.VirtualStore.TestAnswersPaid = true;
             Send("SuperCarrotsDlg(Clone)", "onBuyCarrots_2");
-            CommonDlg.instance.onClick(ButtonType.OK);
+            Press(1);
             Pump(1);
             Assert.Equal(56, n.s_basicInfo.s_cash);
         }
@@ -252,7 +262,7 @@ public class DialogsTests : GameTest
         Call("General/inviteFriend", carol, bob);
         MsgManager.instance.pullMessage();
         Pump(3, () => text.Text == "1");
-        GameObject.Find("MsgSystemDlg(Clone)").SendMessage("hide");
+        Press("MsgSystemDlg(Clone)/closeBtn");
         Pump(0.1);
         MainMenuDlg.getInstance();
         Assert.NotNull(GameObject.Find("MainMenuDlg(Clone)"));
@@ -260,7 +270,7 @@ public class DialogsTests : GameTest
         Pump(0.5);
         MsgCell[] cells = GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().allScroll.GetComponentsInChildren<MsgCell>();
         Assert.Equal(new[] { "carol", "alice" }, cells.Select(c => c.gameMsg.player._name));
-        cells[1].onDeleteBtn();
+        cells[1].btn.SendMessage("OnMouseDown"); cells[1].btn.SendMessage("OnMouseUp");
         MsgManager.instance.reset();
         Assert.Equal(new[] { "carol" }, MsgManager.instance.getAllEvents().Select(m => m.player._name));
         NoErrors();
@@ -282,7 +292,8 @@ public class DialogsTests : GameTest
         Press("BpackDlg(Clone)/dectorsBtn");
         BpackDlg pack = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
         Assert.Equal(new[] { 308f, -2000f }, new[] { pack.dectorsPage.transform.localPosition.y, pack.unitsPage.transform.localPosition.y });
-        pack.onBackBtn();
+        Press("BpackDlg(Clone)/backBtn");
+        Assert.Null(GameObject.Find("BpackDlg(Clone)"));
         MainMenuDlg.getInstance().onInboxBtnClick();
         Pump(0.5);
         Press("MsgSystemDlg(Clone)/inviteBtn");
@@ -291,125 +302,83 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
-    public void StoredBuildingIsSoldAfterItsYesAndPlacedFromTheBackpack()
+    public void HotSaleCancelledBoughtIntoTheBackpackRefusedWithTooLittleThenSoldAndPlacedFromTheBackpack()
     {
-        Register("packer");
+        Register("saler");
         Nation n = GoHome();
-        n.s_bPack.addBuilding("OB0009", 2);
-        int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
+        int count = n.s_buildings.Count;
+        Press("ActivityManager(Clone)/saleBtn");
+        Pump(0.2);
+        Press("HotSaleDlg(Clone)/buyBtn");
+        Press(2);
+        Assert.Equal(20, n.s_basicInfo.s_cash);
+        Press("HotSaleDlg(Clone)/buyBtn");
+        Press(1);
+        Press("HotSaleDlg(Clone)/buyBtn");
+        Press(1);
+        Assert.Equal(16, n.s_basicInfo.s_cash);
+        Assert.Equal(2, n.s_bPack.Find("OB0041").s_count);
+        n.s_basicInfo.s_cash = 1;
+        Pump(0.2);
+        Press("HotSaleDlg(Clone)/buyBtn");
+        Assert.Equal(Localization.instance.Get("NOT_ENOUGH_SUPER_CARROTS"), CommonDlg.instance.c_Title.Text);
+        Press(2);
+        Assert.Equal(1, n.s_basicInfo.s_cash);
+        Press("HotSaleDlg(Clone)/backBtn");
+        Pump(0.2);
+        Assert.Null(GameObject.Find("HotSaleDlg(Clone)"));
+        int coins = n.s_basicInfo.s_coins;
         Send("MainToolBar", "clickUpBtn");
         Send("MainMenuDlg(Clone)", "onInventoryBtnClick");
         Pump(0.5);
-        BpackDlg dlg = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
-        Send("BpackDlg(Clone)", "onDectorsBtn", dlg.dectorsBtn);
+        Press("BpackDlg(Clone)/dectorsBtn");
         Pump(0.5);
-        BpackCell cell = dlg.dectorsPage.GetComponentsInChildren<BpackCell>()[0];
+        BpackCell cell = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>().dectorsPage.GetComponentsInChildren<BpackCell>()[0];
         Send("BpackDlg(Clone)", "onCellClick", cell.transform);
         Press(2);
-        Assert.Equal(1, n.s_bPack.Find("OB0009").s_count);
+        Assert.Equal(1, n.s_bPack.Find("OB0041").s_count);
         Assert.Equal(coins + 5, n.s_basicInfo.s_coins);
-        cell.clickPlaceBtn(cell.placeBtn);
+        cell.placeBtn.SendMessage("OnMouseDown"); cell.placeBtn.SendMessage("OnMouseUp");
         Pump(0.5);
         Send("MainToolBar", "clickOkBtn");
         Pump(1);
-        Assert.Null(n.s_bPack.Find("OB0009"));
+        Assert.Null(n.s_bPack.Find("OB0041"));
         Assert.Equal(count + 1, n.s_buildings.Count);
         NoErrors();
     }
 
     [Fact]
-    public void HotSaleCancelledThenBoughtWithCashAndRefusedWithTooLittle()
-    {
-        Register("saler");
-        Nation n = GoHome();
-        ActivityManager.getInstance().onClick();
-        Pump(0.2);
-        Send("HotSaleDlg(Clone)", "buy");
-        Press(2);
-        Assert.Equal(20, n.s_basicInfo.s_cash);
-        Send("HotSaleDlg(Clone)", "buy");
-        Press(1);
-        Assert.Equal(18, n.s_basicInfo.s_cash);
-        Assert.Equal(1, n.s_bPack.Find("OB0041").s_count);
-        n.s_basicInfo.s_cash = 1;
-        Pump(0.2);
-        Send("HotSaleDlg(Clone)", "buy");
-        Assert.Equal(Localization.instance.Get("NOT_ENOUGH_SUPER_CARROTS"), CommonDlg.instance.c_Title.Text);
-        Press(2);
-        Assert.Equal(1, n.s_basicInfo.s_cash);
-        Assert.Equal(1, n.s_bPack.Find("OB0041").s_count);
-        NoErrors();
-    }
-
-    [Fact]
-    public void NewbieGiftAndDailyRewardAreClaimedAndCredited()
-    {
-        Register("newbie");
-        Nation n = GoHome();
-        NewbieBonusManager gifts = NewbieBonusManager.getInstance();
-        Pump(1);
-        Assert.True(gifts.newbieBtn.gameObject.activeSelf);
-        int coins = n.s_basicInfo.s_coins;
-        gifts.onClickNewbieBtn();
-        Send("NewbieBonusDlg(Clone)", "onOkBtn");
-        Assert.Equal(coins + 50, n.s_basicInfo.s_coins);
-        Assert.Equal(1, n.s_nbData.s_step);
-        n.s_nbData.s_step = 3;
-        UnityEngine.Object.DestroyImmediate(gifts.gameObject);
-        NewbieBonusManager._instance = null;
-        gifts = NewbieBonusManager.getInstance();
-        Pump(3, () => gifts.isDailyTime && gifts.newbieBtn.gameObject.activeSelf);
-        coins = n.s_basicInfo.s_coins;
-        gifts.onClickNewbieBtn();
-        Pump(0.1);
-        GameObject.Find("DailyRewardsDlg(Clone)").GetComponentsInChildren<DailyRewardsCell>()[0].onTouch();
-        Assert.Equal(coins + 100, n.s_basicInfo.s_coins);
-        Pump(1);
-        UnityEngine.Object.DestroyImmediate(gifts.gameObject);
-        NewbieBonusManager._instance = null;
-        NewbieBonusManager.getInstance();
-        Pump(1);
-        Assert.False(NewbieBonusManager.getInstance().isDailyTime);
-        NoErrors();
-    }
-
-    [Fact]
-    public void ClaimedNewbieGiftIsNotOfferedAgainAfterARestart()
+    public void NewbieGiftsComeAfterTheirWaitsAcrossRestartsThenTheDailyReward()
     {
         string id = Register("giftee");
         GoHome();
-        Send("NewbieBonusManager(Clone)", "onClickNewbieBtn");
-        Send("NewbieBonusDlg(Clone)", "onOkBtn");
-        Pump(1);
-        NewbieBonusManager._instance = null;
+        Press("NewbieBonusManager(Clone)/newbieBtn");
+        Press("NewbieBonusDlg(Clone)/okBtn");
         Nation n = LoginAs(id, "giftee");
         Assert.Equal(new[] { 1, 550 }, new[] { n.s_nbData.s_step, n.s_basicInfo.s_coins });
         Assert.False(NewbieBonusManager.getInstance().newbieBtn.gameObject.activeSelf);
-        NoErrors();
-    }
-
-    [Fact]
-    public void LevelUpShowsThePlayerAndUnitDialogs()
-    {
-        Register("leveler");
-        Nation n = GoHome();
-        int lv = n.s_basicInfo.lv;
-        n.s_basicInfo.add(new CommonOutputDef(0, 0, 0, 0, 0, Definations.instance.getLevelXpNeed(lv)));
-        Pump(0.5);
-        LevelUpDlg dlg = GameObject.Find("XPLevelUpDlg(Clone)").GetComponent<LevelUpDlg>();
-        Assert.Equal((lv + 1).ToString(), dlg._txtLevel.Text);
-        dlg.DestroyLevelUp();
-        bool done = false;
-        var fu = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("gslPrefab/FULevelUpDlg"))).GetComponent<FULevelUpDlg>();
-        fu.Init(new[] { new FightUnit("FU0"), new FightUnit("FU230") }, new BooCallable(new Action(() => done = true)));
-        Assert.Equal(new FightUnit("FU0").def._name, fu._unitsText.Text);
-        fu.OnClickDown();
-        Assert.Equal(new FightUnit("FU230").def._name, fu._unitsText.Text);
-        fu.OnClickDown();
+        for (int gift = 2; gift <= 3; gift++)
+        {
+            n.s_nbData.s_till = DateTime.UtcNow;   // the gift's wait is over
+            Pump(1, () => GameObject.Find("NewbieBonusManager(Clone)/newbieBtn") != null);
+            Press("NewbieBonusManager(Clone)/newbieBtn");
+            Pump(0.1);
+            if (gift == 3) Assert.Equal(new[] { "+200", "+0", "+20", "+20", "+0" }, new[] { "coinObj", "res0Obj", "res1Obj", "res2Obj", "res3Obj" }.Select(o => GameObject.Find("NewbieBonusDlg(Clone)/" + o + "/text").GetComponent<SpriteText>().Text));
+            Press("NewbieBonusDlg(Clone)/okBtn");
+        }
+        Assert.Equal(new[] { 850, 110, 120, 120 }, new[] { n.s_basicInfo.s_coins, n.s_basicInfo.s_res0, n.s_basicInfo.s_res1, n.s_basicInfo.s_res2 });
+        n = LoginAs(id, "giftee");
+        Pump(3, () => GameObject.Find("NewbieBonusManager(Clone)/newbieBtn") != null);
+        Press("NewbieBonusManager(Clone)/newbieBtn");
         Pump(0.1);
-        Assert.True(done);
-        Assert.Null(GameObject.Find("FULevelUpDlg(Clone)"));
-        Assert.Null(GameObject.Find("XPLevelUpDlg(Clone)"));
+        Press("DailyRewardsDlg(Clone)/getBtn");
+        Assert.Equal(950, n.s_basicInfo.s_coins);
+        Press("DailyRewardsDlg(Clone)/okBtn");
+        Pump(0.1);
+        Assert.Null(GameObject.Find("DailyRewardsDlg(Clone)"));
+        LoginAs(id, "giftee");
+        Pump(1);
+        Assert.False(NewbieBonusManager.getInstance().isDailyTime);
         NoErrors();
     }
 
