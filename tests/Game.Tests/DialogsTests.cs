@@ -135,6 +135,7 @@ public class DialogsTests : GameTest
         Pump(3, () => GameObject.Find("WelcomeDlg(Clone)") != null);
         Assert.Equal(1, n.s_missionGroup.s_totrial);
         Press("WelcomeDlg(Clone)/continueBtn");
+        Assert.True(TotrialCenter.instance.objStep1.activeSelf);
         MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
         Assert.Equal(2, n.s_missionGroup.s_totrial);
         Press("MissionUI(Clone)/ditailed/backBtn");
