@@ -10,8 +10,8 @@ public static class Scenes
 	{
 		Scene("Boot_android", ("Boot", new[] { "BootScripts" }));
 		Scene("OpenAnim");
-		Scene("LoginScene", ("Login", new[] { "Login", "LoginUI", "@ezNickname", "@ezPassword" }), ("LoginUiScript", new[] { "LoginUiScript", ">backBtn=BackToMainUiScene" }));
-		Scene("CreateAccountScene", ("Register", new[] { "Register", "Regisister", "@nickName=nickNameUITextField", "@password=password1UITextField", "@confirmPassword=password2UITextField", "@email=emailUITextField", ">backBtn=backToFirstEnterScene" }));
+		Scene("LoginScene", ("Login", new[] { "Login", "LoginUI", "@ezNickname", "@ezPassword", ">loginBtn=onLoginButtonClick", ">recoverBtn=onRecoverPasswordButtonClick", ">facebookBtn=onLoginWithFacebookButtonClick" }), ("LoginUiScript", new[] { "LoginUiScript", ">backBtn=BackToMainUiScene" }));
+		Scene("CreateAccountScene", ("Register", new[] { "Register", "Regisister", "@nickName=nickNameUITextField", "@password=password1UITextField", "@confirmPassword=password2UITextField", "@email=emailUITextField", ">backBtn=backToFirstEnterScene", ">createBtn=onCreateButtonClick", ">avatarBtn=changeAvatar" }));
 		Scene("EmptyScene");
 		EngineHost.RegisterScene("Home", Home);
 		EngineHost.RegisterScene("Battle", Battle);
