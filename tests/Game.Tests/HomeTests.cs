@@ -31,6 +31,16 @@ public class HomeTests : GameTest
         Pump(0.1);
     }
 
+    static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
+
+    // The main menu from the tool bar's up button, then one of its buttons.
+    static void Menu(string button)
+    {
+        Press("Anchor_LR_mainToolbar/upBtn");
+        Press("MainMenuDlg(Clone)/" + button);
+        Pump(0.5);
+    }
+
     // The social dialog from the tool bar, the friends tab's cell of that player brought to the centre, and the tab's button pressed.
     static void Friend(string id, string button)
     {
@@ -63,14 +73,15 @@ public class HomeTests : GameTest
         Register("homer1");
         Nation n = GoHome();
         int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
-        MainMenuDlg.openBuildingBuildDlg();
-        Send("Shop(Clone)", "selecteCategory", "Goverment");
+        Menu("buildBtn");
+        Press("Shop(Clone)/govBtn");
         Send("Shop(Clone)", "onCellClicked", 0);
         Assert.Equal(2, MapController.instance.state);
-        Send("MainToolBar", "clickOkBtn");
+        Press("group_Level_2/btnOK");
         Pump(1);
         Assert.Equal(count + 1, n.s_buildings.Count);
         Assert.True(n.s_basicInfo.s_coins < coins);
+        Assert.Equal("GB0", n.s_buildings.Last().s_typeID);
         Assert.False(string.IsNullOrEmpty(n.s_buildings.Last().uid));
         Assert.Empty(EngineHost.Errors);
     }
@@ -82,10 +93,9 @@ public class HomeTests : GameTest
         Nation n = GoHome();
         int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
         Send("MapController", "OnDrag", "100000,100000");
-        MainMenuDlg.openBuildingBuildDlg();
-        Send("Shop(Clone)", "selecteCategory", "Goverment");
+        Menu("buildBtn");
         Send("Shop(Clone)", "onCellClicked", 0);
-        Send("MainToolBar", "clickOkBtn");
+        Press("group_Level_2/btnOK");
         Pump(1);
         Assert.Equal(count, n.s_buildings.Count);
         Assert.Equal(coins, n.s_basicInfo.s_coins);
@@ -104,7 +114,7 @@ public class HomeTests : GameTest
         Pump(5, () => !string.IsNullOrEmpty(farm.s_productionState.seq_id));
         int cash = n.s_basicInfo.s_cash, coins = n.s_basicInfo.s_coins;
         Send("MapController", "OnTap", "106,96");
-        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Press("SpeedUpDlg(Clone)/_btnOk");
         Pump(0.5);
         Assert.True(n.s_basicInfo.s_cash < cash);
         Assert.Equal(Building.STATE.MATURE, farm.state);
@@ -122,10 +132,10 @@ public class HomeTests : GameTest
         Nation n = GoHome();
         Building farm = n.s_buildings.First(b => b.s_typeID == "RB4");
         Send("MapController", "OnTap", "106,96");
-        Send("ProducingDlg(Clone)", "onUpgradeBtn");
+        Press("ProducingDlg(Clone)/upgradeBtn");
         Pump(5, () => !string.IsNullOrEmpty(farm.s_buildState.seq_id));
         Send("MapController", "OnTap", "106,96");
-        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Press("SpeedUpDlg(Clone)/_btnOk");
         Pump(5, () => farm.state == Building.STATE.IDLE);
         Building after = Reload().getBuildingByID(farm.uid);
         Assert.Equal(1, after.s_lv);
@@ -143,7 +153,7 @@ public class HomeTests : GameTest
             Send("ProducingDlg(Clone)", "onCellClicked", cell);
             Pump(5, () => !string.IsNullOrEmpty(((Building)MapController.instance.activeDecor.model).s_productionState.seq_id));
             Send("MapController", "OnTap", tile);
-            Send("SpeedUpDlg(Clone)", "onBtnOk");
+            Press("SpeedUpDlg(Clone)/_btnOk");
             Send("MapController", "OnTap", tile);
             Pump(1);
             if (GameObject.Find("MissionRewardsDlg(Clone)")) Send("MissionRewardsDlg(Clone)", "onOkBtn");
@@ -158,17 +168,14 @@ public class HomeTests : GameTest
     {
         Register("homer9");
         Nation n = GoHome();
-        void Press(string b) { Send(b, "OnMouseDown"); Send(b, "OnMouseUp"); }
         Send("MapController", "OnTap", "114,104");
         Send("ProducingDlg(Clone)", "onCellClicked", 0);
         Pump(5, () => !string.IsNullOrEmpty(n.s_buildings.First(b => b.s_typeID == "MB0_0").s_productionState.seq_id));
         Send("MapController", "OnTap", "114,104");
-        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Press("SpeedUpDlg(Clone)/_btnOk");
         Send("MapController", "OnTap", "114,104");
         Pump(5, () => n.s_bPack.s_units.Count == 1);
-        Press("Anchor_LR_mainToolbar/upBtn");
-        Send("MainMenuDlg(Clone)", "onInventoryBtnClick");
-        Pump(0.5);
+        Menu("inventoryBtn");
         BpackCell cell = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>().unitsPage.GetComponentsInChildren<BpackCell>()[0];
         Assert.Equal("Rifle Bunny", cell.nameText.Text);
         Press("BpackCell_PlaceUnit(Clone)/placeBtn");
@@ -187,16 +194,16 @@ public class HomeTests : GameTest
         Register("homer3");
         Nation n = GoHome();
         Building house = n.s_buildings.First(b => b.s_typeID == "GB0");
-        MainMenuDlg.goEditingMode();
+        Menu("editBtn");
         Send("MapController", "OnTap", "110,100");
         Send("MapController", "OnTap", "110,98");
-        Send("MainToolBar", "clickOkBtn");
+        Press("group_Level_2/btnOK");
         Pump(1);
         Assert.Equal(new Vector2(110, 98), house.pos);
         int coins = n.s_basicInfo.s_coins;
         Send("MapController", "OnTap", "110,98");
-        Send("MainToolBar", "clickSellBtn");
-        Send("MainToolBar", "onClickDoneButton");
+        Press("group_Level_2/btnSell");
+        Press("MainToolBar/doneBtn");
         Pump(1);
         Assert.DoesNotContain(house, n.s_buildings);
         Assert.Equal(coins + house.level.sale, n.s_basicInfo.s_coins);
@@ -210,12 +217,12 @@ public class HomeTests : GameTest
     {
         Register("homer4");
         Nation n = GoHome();
-        MainMenuDlg.openBuildingBuildDlg();
-        Send("Shop(Clone)", "selecteCategory", "Expansion");
-        Send("Shop(Clone)", "onClickExpandButton");
+        Menu("buildBtn");
+        Press("Shop(Clone)/expansionBtn");
+        Press("Shop(Clone)/expandBtn");
         Assert.Equal(5, MapController.instance.state);
         Vector2 plot = MapController.instance.indicator.anchorTileCord;
-        Send("MainToolBar", "clickOkBtn");
+        Press("group_Level_2/btnOK");
         Assert.Equal(7, n.s_expands.Count);
         Assert.True(n.isInExpands(plot));
         Assert.Equal(0, n.s_basicInfo.s_coins);
@@ -228,8 +235,8 @@ public class HomeTests : GameTest
         Register("homer5");
         Nation n = GoHome();
         n.s_basicInfo.s_cash = 1;
-        MainMenuDlg.openBuildingBuildDlg();
-        Send("Shop(Clone)", "selecteCategory", "Dectors");
+        Menu("buildBtn");
+        Press("Shop(Clone)/dectorsBtn");
         Send("Shop(Clone)", "onCellClicked", 4);
         Assert.NotNull(GameObject.Find("CommonDlg(Clone)"));
         Assert.Equal(0, MapController.instance.state);
@@ -276,12 +283,13 @@ public class HomeTests : GameTest
         Register("homer9");
         Nation n = GoHome();
         int coins = n.s_basicInfo.s_coins, count = n.s_buildings.Count;
-        MapController.instance.createNewBuilding("GB0");
+        Menu("buildBtn");
+        Send("Shop(Clone)", "onCellClicked", 0);
         Send("MapController", "OnTap", "110,100");
         Assert.Equal(MapIndicator.IndicatorState.STATE_CONFLICT, MapController.instance.indicator.state);
-        MapController.instance.onOK();
+        Press("group_Level_2/btnOK");
         Assert.Equal(count, n.s_buildings.Count);
-        Send("MainToolBar", "clickCancelBtn");
+        Press("group_Level_2/btnCancel");
         Assert.Equal(0, MapController.instance.state);
         Assert.Equal(coins, n.s_basicInfo.s_coins);
         Assert.Same(n.s_buildings.First(b => b.s_typeID == "GB0"), MapManager.instance.getDecorAt(new Vector2(110, 100)).model);

@@ -19,25 +19,4 @@ public class ServicesTests
         Assert.Equal("Oops", byText.Text);
         Assert.Equal("no_such_key", Localization.instance.Get("no_such_key"));
     }
-
-    [Fact]
-    public void MusicMuteIsKeptAcrossARestart()
-    {
-        TestEnv.Init();
-        SetUI_SoundPanel panel = null;
-        EngineHost.RegisterScene("Sound", () => panel = new GameObject("panel").AddComponent<SetUI_SoundPanel>());
-        EngineHost.LoadScene("Sound");
-        EngineHost.Frame();
-        Assert.True(panel.btnMusicOn.gameObject.active);
-        panel.changeMusicToOff();
-        EngineHost.Reset();
-        EngineHost.LoadScene("Sound");
-        EngineHost.Frame();
-        Assert.False(panel.btnMusicOn.gameObject.active);
-        Assert.True(panel.btnMusicOff.gameObject.active);
-        Assert.True(panel.btnEffectOn.gameObject.active);
-        SoundManager.getInstance().playMusic(SoundManager.Musics.WORLD);
-        Assert.True(GameObject.Find("home_bg_music").GetComponent<AudioSource>().mute);
-        Assert.Empty(EngineHost.Errors);
-    }
 }

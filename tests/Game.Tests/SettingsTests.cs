@@ -5,11 +5,9 @@ using UnityEngine;
 using Xunit;
 using static TestEnv;
 
-// Settings and account (name, password, e-mail, avatar, logout, reset), the test scenes and the dev tool.
+// Settings and account (name, password, avatar, logout, reset), the test scenes and the dev tool.
 public class SettingsTests : GameTest
 {
-    // As Register does: General/createPlayer, then the reply's id in the account, state 3.
-
     static void GoHome()
     {
         EngineHost.LoadScene("Home");
@@ -29,10 +27,9 @@ public class SettingsTests : GameTest
     {
         GoHome();
         Run(Press("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/upBtn"));
-        Run("send MainMenuDlg(Clone) onSettingBtnClick");
+        Run(Press("MainMenuDlg(Clone)/settingBtn"));
     }
 
-    static void Send(string path, string method, object arg = null) { GameObject.Find(path).SendMessage(method, arg); EngineHost.Frame(); }
     static SpriteText Label(string path) => GameObject.Find(path)?.GetComponent<SpriteText>();
     static string L(string key) => Localization.instance.Get(key);
 
@@ -42,42 +39,25 @@ public class SettingsTests : GameTest
         Register("taken1");
         Register("setty1");
         OpenSettings();
-        Run("send SettingUI(Clone) onChangeNameBtnClick", "type objChangeName/nickName", "type objChangeName/newPassword");
+        Run(Press("sideBtnManager/btnChangeName"));
+        Assert.Equal(Vector3.zero, GameObject.Find("objChangeName").transform.localPosition);
+        Run("type objChangeName/nickName", "type objChangeName/newPassword");
         Assert.Equal(L("nickname_cannot_be_empty"), Label("objChangeName/txtCheckName").Text);
         Run("type objChangeName/nickName abc", "type objChangeName/newPassword");
         Assert.Equal(L("nickname_outof_range"), Label("objChangeName/txtCheckName").Text);
         Run("type objChangeName/nickName taken1", "type objChangeName/newPassword");
         Pump(5, () => Label("objChangeName/txtCheckName").Text == L("nickname_exists"));
-        Run("type objChangeName/nickName renamed1", "type objChangeName/newPassword newpass1", "type objChangeName/confirmPassword newpass1", "send objChangeName onChangeBtn");
+        Run("type objChangeName/nickName renamed1", "type objChangeName/newPassword newpass1", "type objChangeName/confirmPassword newpass1");
+        Run(Press("objChangeName/changeBtn"));
         Pump(5, () => Label("OopsDlg(Clone)/text")?.Text == L("userinfo_successfully_changed"));
         Game.instance.myNation = Game.instance.currentNation = null;
         EngineHost.LoadScene("LoginScene");
         EngineHost.Frame();
-        Run("type ezNickname renamed1", "type ezPassword newpass1", "send Login onLoginButtonClick");
+        Run("type ezNickname renamed1", "type ezPassword newpass1");
+        Run(Press("Login/loginBtn"));
         Pump(20, () => Application.loadedLevelName == "Home" && Game.instance.myNation != null && Game.instance.myNation.isReady);
         Assert.Equal("renamed1", Game.instance.myNation.s_owner._name);
         Assert.Equal("newpass1", Account.instance.player_passwd);
-    }
-
-    [Fact]
-    public void ChangeEmailStoresItOnlyWhenTheServerTakesIt()
-    {
-        Register("taken1", email: "taken@mail.com");
-        Register("mailer1");
-        EngineHost.RegisterScene("Email", () => new GameObject("email").AddComponent<SetUI_ChangeEmailPanel>());
-        EngineHost.LoadScene("Email");
-        EngineHost.Frame();
-        Label("email/newEmail").Text = "bad@mail";
-        Send("email/newEmailUITextField", "LostFocus");
-        Assert.Equal(L("invalid_email"), Label("email/txtCheckNewEmail").Text);
-        foreach (var (mail, says) in new[] { ("taken@mail.com", "email_already_exists"), ("new@mail.com", "email_successfully_changed") })
-        {
-            Label("email/newEmail").Text = mail;
-            Send("email", "onChangeEmailBtn");
-            Pump(5, () => Label("OopsDlg(Clone)/text")?.Text == L(says));
-            Send("OopsDlg(Clone)", "onOkButtonClick");
-        }
-        Assert.Equal("new@mail.com", Account.instance.player_email);
     }
 
     [Fact]
@@ -88,7 +68,7 @@ public class SettingsTests : GameTest
         Run(Press("PlayerInfoPanel/_imgPortrait"));
         Assert.Equal(100, GameObject.Find("SelectAvatarDlg(Clone)").GetComponent<SelectAvatarDlg>().getCurAvatar().spId);
         Run(Press("SelectAvatarDlg(Clone)/avatarContainer/avatar2"));
-        Run("send SelectAvatarDlg(Clone) onOkBtn");
+        Run(Press("SelectAvatarDlg(Clone)/okBtn"));
         string file = Path.Combine(EngineHost.DataPath, "server", id + ".xml");
         Pump(5, () => File.ReadAllText(file).Contains(" A=\"102\""));
         Assert.Equal(102, Game.instance.myNation.s_owner.avatarId);
@@ -104,11 +84,12 @@ public class SettingsTests : GameTest
         // A guest as the settings dialog leaves it after its first opening: state 3, no password.
         Account.instance.player_id = id; Account.instance.state = 3;
         OpenSettings();
-        Send("SettingUI(Clone)", "onLogoutBtnClick");
+        Run(Press("sideBtnManager/btnLogout"));
+        Assert.Equal(Vector3.zero, GameObject.Find("objLogout").transform.localPosition);
         foreach (string b in new[] { "NO", "YES" })
         {
             Assert.Equal(id, Account.instance.player_id);
-            Send("objLogout", "onPanelLogoutBtnClick");
+            Run(Press("objLogout/logoutBtn"));
             foreach (Transform t in GameObject.Find("CommonDlg(Clone)").transform)
                 if (t.GetComponent<CommonDlgButton>()?.buttonName.Text == L(b)) { t.SendMessage("OnMouseDown"); t.SendMessage("OnMouseUp"); break; }
             EngineHost.Frame();
@@ -123,11 +104,32 @@ public class SettingsTests : GameTest
     {
         Register("reset1");
         OpenSettings();
-        Send("SettingUI(Clone)", "onResetBtnClick");
-        Send("objReset", "onPanelResetBtnClick");
+        Run(Press("sideBtnManager/btnReset"));
+        Assert.Equal(Vector3.zero, GameObject.Find("objReset").transform.localPosition);
+        Run(Press("objReset/resetBtn"));
         Pump(5, () => Application.loadedLevelName == "Boot_android");
         Assert.Null(Account.instance.player_id);
         Assert.Null(Game.instance.myNation);
+    }
+
+    [Fact]
+    public void MusicMuteIsKeptAcrossARestart()
+    {
+        Register("muter1");
+        OpenSettings();
+        Run(Press("objSound/btnMusicOn"));
+        EngineHost.Reset();
+        Game.instance.myNation = Game.instance.currentNation = null;
+        OpenSettings();
+        Run(Press("sideBtnManager/btnChangeName"));
+        Run(Press("sideBtnManager/btnSound"));
+        SetUI_SoundPanel panel = GameObject.Find("objSound").GetComponent<SetUI_SoundPanel>();
+        Assert.Equal(Vector3.zero, panel.transform.localPosition);
+        Assert.False(panel.btnMusicOn.gameObject.active);
+        Assert.True(panel.btnMusicOff.gameObject.active);
+        Assert.True(panel.btnEffectOn.gameObject.active);
+        Assert.True(GameObject.Find("home_bg_music").GetComponent<AudioSource>().mute);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -39,8 +39,8 @@ public class StartTests : GameTest
     [Fact]
     public void RegisterTakesNewPlayerWithTheThirdAvatarThroughLoadingIntoHome()
     {
-        Play("CreateAccountScene", "type nickName alice1", "type password secret1", "type confirmPassword secret1", "send Register onCreateButtonClick",
-            "send SelectAvatarDlg(Clone)/avatarContainer/avatar2 OnMouseDown", "send SelectAvatarDlg(Clone)/avatarContainer/avatar2 OnMouseUp", "send SelectAvatarDlg(Clone) onOkBtn");
+        Play("CreateAccountScene", "type nickName alice1", "type password secret1", "type confirmPassword secret1", "send Register/createBtn OnMouseDown", "send Register/createBtn OnMouseUp",
+            "send SelectAvatarDlg(Clone)/avatarContainer/avatar2 OnMouseDown", "send SelectAvatarDlg(Clone)/avatarContainer/avatar2 OnMouseUp", "send SelectAvatarDlg(Clone)/okBtn OnMouseDown", "send SelectAvatarDlg(Clone)/okBtn OnMouseUp");
         Frames(300, InHome);
         Assert.True(InHome());
         Assert.Equal(new[] { "CreateAccountScene", "EmptyScene", "Home" }, scenes);
@@ -53,7 +53,7 @@ public class StartTests : GameTest
     public void RegisterChecksFieldsAndTakenNameBeforeCreating()
     {
         NewPlayer("alice1", "secret1");
-        Play("CreateAccountScene", "type nickName ab", "type password 12345", "type confirmPassword 123456", "send Register onCreateButtonClick");
+        Play("CreateAccountScene", "type nickName ab", "type password 12345", "type confirmPassword 123456", "send Register/createBtn OnMouseDown", "send Register/createBtn OnMouseUp");
         Assert.Equal("Nickname must have 4 to 16 characters.", Text("txtCheckName"));
         Assert.Equal("Password must have 6 to 16 characters.", Text("txtPassword1"));
         Assert.Equal("Passwords don't match.", Text("txtPassword2"));
@@ -67,10 +67,10 @@ public class StartTests : GameTest
     {
         NewPlayer("bob123", "secret1");
         Account.instance.player_id = "guest";
-        Play("LoginScene", "type ezNickname bob123", "type ezPassword secret2", "send Login onLoginButtonClick");
+        Play("LoginScene", "type ezNickname bob123", "type ezPassword secret2", "send Login/loginBtn OnMouseDown", "send Login/loginBtn OnMouseUp");
         Assert.Equal(Localization.instance.Get("wrong_password"), GameObject.Find("OopsDlg(Clone)").GetComponent<OopsDlg>().text.Text);
         Assert.Equal("guest", Account.instance.player_id);
-        Play("LoginScene", "type ezPassword secret1", "send Login onLoginButtonClick");
+        Play("LoginScene", "type ezPassword secret1", "send Login/loginBtn OnMouseDown", "send Login/loginBtn OnMouseUp");
         Frames(300, InHome);
         Assert.True(InHome());
         Assert.Equal("bob123", Game.instance.myNation.s_owner._name);
@@ -84,7 +84,7 @@ public class StartTests : GameTest
         NewPlayer("dave12", "secret1");
         foreach (var (name, want) in new[] { ("carol1", Localization.instance.Get("please_binding_email_first")), ("dave12", "A new password has been sent to dave@mail.test.") })
         {
-            Play("LoginScene", "type ezNickname " + name, "send Login onRecoverPasswordButtonClick");
+            Play("LoginScene", "type ezNickname " + name, "send Login/recoverBtn OnMouseDown", "send Login/recoverBtn OnMouseUp");
             Frames(30, () => GameObject.Find("OopsDlg(Clone)"));
             Assert.Equal(want, GameObject.Find("OopsDlg(Clone)").GetComponent<OopsDlg>().text.Text);
         }
