@@ -82,6 +82,10 @@ public static class Scenes
 		C("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/msgCount", "SpriteText");
 		C("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/msgCount", "MsgCountText");
 		Button("MainToolBar/group_Left/PlayerInfoPanel/_imgPortrait", C("MainToolBar/group_Left/PlayerInfoPanel", "PlayerInfoPanel").gameObject, "onSelectAvatar");
+		// The visit bar: its buttons in the state groups it shows and hides.
+		GameObject visit = made["SocialIndicator"];
+		foreach (var (b, m) in new[] { ("stateInvateFriend/inviteBtn", "onInvite"), ("stateAttack/fightBtn", "onFight"), ("stateAttackConfirm/confirmBtn", "onConfirmAttack"), ("stateAttackConfirm/cancelBtn", "onCancelAttack") })
+			Button("SocialIndicator/" + b, visit, m);
 	}
 
 	// Battle: BattleMain, "BattleManagerObject" with BattleManager, the setup panels chained scene -> lineup -> fighting

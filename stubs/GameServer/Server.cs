@@ -285,7 +285,7 @@ namespace GameServer
                     var lv = N("level");
                     var list = route == "General/find" ? players.Values.Where(p => S(p, "name").Contains(P("name"), StringComparison.OrdinalIgnoreCase))
                         : route == "General/listPvp" ? players.Values.Where(p => p != me && !me.Elements("friend").Any(x => S(x, "id") == S(p, "id"))).OrderBy(p => Math.Abs(L(Owner(p), "P") - lv))
-                        : players.Values.OrderByDescending(p => L(Owner(p), "xp"));
+                        : players.Values.OrderByDescending(p => L(Owner(p), route == "General/topfame" ? "SC" : "xp"));
                     return Reply("0", list.Take(route == "General/topfame" ? 80 : 20).Select(p => PE(S(p, "id"))).ToList());
                 case "General/submitOccupy":
                     u = Find(P("victim_id"));
