@@ -22,10 +22,11 @@ public class DialogsTests : GameTest
 
     static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
 
-    // Players listed from the social dialog's buttons: found by a name typed in, the top fame (no name), or the ranking.
-    static SocialCell[] Found(string name, string button = "findBtn")
+    // Players listed from the social dialog's buttons: found by a name typed in, the top fame (no name), or the ranking;
+    // the first cell's button pressed (its invite; its visit closes the list), and the list closed with its button.
+    static SocialCell[] Found(string name, string button = "findBtn", string cellButton = null)
     {
-        if (!SocialDlg.instance()) MainMenuDlg.openSocialDlg();
+        if (!SocialDlg.instance()) Press("Anchor_LR_mainToolbar/socialBtn");
         Press("SocialDlg(Clone)/" + button);
         if (button == "findBtn")
         {
@@ -35,15 +36,17 @@ public class DialogsTests : GameTest
         }
         Pump(3, () => PlayerListUI.instance != null);
         var cells = PlayerListUI.instance.GetComponentsInChildren<SocialCell>();
-        PlayerListUI.instance.close();
+        if (cellButton != null) Press("PlayerInfoCell(Clone)/" + cellButton);
+        if (cellButton != "visitFBtn") Press(PlayerListUI.instance.name + "/closeBtn");
         Pump(0.1);
         return cells;
     }
 
     static string[] Friends(string state)
     {
-        if (SocialDlg.instance()) SocialDlg.instance().hide();
-        MainMenuDlg.openSocialDlg();
+        if (SocialDlg.instance()) Press("SocialDlg(Clone)/backBtn");
+        Pump(0.5);
+        Press("Anchor_LR_mainToolbar/socialBtn");
         Pump(0.5);
         var names = SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>().Where(c => c.player.stateFriend == state && c.player.id != Definations.instance.govfriend.id).Select(c => c.player._name).OrderBy(n => n).ToArray();
         return names;
@@ -65,7 +68,7 @@ public class DialogsTests : GameTest
     {
         Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player._name == name));
         Pump(1);
-        Send("SocialDlg(Clone)/friendsUI", button);
+        Press("SocialDlg(Clone)/friendsUI/" + button);
         Pump(1);
     }
 
@@ -183,35 +186,34 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
-    public void FriendFoundByNameIsInvitedConfirmedOrRejectedAndAPvPRivalAttacked()
+    public void FriendFoundByNameIsInvitedConfirmedOrRejectedAndInvitedAgainOnAVisit()
     {
         string bob = Register("bob"), carol = Register("carol"), alice = Register("alice");
         GoHome();
         Assert.Empty(Found("nobody"));
-        Found("bob")[0].onAddFriend();
-        Found("carol")[0].onAddFriend();
+        Found("bob", cellButton: "btn");
+        Found("carol", cellButton: "btn");
         Pump(1);
         Assert.Equal(new[] { "bob", "carol" }, Friends("pending"));
         LoginAs(bob, "bob");
         Assert.Equal(new[] { "alice" }, Friends("invite"));
-        Friend("alice", "onConfirmBtn");
+        Friend("alice", "confirmBtn");
         Assert.Equal(new[] { "alice" }, Friends("friend"));
         LoginAs(carol, "carol");
         Friends("invite");
-        Friend("alice", "onRejectBtn");
+        Friend("alice", "rejectBtn");
         Assert.Empty(Friends("invite"));
         LoginAs(alice, "alice");
         Assert.Empty(Friends("pending"));
         Assert.Equal(new[] { "bob" }, Friends("friend"));
         Assert.Equal(3, Found(null, "rankingBtn").Length);
         Assert.Equal(new[] { "bob", "carol" }, Found(null).Select(c => c.player._name).OrderBy(n => n));
-        Friends("friend");
-        SocialDlg.instance().showPvpUI();
-        SocialPvPUI pvp = SocialDlg.instance().pvpUI;
-        Assert.Equal("carol", pvp.curPlayer._name);
+        Found("carol", cellButton: "visitFBtn");
+        Pump(5, () => Game.instance.currentNation.s_owner.id == carol && GameObject.Find("SocialIndicator/stateInvateFriend/inviteBtn") != null);
+        Press("SocialIndicator/stateInvateFriend/inviteBtn");
+        Pump(1);
+        Assert.Contains("<friend id=\"" + alice + "\" state=\"invite\"", System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.DataPath, "server", carol + ".xml")));
         NoErrors();
-        pvp.onAttackBtn();
-        Assert.Same(pvp.curPlayer.pvpContext, Game.instance.attackContext);
     }
 
     [Fact]
@@ -221,13 +223,12 @@ public class DialogsTests : GameTest
         Call("General/submitOccupy", raider, "&result=W&tax=12&x=100&y=100&victim_id=" + victim);   // the raid's end, as BattleEndDlg sends it
         Nation n = GoHome();
         int coins = n.s_basicInfo.s_coins;
-        Send("MainToolBar", "clickUpBtn");
-        Send("MainMenuDlg(Clone)", "onSocialBtnClick");
+        Press("Anchor_LR_mainToolbar/socialBtn");
         Pump(0.5);
         Press("SocialDlg(Clone)/histListBtn");
-        Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
+        Press("SocialDlg(Clone)/hitListUI/lootBtn");
         Pump(3, () => n.s_basicInfo.s_coins != coins);
-        Send("SocialDlg(Clone)/hitListUI", "onLootBtn");
+        Press("SocialDlg(Clone)/hitListUI/lootBtn");
         Pump(1);
         Assert.Equal(coins + 12, n.s_basicInfo.s_coins);
         Assert.Equal(3, SocialDlg.instance().hitListUI.curPlayer.loots);
@@ -418,9 +419,11 @@ public class DialogsTests : GameTest
     {
         Register("faced");
         Nation n = GoHome();
-        var dlg = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InvitingDlg"));
+        Press("Anchor_LR_mainToolbar/socialBtn");
+        Pump(0.5);
+        Press("SocialDlg(Clone)/findBtn");
         Pump(0.1);
-        dlg.SendMessage("onConnectBtnDown");
+        Press("InvitingDlg(Clone)/connectBtn");
         Pump(1);
         Assert.Equal(Localization.instance.Get("fb_login_failed"), GameObject.Find("OopsDlg(Clone)").GetComponent<OopsDlg>().text.Text);
         Assert.Null(GameObject.Find("loadingPrefab(Clone)"));

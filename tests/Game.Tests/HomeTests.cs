@@ -34,11 +34,13 @@ public class HomeTests : GameTest
     // The social dialog from the tool bar, the friends tab's cell of that player brought to the centre, and the tab's button pressed.
     static void Friend(string id, string button)
     {
-        Send("MainToolBar", "onSocialBtn");
+        Send("Anchor_LR_mainToolbar/socialBtn", "OnMouseDown");
+        Send("Anchor_LR_mainToolbar/socialBtn", "OnMouseUp");
         Pump(0.5);
         Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player.id == id));
         Pump(0.5);
-        Send("SocialDlg(Clone)/friendsUI", button);
+        Send("SocialDlg(Clone)/friendsUI/" + button, "OnMouseDown");
+        Send("SocialDlg(Clone)/friendsUI/" + button, "OnMouseUp");
     }
 
     [Fact]
@@ -258,13 +260,13 @@ public class HomeTests : GameTest
         Pump(1);
         Nation me = GoHome();
         int coins = me.s_basicInfo.s_coins;
-        Friend(bob, "onVisitBtn");
+        Friend(bob, "visitBtn");
         Pump(5, () => Game.instance.currentNation.s_owner.id == bob && GameObject.Find("LoadingBattleDlg(Clone)") == null);
         Send("MapController", "OnTap", "106,96");
         Pump(10, () => me.s_basicInfo.s_coins > coins);
         Assert.Equal(coins + 50, me.s_basicInfo.s_coins);
         Assert.Equal(1, SocialLocalDataManager.instance.getSocialCount(bob));
-        Friend(bob, "onRemoveBtn");
+        Friend(bob, "removeBtn");
         Pump(3, () => !SocialManager.instance.getFriends().Exists(p => p.id == bob));
         Assert.DoesNotContain("friend id=\"" + bob + "\"", System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.DataPath, "server", alice + ".xml")));
         Assert.Empty(EngineHost.Errors);
