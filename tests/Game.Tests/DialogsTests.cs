@@ -35,17 +35,18 @@ public class DialogsTests : GameTest
             Press(name == null ? "InvitingDlg(Clone)/moreFBtn" : "InvitingDlg(Clone)/searchBtn");
         }
         Pump(3, () => PlayerListUI.instance != null);
+        Pump(0.1);
         var cells = PlayerListUI.instance.GetComponentsInChildren<SocialCell>();
         if (cellButton != null) Press("PlayerInfoCell(Clone)/" + cellButton);
         if (cellButton != "visitFBtn") Press(PlayerListUI.instance.name + "/closeBtn");
-        Pump(0.1);
+        Pump(0.5, () => !PlayerListUI.instance);
         return cells;
     }
 
     static string[] Friends(string state)
     {
         if (SocialDlg.instance()) Press("SocialDlg(Clone)/backBtn");
-        Pump(0.5);
+        Pump(0.5, () => !SocialDlg.instance());
         Press("Anchor_LR_mainToolbar/socialBtn");
         Pump(0.5);
         var names = SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>().Where(c => c.player.stateFriend == state && c.player.id != Definations.instance.govfriend.id).Select(c => c.player._name).OrderBy(n => n).ToArray();
