@@ -143,11 +143,12 @@ public class BattleTests : GameTest
         Pump(0.5);
         Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player.id == victim));
         Pump(0.5);
-        Send("SocialDlg(Clone)/friendsUI", "onVisitBtn");
+        Press("SocialDlg(Clone)/friendsUI/visitBtn");
         Pump(5, () => Game.instance.currentNation.s_owner.id == victim && GameObject.Find("LoadingBattleDlg(Clone)") == null);
-        Send("SocialIndicator", "onFight");
+        Press("SocialIndicator/stateAttack/fightBtn");
         Send("MapController", "OnTap", "110,100");
-        Send("SocialIndicator", "onConfirmAttack");
+        EngineHost.Frame();
+        Press("SocialIndicator/stateAttackConfirm/confirmBtn");
         Setup(0, 0);
         Fight();
         Press("BattleEndDlg(Clone)/okBtn");
@@ -170,7 +171,8 @@ public class BattleTests : GameTest
         Player npc = n.s_occupiers[0];
         Assert.Contains(npc.id, Config.NPC_ID_LIST);
         Assert.Contains("<occ by=\"" + npc.id + "\"", ServerFile(Account.instance.player_id));
-        Send("OccupierIcon(Clone)", "onAttackClick");
+        Press("OccupierIcon(Clone)/avatar");
+        Press("OccupierIcon(Clone)/detail/attackBtn");
         Assert.Equal(AttackContext.PURPOSE.AUTORETAKE, Game.instance.attackContext.purpose);
         Setup(0, 0);
         Fight(5, 5);
@@ -188,7 +190,7 @@ public class BattleTests : GameTest
         int today = LocalData.instance.todayPvpCount;
         Press("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/pvpBtn");
         Pump(3, () => SocialDlg.instance() != null && SocialDlg.instance().pvpUI.curPlayer?.pvpContext != null);
-        Send("SocialDlg(Clone)/pvpUI", "onAttackBtn");
+        Press("SocialDlg(Clone)/pvpUI/attackBtn");
         Assert.Equal(AttackContext.PURPOSE.PVP_DEFENSE, Game.instance.attackContext.purpose);
         Setup(0);
         Pump(5, () => GameObject.Find("BattleManagerObject/YourTurnInfoText") != null);

@@ -22,6 +22,14 @@ public class DialogsTests : GameTest
 
     static void Press(string button) { Send(button, "OnMouseDown"); Send(button, "OnMouseUp"); }
 
+    // The main menu from the tool bar's up button, then one of its buttons.
+    static void Menu(string button)
+    {
+        Press("Anchor_LR_mainToolbar/upBtn");
+        Press("MainMenuDlg(Clone)/" + button);
+        Pump(0.5);
+    }
+
     // Players listed from the social dialog's buttons: found by a name typed in, the top fame (no name), or the ranking;
     // the first cell's button pressed (its invite; its visit closes the list), and the list closed with its button.
     static SocialCell[] Found(string name, string button = "findBtn", string cellButton = null)
@@ -181,14 +189,14 @@ public class DialogsTests : GameTest
         Press("MissionUI(Clone)/ditailed/skipAllBtn");
         Press(1);
         Pump(0.5);
-        Send("SuperCarrotsDlg(Clone)", "onBuyCarrots_1");
+        Press("SuperCarrotsDlg(Clone)/buyBtn1");
         Press(1);
         Pump(1);
         Assert.Equal(1, n.s_basicInfo.s_cash);
         try
         {
             Evsarix.VirtualStore.VirtualStore.TestAnswersPaid = true;
-            Send("SuperCarrotsDlg(Clone)", "onBuyCarrots_2");
+            Press("SuperCarrotsDlg(Clone)/buyBtn2");
             Press(1);
             Pump(1);
             Assert.Equal(56, n.s_basicInfo.s_cash);
@@ -257,8 +265,7 @@ public class DialogsTests : GameTest
         SpriteText text = GameObject.Find("Anchor_LR_mainToolbar/msgCount").GetComponent<SpriteText>();
         Pump(0.1);
         Assert.Equal("1", text.Text);
-        MainMenuDlg.getInstance().onInboxBtnClick();
-        Pump(0.5);
+        Menu("inboxBtn");
         Assert.Equal("", text.Text);
         MsgManager.instance.reset();
         Assert.True(MsgManager.instance.getAllEvents()[0].read);
@@ -267,10 +274,7 @@ public class DialogsTests : GameTest
         Pump(3, () => text.Text == "1");
         Press("MsgSystemDlg(Clone)/closeBtn");
         Pump(0.1);
-        MainMenuDlg.getInstance();
-        Assert.NotNull(GameObject.Find("MainMenuDlg(Clone)"));
-        MainMenuDlg.getInstance().onInboxBtnClick();
-        Pump(0.5);
+        Menu("inboxBtn");
         MsgCell[] cells = GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().allScroll.GetComponentsInChildren<MsgCell>();
         Assert.Equal(new[] { "carol", "alice" }, cells.Select(c => c.gameMsg.player._name));
         cells[1].btn.SendMessage("OnMouseDown"); cells[1].btn.SendMessage("OnMouseUp");
@@ -289,16 +293,14 @@ public class DialogsTests : GameTest
         SocialDlg social = SocialDlg.instance();
         Press("SocialDlg(Clone)/pvpBtn");
         Assert.Equal(new[] { 0f, -2000f }, new[] { social.pvpUI.transform.localPosition.y, social.friendsUI.transform.localPosition.y });
-        social.onClickBackBtn();
-        MainMenuDlg.getInstance().onInventoryBtnClick();
-        Pump(0.5);
+        Press("SocialDlg(Clone)/backBtn");
+        Menu("inventoryBtn");
         Press("BpackDlg(Clone)/dectorsBtn");
         BpackDlg pack = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>();
         Assert.Equal(new[] { 308f, -2000f }, new[] { pack.dectorsPage.transform.localPosition.y, pack.unitsPage.transform.localPosition.y });
         Press("BpackDlg(Clone)/backBtn");
         Assert.Null(GameObject.Find("BpackDlg(Clone)"));
-        MainMenuDlg.getInstance().onInboxBtnClick();
-        Pump(0.5);
+        Menu("inboxBtn");
         Press("MsgSystemDlg(Clone)/inviteBtn");
         Assert.Equal("inviteScroll", GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().curScroll.name);
         NoErrors();
@@ -331,9 +333,7 @@ public class DialogsTests : GameTest
         Pump(0.2);
         Assert.Null(GameObject.Find("HotSaleDlg(Clone)"));
         int coins = n.s_basicInfo.s_coins;
-        Send("MainToolBar", "clickUpBtn");
-        Send("MainMenuDlg(Clone)", "onInventoryBtnClick");
-        Pump(0.5);
+        Menu("inventoryBtn");
         Press("BpackDlg(Clone)/dectorsBtn");
         Pump(0.5);
         BpackCell cell = GameObject.Find("BpackDlg(Clone)").GetComponent<BpackDlg>().dectorsPage.GetComponentsInChildren<BpackCell>()[0];
@@ -343,7 +343,7 @@ public class DialogsTests : GameTest
         Assert.Equal(coins + 5, n.s_basicInfo.s_coins);
         cell.placeBtn.SendMessage("OnMouseDown"); cell.placeBtn.SendMessage("OnMouseUp");
         Pump(0.5);
-        Send("MainToolBar", "clickOkBtn");
+        Press("MainToolBar/group_Level_2/btnOK");
         Pump(1);
         Assert.Null(n.s_bPack.Find("OB0041"));
         Assert.Equal(count + 1, n.s_buildings.Count);

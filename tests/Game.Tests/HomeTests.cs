@@ -158,7 +158,7 @@ public class HomeTests : GameTest
             Press("SpeedUpDlg(Clone)/_btnOk");
             Send("MapController", "OnTap", tile);
             Pump(1);
-            if (GameObject.Find("MissionRewardsDlg(Clone)")) Send("MissionRewardsDlg(Clone)", "onOkBtn");
+            if (GameObject.Find("MissionRewardsDlg(Clone)")) Press("MissionRewardsDlg(Clone)/okBtn");
         }
         Assert.Equal(new[] { "1001", "1002" }, n.s_missionGroup.finished);
         Assert.NotNull(n.s_missionGroup.getMissionByID("1003"));
@@ -254,7 +254,7 @@ public class HomeTests : GameTest
         Send("ProducingDlg(Clone)", "onCellClicked", 0);
         Pump(5, () => !string.IsNullOrEmpty(Game.instance.myNation.s_buildings.First(b => b.s_typeID == "RB4").s_productionState.seq_id));
         Send("MapController", "OnTap", "106,96");
-        Send("SpeedUpDlg(Clone)", "onBtnOk");
+        Press("SpeedUpDlg(Clone)/_btnOk");
         HTTPHelper.instance.inviteFriend(new Player { id = alice });
         Pump(1);
         EngineHost.LoadScene("EmptyScene");
