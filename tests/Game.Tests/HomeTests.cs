@@ -44,13 +44,11 @@ public class HomeTests : GameTest
     // The social dialog from the tool bar, the friends tab's cell of that player brought to the centre, and the tab's button pressed.
     static void Friend(string id, string button)
     {
-        Send("Anchor_LR_mainToolbar/socialBtn", "OnMouseDown");
-        Send("Anchor_LR_mainToolbar/socialBtn", "OnMouseUp");
+        Press("Anchor_LR_mainToolbar/socialBtn");
         Pump(0.5);
         Send("SocialDlg(Clone)/friendsUI/scrollView", "FloatToByIndex", Array.FindIndex(SocialDlg.instance().friendsUI.scrollView.GetComponentsInChildren<SocialCell>(), c => c.player.id == id));
         Pump(0.5);
-        Send("SocialDlg(Clone)/friendsUI/" + button, "OnMouseDown");
-        Send("SocialDlg(Clone)/friendsUI/" + button, "OnMouseUp");
+        Press("SocialDlg(Clone)/friendsUI/" + button);
     }
 
     [Fact]
