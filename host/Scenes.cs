@@ -143,6 +143,10 @@ public static class Scenes
 		}
 		S(skills, "cells", cells);
 		S(C("BattleMain", "BattleMain"), "bottomBoard", fight);
+		// The bottom board the back key reads: the lineup's back button (its OK re-points it to Surrender), the board's back, its hidden backpack.
+		S(C("BottomBoard", "BottomBoardController"), "btnBack", C("lineupPanel/_btnBack", "tk2dButton"));
+		S(C("BottomBoard", "BattleBottomBoard"), "mgr", mgr);
+		C("BottomBoard/bpackDlg", "BpackDlg").gameObject.SetActive(false);
 		// The pickers' OK, the lineup's cancel and back (OK re-points back to Surrender), surrender, the skill tabs, energy, the skills' close.
 		foreach (var (b, t, m) in new[] { ("lineupPanel/selectionUI/btnOk", lineup, "onOkBtnClicked"), ("assistPanel/assistSelectionUI/btnOk", assist, "onOkBtnClicked"),
 			("lineupPanel/btnCancel", lineup, "onCancelBtnClicked"), ("lineupPanel/_btnBack", lineup, "onBackBtnClicked"), ("BattleManagerObject/backBtn", mgr, "Surrender"),

@@ -104,9 +104,10 @@ public class MissionRewardsDlg : MonoBehaviour
 		}
 		Mission mission = (Mission)obj;
 		// Bonus is granted before Finish removes the mission, and the harvest is fed to mission
-		// progress too.
+		// progress too; INFO is saved here, as Finish saves only BATTLE.
 		Game.instance.myNation.s_basicInfo.add(mission.def.bonus);
 		MissionManager.getInstance().Process("Harvest", (DefBase)mission.def.bonus.GetOutput());
+		Game.instance.save(true, "INFO", false);
 		MissionManager.getInstance().Finish(mission.s_ID);
 		TotrialCenter.instance.goToStep10();
 		TotrialCenter.instance.goToStep24();

@@ -267,10 +267,15 @@ public class ProductionState : ModelBase
 	public void returnResources()
 	{
 		CommonCostDef cost;
-		// With no order picked, the building level's own cost is refunded instead.
+		// With no order picked, the building level's own cost is refunded instead; a crop order
+		// refunds only what produce took from it.
 		if (orderIndex >= 0)
 		{
 			cost = building.def.levels[building.s_lv].orders[orderIndex]._cost;
+			if (isCrop(cost, building.def.levels[building.s_lv].orders[orderIndex]._output))
+			{
+				cost = resetCost(cost);
+			}
 		}
 		else
 		{

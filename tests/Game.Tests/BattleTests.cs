@@ -28,11 +28,11 @@ public class BattleTests : GameTest
         return Game.instance.myNation;
     }
 
-    // The campaign map from the tool bar, and a tap on its first plate.
+    // The campaign map from the tool bar, and a press on its first plate.
     static void Campaign()
     {
         Press("MainToolBar/mainToolbar/Anchor_LR_mainToolbar/btnBattle");
-        Send("PveMapDlg(Clone)/MAP_1", "mapPlateClicked");
+        Press("PveMapDlg(Clone)/MAP_1/button");
     }
 
     // A raid on a land of the victim's, as MapController.confirmAttack sets it up.
@@ -204,6 +204,26 @@ public class BattleTests : GameTest
         Assert.Equal(today + 1, LocalData.instance.todayPvpCount);
         Assert.Equal(0, n.s_owner.pvpBatlesWon);
         Assert.Equal(2, n.s_fightUnits.Count);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void BackKey_BeforeTheLineupsOkLeavesForHome_AfterItAsksToAbortAndItsOkEndsTheBattleLost()
+    {
+        Nation n = Nation(new[] { "FU200" });
+        Campaign();
+        Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
+        EngineHost.PressKey(KeyCode.Escape);
+        Pump(10, () => Application.loadedLevelName == "Home" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
+        Campaign();
+        Setup(0);
+        Pump(5, () => GameObject.Find("BattleManagerObject/YourTurnInfoText") != null);
+        EngineHost.PressKey(KeyCode.Escape);
+        Pump(1, () => GameObject.Find("CommonDlg(Clone)") != null);
+        Assert.Equal(Localization.instance.Get("ABORT"), GameObject.Find("CommonDlg(Clone)/c_Title").GetComponent<SpriteText>().Text);
+        Ok();
+        Pump(5, () => GameObject.Find("BattleEndDlg(Clone)") != null);
+        Assert.Equal(Localization.instance.Get("defeat_desc"), GameObject.Find("BattleEndDlg(Clone)").GetComponent<BattleEndDlg>().greetingText.Text);
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -84,9 +84,9 @@ public class DialogsTests : GameTest
     static void NoErrors() => Assert.Empty(EngineHost.Errors);
 
     [Fact]
-    public void HarvestedGiftAdvancesTheRightMissionItsRewardIsCreditedAndTheNextOpensBehindTheAdCell()
+    public void HarvestedGiftAdvancesTheRightMissionItsRewardIsCreditedAndKeptAndTheNextOpensBehindTheAdCell()
     {
-        Register("misser");
+        string me = Register("misser");
         Nation n = GoHome();
         MissionData g = n.s_missionGroup;
         Assert.Equal(new[] { "1001", "2001" }, g.s_missions.Select(m => m.s_ID).OrderBy(x => x));
@@ -107,6 +107,7 @@ public class DialogsTests : GameTest
         Send("MissionBar", "CellSelected", at);
         Assert.Equal("An army", MisUI_Ditailed.instance.title.Text);
         NoErrors();
+        Assert.Equal(coins + 50, LoginAs(me, "misser").s_basicInfo.s_coins);   // after a restart
     }
 
     [Fact]
@@ -267,6 +268,12 @@ public class DialogsTests : GameTest
         Assert.Equal("1", text.Text);
         Menu("inboxBtn");
         Assert.Equal("", text.Text);
+        Press("MsgSystemDlg(Clone)/inviteBtn");
+        Transform all = GameObject.Find("MsgSystemDlg(Clone)/views/allScroll").transform, invites = GameObject.Find("MsgSystemDlg(Clone)/views/inviteScroll").transform;
+        Assert.Equal(new[] { -2000f, 0f }, new[] { all.localPosition.x, invites.localPosition.x });
+        Assert.Equal("alice", invites.Find("Cells").GetComponentsInChildren<MsgCell>().Single().gameMsg.player._name);
+        Press("MsgSystemDlg(Clone)/views/inviteScroll");   // a touch on the list
+        NoErrors();
         MsgManager.instance.reset();
         Assert.True(MsgManager.instance.getAllEvents()[0].read);
         Call("General/inviteFriend", carol, bob);

@@ -103,11 +103,19 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void OrderSpeedUpAndHarvest()
+    public void OrderStoppedRefundsWhatItTook_OrderSpeedUpAndHarvest()
     {
         Register("homer2");
         Nation n = GoHome();
         Building farm = n.s_buildings.First(b => b.s_typeID == "RB4");
+        int before = n.s_basicInfo.s_coins;
+        Send("MapController", "OnTap", "106,96");
+        Send("ProducingDlg(Clone)", "onCellClicked", 0);
+        Pump(5, () => !string.IsNullOrEmpty(farm.s_productionState.seq_id));
+        Send("MapController", "OnTap", "106,96");
+        Press("SpeedUpDlg(Clone)/btnStop");
+        Pump(5, () => farm.state == Building.STATE.IDLE);
+        Assert.Equal(before, n.s_basicInfo.s_coins);   // a crop order takes no coins, so Stop gives none back
         Send("MapController", "OnTap", "106,96");
         Send("ProducingDlg(Clone)", "onCellClicked", 0);
         Assert.Equal(Building.STATE.PRODUCTING, farm.state);
@@ -186,6 +194,29 @@ public class HomeTests : GameTest
         Press("group_Level_2/btnOK");
         Assert.Equal(new Vector2(102, 97), n.s_fightUnits.Single().pos);
         Assert.Empty(Reload().s_bPack.s_units);
+    }
+
+    [Fact]
+    public void TenthStartAsksForARating_LaterClosesItAndItAsksAgainFiveStartsOn()
+    {
+        Register("rater");
+        // Starts into Home, each loading the nation from the server, until the prompt shows; how many it took.
+        int Starts()
+        {
+            for (int i = 1; i <= 20; i++)
+            {
+                Game.instance.myNation = Game.instance.currentNation = null;
+                GoHome();
+                if (GameObject.Find("RateItNowDlg_New(Clone)")) return i;
+            }
+            return 0;
+        }
+        Assert.Equal(10, Starts());
+        Press("RateItNowDlg_New(Clone)/laterBtn");
+        Assert.Null(GameObject.Find("RateItNowDlg_New(Clone)"));
+        Pump(0.5);
+        Assert.Equal(5, Starts());
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
