@@ -210,7 +210,7 @@ public class BattleTests : GameTest
     [Fact]
     public void BackKey_BeforeTheLineupsOkLeavesForHome_AfterItAsksToAbortAndItsOkEndsTheBattleLost()
     {
-        Nation n = Nation(new[] { "FU200" });
+        Nation(new[] { "FU200" });
         Campaign();
         Pump(10, () => Application.loadedLevelName == "Battle" && GameObject.Find("LoadingBattleDlg(Clone)") == null);
         EngineHost.PressKey(KeyCode.Escape);
