@@ -50,7 +50,7 @@ public static class Scenes
 	{
 		made.Clear();
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-		if (!GameObject.Find("appRootNode")) new GameObject("appRootNode").AddComponent<App>();
+		App.getInstance();
 	}
 
 	// Home: the map object (MapManager with the shipped TMX map, the renderer of its layers) and the scripts the code finds;

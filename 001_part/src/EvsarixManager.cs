@@ -18,8 +18,10 @@ public class EvsarixManager
 	public int checkNewVersionCount;
 	public int FeaturedCount;
 	public int noticeCount;
-	public bool shouldShowAds = true;
+	private bool showAds = true;
 	public bool blockAds;
+	// The ad cell shows unless it was dropped, and never while a mission is open (blockAds).
+	public bool shouldShowAds { get { return showAds && !blockAds; } set { showAds = value; } }
 	public float speedup_building = 1f;
 	public float boost_carrots = 1f;
 	private bool maintenance;

@@ -45,8 +45,15 @@ namespace evsarix.unity.androidbridge.core
 				Hashtable m = new Hashtable { { "handlerClassName", handler }, { "objectGroupId", g.Key }, { "method", method }, { "params", parameters } };
 				string json = MiniJSON.jsonEncode(m);
 				EvsarixGameObject r = Receiver();
-				r.RunOnMainThread(() => r.gameObject.SendMessage("HandleMessage", json));
+				r.StartCoroutine(Deliver(r, json));
 			}
+		}
+
+		// A later frame: the one after the frame that called in, whose destroyed objects are gone by then.
+		static IEnumerator Deliver(EvsarixGameObject r, string json)
+		{
+			yield return null;
+			r.RunOnMainThread(() => r.gameObject.SendMessage("HandleMessage", json));
 		}
 
 		public static void Call(string proxy, string method, params object[] args) { Send(proxy, method, new Hashtable { { "args", new ArrayList(args ?? new object[1]) } }); }

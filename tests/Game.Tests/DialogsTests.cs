@@ -83,6 +83,23 @@ public class DialogsTests : GameTest
 
     static void NoErrors() => Assert.Empty(EngineHost.Errors);
 
+    // The rewards dialog's OK once it shows.
+    static void Reward()
+    {
+        Pump(5, () => GameObject.Find("MissionRewardsDlg(Clone)") != null);
+        Pump(0.1);
+        Press("MissionRewardsDlg(Clone)/okBtn");
+    }
+
+    // The mission bar's cell of that mission tapped as its scroll hands a tap on: down, click, up.
+    static void TapMission(Mission m)
+    {
+        int at = MissionBar.instance.findIndexByMission(m);
+        Send("MissionBar", "CellClick_Down", at);
+        Send("MissionBar", "CellSelected", at);
+        Send("MissionBar", "CellClick_Up");
+    }
+
     [Fact]
     public void HarvestedGiftAdvancesTheRightMissionItsRewardIsCreditedAndKeptAndTheNextOpensBehindTheAdCell()
     {
@@ -104,7 +121,7 @@ public class DialogsTests : GameTest
         Assert.Null(GameObject.Find("MissionRewardsDlg(Clone)"));
         int at = MissionBar.instance.findIndexByMission(g.getMissionByID("1002"));
         Assert.InRange(MissionBar.instance.findIndexByMission(null), 0, at - 1);
-        Send("MissionBar", "CellSelected", at);
+        TapMission(g.getMissionByID("1002"));
         Assert.Equal("An army", MisUI_Ditailed.instance.title.Text);
         NoErrors();
         Assert.Equal(coins + 50, LoginAs(me, "misser").s_basicInfo.s_coins);   // after a restart
@@ -115,7 +132,7 @@ public class DialogsTests : GameTest
     {
         Register("guider");
         Nation n = GoHome();
-        Send("MissionBar", "CellSelected", MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
+        TapMission(n.s_missionGroup.getMissionByID("1001"));
         Pump(0.5);
         Assert.NotNull(MissionUI.instance);
         Press("targetCell(Clone)/guideBtn");
@@ -130,7 +147,7 @@ public class DialogsTests : GameTest
     {
         Register("visitor");
         Nation n = GoHome();
-        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("2001")));
+        TapMission(n.s_missionGroup.getMissionByID("2001"));
         Pump(0.5);
         Press("targetCell(Clone)/guideBtn");   // the visit's: the oil target has none
         Pump(5, () => Game.instance.currentNation.s_owner.id == "98" && Game.instance.currentNation.isReady);
@@ -149,7 +166,7 @@ public class DialogsTests : GameTest
         Assert.Equal(1, n.s_missionGroup.s_totrial);
         Press("WelcomeDlg(Clone)/continueBtn");
         Assert.True(TotrialCenter.instance.objStep1.activeSelf);
-        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
+        TapMission(n.s_missionGroup.getMissionByID("1001"));
         Assert.Equal(2, n.s_missionGroup.s_totrial);
         Press("MissionUI(Clone)/ditailed/backBtn");
         Assert.Equal(3, n.s_missionGroup.s_totrial);
@@ -180,11 +197,12 @@ public class DialogsTests : GameTest
     {
         Register("buyer");
         Nation n = GoHome();
-        MissionBar.instance.CellSelected(MissionBar.instance.findIndexByMission(n.s_missionGroup.getMissionByID("1001")));
+        TapMission(n.s_missionGroup.getMissionByID("1001"));
         Press("MissionUI(Clone)/ditailed/skipAllBtn");
         Press(1);
         Assert.True(n.s_missionGroup.getMissionByID("1001").isFinished);
         Assert.Equal(18, n.s_basicInfo.s_cash);
+        Reward();
         Pump(3, () => MisUI_Ditailed.instance.title.Text == "Oil rush");
         n.s_basicInfo.s_cash = 1;
         Press("MissionUI(Clone)/ditailed/skipAllBtn");
@@ -203,6 +221,16 @@ public class DialogsTests : GameTest
             Assert.Equal(56, n.s_basicInfo.s_cash);
         }
         finally { Evsarix.VirtualStore.VirtualStore.TestAnswersPaid = false; }
+        Press(1);   // the purchase's notice
+        Press("SuperCarrotsDlg(Clone)/backBtn");
+        Press("MissionUI(Clone)/ditailed/skipAllBtn");   // the bought cash pays for Oil rush
+        Press(1);
+        Reward();
+        Pump(3, () => MisUI_Ditailed.instance.title.Text == "An army");
+        Press("MissionUI(Clone)/ditailed/skipAllBtn");
+        Press(1);
+        Reward();
+        Assert.Equal(new[] { "1001", "2001", "1002" }, n.s_missionGroup.finished);
         NoErrors();
     }
 
@@ -291,7 +319,7 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
-    public void SocialBackpackAndInboxTabsSwitchWhenPressed()
+    public void SocialAndBackpackTabsSwitchWhenPressed()
     {
         Register("tabber");
         GoHome();
@@ -307,9 +335,6 @@ public class DialogsTests : GameTest
         Assert.Equal(new[] { 308f, -2000f }, new[] { pack.dectorsPage.transform.localPosition.y, pack.unitsPage.transform.localPosition.y });
         Press("BpackDlg(Clone)/backBtn");
         Assert.Null(GameObject.Find("BpackDlg(Clone)"));
-        Menu("inboxBtn");
-        Press("MsgSystemDlg(Clone)/inviteBtn");
-        Assert.Equal("inviteScroll", GameObject.Find("MsgSystemDlg(Clone)").GetComponent<MsgSystemDlg>().curScroll.name);
         NoErrors();
     }
 

@@ -37,6 +37,7 @@ public static class TestEnv
         Game.instance.attackContext = null; Game.instance.homeSceneContext = null;
         Definations.instance.inited = false;
         SocialManager.instance = null;
+        EvsarixManager.getInstance().blockAds = false; EvsarixManager.getInstance().shouldShowAds = true;
         MsgManager.instance.reset();
         typeof(LoadingManager).GetField("showing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); LoadingManager.levelName = null;
         typeof(MissionContainerManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
