@@ -111,9 +111,8 @@ public class DialogsTests : GameTest
         Press("NewbieBonusDlg(Clone)/okBtn");   // its 50 coins count as a harvest
         Assert.True(g.getMissionByID("1001").isFinished);
         Assert.Equal(30, g.getMissionByID("2001").s_targets[0].s_count);
-        Pump(5, () => GameObject.Find("MissionRewardsDlg(Clone)") != null);
         int coins = n.s_basicInfo.s_coins;
-        Press("MissionRewardsDlg(Clone)/okBtn");
+        Reward();
         Assert.Equal(coins + 50, n.s_basicInfo.s_coins);
         Assert.Equal(new[] { "1001" }, g.finished);
         Assert.Equal(new[] { "1002", "2001" }, g.s_missions.Select(m => m.s_ID).OrderBy(x => x));
