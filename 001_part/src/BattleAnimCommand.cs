@@ -109,6 +109,8 @@ public class BattleAnimCommand
 		sem = 0;
 		if (type == ANIM_TYPE_SEQUENCE)
 			state = CMD_NEXT;
+		else if (type == ANIM_TYPE_PARALLEL && count == 0)
+			state = CMD_END;
 		else
 			state = CMD_RUNNING;
 	}
