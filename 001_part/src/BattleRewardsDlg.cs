@@ -135,6 +135,7 @@ public class BattleRewardsDlg : MonoBehaviour
 			for (int j = 0; j < bonusFu.length; j++)
 			{
 				GameObject gameObject2 = UnityEngine.Object.Instantiate(fuSp.gameObject) as GameObject;
+				gameObject2.transform.parent = rewardsObj.transform;
 				tk2dSprite tk2dSprite2 = (tk2dSprite)(object)gameObject2.GetComponent("tk2dSprite");
 				FightUnitContext fightUnitContext = (FightUnitContext)RuntimeServices.Coerce(bonusFu[j], typeof(FightUnitContext));
 				tk2dSprite2.spriteId = tk2dSprite2.GetSpriteIdByName("headicon_" + fightUnitContext.fightUnit.s_typeID);
