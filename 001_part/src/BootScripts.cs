@@ -196,7 +196,10 @@ public class BootScripts : MonoBehaviour
 				
 				case 1:		// already login, press any key to continue
 					if( string.IsNullOrEmpty( Account.instance.player_id ) )
+					{
+						buttonLocked = false;
 						onStartNowButtonClick();
+					}
 					else	// to home
 					LoadingManager.LoadLevel( "Home" );
 					break;
