@@ -30,6 +30,7 @@ public class BottomBoardController : MonoBehaviour {
 		if(top!=null) Destroy(top);
 		showBackBtn();
 		
+		fuLimit = UnitSelectionUI.getInstance().fuLimit;
 		UnitSelectionUI.getInstance().onReset();
 		if (UnitSelectionUI.getInstance().puttedUnit.Count > 0) UnitSelectionUI.getInstance().btnOk.setDisabled(false, true);
         UnitSelectionUI.getInstance().fuLimit = fuLimit;
