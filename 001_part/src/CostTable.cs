@@ -175,6 +175,10 @@ public class CostTable : MonoBehaviour
                 setText(lvIcon.gameObject, condition.xplv.ToString());
                 upArray.Add(lvIcon.gameObject);
             }
+            else if (lvIcon != null)
+            {
+                moveCell(lvIcon.gameObject, unusedResArray);
+            }
         }
         if (cost.coin != 0)
         {
