@@ -35,6 +35,7 @@ public class CriticalEffect : MonoBehaviour {
 		}else{
 			trans = obj;
 			gameObject.SetActiveRecursively(false);
+			gameObject.active = true;
 			gameObject.transform.parent = obj;
 			gameObject.transform.localPosition = new Vector3(30, 140, -10);
 			iTween.ValueTo(gameObject,iTween.Hash(
