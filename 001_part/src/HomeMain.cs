@@ -336,6 +336,7 @@ public class HomeMain : MonoBehaviour {
 	
 	void visitError(Task task) {
 		Log.Debug("======visitError");
+		NotificationCenter.DefaultCenter.PostNotification(null, "HideLoadingWithoutSceneChanging");
 	}
 	
 	void refreshMapToNation(Nation nation)
@@ -507,7 +508,7 @@ public class HomeMain : MonoBehaviour {
 	
 	public virtual void checkFbFriends() {
 		if (null != InvitingDlg.instance)
-			DestroyObject(InvitingDlg.instance.gameObject);
+			InvitingDlg.instance.close();
 		
 		if (PlayerListUI.instance == null)
 		{
@@ -533,6 +534,9 @@ public class HomeMain : MonoBehaviour {
 	}
 	
 	public virtual void getFindResult(System.Array list) {
+		if (null != InvitingDlg.instance)
+			InvitingDlg.instance.close();
+		
 		if (PlayerListUI.instance == null)
 		{
 			GameObject prefab = (GameObject)Resources.Load("pelrotoPrefab/PLayersList");
@@ -540,9 +544,6 @@ public class HomeMain : MonoBehaviour {
 			playerListUI.initScrollPage((UnityScript.Lang.Array)list);
 			playerListUI.showDlg();
 		}
-		
-		if (null != InvitingDlg.instance)
-			DestroyObject(InvitingDlg.instance.gameObject);
 	}
 	
 	public virtual void beginAutoAttack() {
@@ -708,6 +709,7 @@ public class HomeMain : MonoBehaviour {
 					// beginning, so the last entry for each ID is the one kept.
 					Game.instance.myNation.s_occupiers.RemoveAt(i);
 					removeTheSameNameOccupier();
+					return;
 				}
 			}
 		}
@@ -732,6 +734,7 @@ public class HomeMain : MonoBehaviour {
 					HTTPHelper.instance.submitRecapture(ac);
 					Game.instance.myNation.s_occupiers.RemoveAt(i);
 					removeTheRepeatInvasionOccupier();
+					return;
 				}
 			}
 		}		

@@ -241,6 +241,9 @@ public class DialogsTests : GameTest
         Assert.Empty(Found("nobody"));
         Found("bob", cellButton: "btn");
         Found("carol", cellButton: "btn");
+        EngineHost.PressKey(KeyCode.Escape);   // with the found list closed, the back key closes the social dialog under it
+        Pump(0.5, () => !SocialDlg.instance());
+        Assert.Equal("Home", Application.loadedLevelName);
         Pump(1);
         Assert.Equal(new[] { "bob", "carol" }, Friends("pending"));
         LoginAs(bob, "bob");
