@@ -121,6 +121,7 @@ public class HotSaleDlg : MonoBehaviour
 		{
 			GameObject refillStaminaDlg = (GameObject)Resources.Load("SuperCarrotsDlg");
 			SuperCarrotsDlg refillStaminaDlgScript = (SuperCarrotsDlg)Instantiate(refillStaminaDlg).GetComponent("SuperCarrotsDlg");
+			OverlayManager.instance().pop(this.gameObject);
 			Destroy(gameObject);
 		}
 	}
