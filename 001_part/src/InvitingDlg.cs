@@ -114,6 +114,7 @@ public class InvitingDlg : MonoBehaviour
 
     public virtual void onMoreFBtn()
     {
+        OverlayManager.instance().pop(this.gameObject);
         GameObject gameObject = (GameObject) (Resources.Load("pelrotoPrefab/PLayersList"));
         PlayerListUI playerListUI = (PlayerListUI) ((GameObject) (UnityEngine.Object.Instantiate(gameObject))).GetComponent("PlayerListUI");
         playerListUI.showTopFame80();

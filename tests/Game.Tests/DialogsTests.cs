@@ -259,6 +259,9 @@ public class DialogsTests : GameTest
         Assert.Equal(new[] { "bob" }, Friends("friend"));
         Assert.Equal(3, Found(null, "rankingBtn").Length);
         Assert.Equal(new[] { "bob", "carol" }, Found(null).Select(c => c.player._name).OrderBy(n => n));
+        EngineHost.PressKey(KeyCode.Escape);   // with the top fame closed, the back key closes the social dialog under it
+        Pump(0.5, () => !SocialDlg.instance());
+        Assert.Equal("Home", Application.loadedLevelName);
         Found("carol", cellButton: "visitFBtn");
         Pump(5, () => Game.instance.currentNation.s_owner.id == carol && GameObject.Find("SocialIndicator/stateInvateFriend/inviteBtn") != null);
         Press("SocialIndicator/stateInvateFriend/inviteBtn");
