@@ -44,7 +44,7 @@ public class LineDesc
 		return (l.pB.x - l.pA.x) * (p.y - l.pA.y) - (p.x - l.pA.x) * (l.pB.y - l.pA.y);
 	}
 	/// <summary>
-	/// Vertical lines get a=1, b=0; others store the slope as a with b=1, so a is not normalised.
+	/// Vertical lines get a=1, b=0; others store the negated slope as a with b=1, so a is not normalised.
 	/// </summary>
 	public static LineDesc GetLineDescFromPoints(Vector2 p1, Vector2 p2)
 	{
@@ -58,7 +58,7 @@ public class LineDesc
 		else
 		{
 			l.b = 1;
-			l.a = (p1.y - p2.y) / (p1.x - p2.x);
+			l.a = (p2.y - p1.y) / (p1.x - p2.x);
 			l.c = -(p1.y + l.a * p1.x);
 		}
 		l.pA = p1;
@@ -73,11 +73,11 @@ public class LineDesc
 	{
 		if (p1.x == p2.x)
 		{
-			return (p.x == p1.x);
+			return (p.x == p1.x) && Mathf.Min(p1.y, p2.y) <= p.y && p.y <= Mathf.Max(p1.y, p2.y);
 		}
 		else if (p1.y == p2.y)
 		{
-            return (p.y == p1.y);
+            return (p.y == p1.y) && Mathf.Min(p1.x, p2.x) <= p.x && p.x <= Mathf.Max(p1.x, p2.x);
 		}
 		else
 		{
