@@ -31,9 +31,9 @@ public class LoadingEffect : MonoBehaviour
 	public virtual void  Update (){
 		passtime += Time.deltaTime;
 		
-		// The 0.5 to 0.6 s window and the flag together start the 2 s fade once. After 2.5 s,
+		// From 0.5 s on, the flag starts the 2 s fade once. After 2.5 s,
 		// children move to z -1 every frame.
-		if(0.5f <= passtime && passtime <= 0.6f && firstEnter == true)
+		if(0.5f <= passtime && firstEnter == true)
 		{
 			iTween.ValueTo(gameObject, iTween.Hash("from", 0.025f, "to", 1f, "time", 2f, "onupdate", "setCutoff", "onupdatetarget", gameObject));
 			firstEnter = false;
