@@ -197,18 +197,24 @@ public class MapManager : MonoBehaviour
 			{
 				MapTile mapTile = (MapTile)tiles[i, j];
 				// The first call may return a decor from another layer, an unsettled decor, or a
-				// decor held by the anchor of this tile; getDecor(0) then covers layer 0.
+				// decor held by the anchor of this tile; getDecor then covers layers 0, 1 and 3. Layer 2
+				// holds the map controller's shared indicator, which stays.
 				MapDecor decorAt = getDecorAt(new Vector2(i, j));
 				if ((bool)(UnityEngine.Object)decorAt)
 				{
 					mapTile.removeDecor(decorAt);
 					UnityEngine.Object.Destroy(decorAt.gameObject);
 				}
-				decorAt = mapTile.getDecor(0);
-				if ((bool)(UnityEngine.Object)decorAt)
+				for (int k = 0; k <= 3; k++)
 				{
-					mapTile.removeDecor(decorAt);
-					UnityEngine.Object.Destroy(decorAt.gameObject);
+					if (k == 2)
+						continue;
+					decorAt = mapTile.getDecor(k);
+					if ((bool)(UnityEngine.Object)decorAt)
+					{
+						mapTile.removeDecor(decorAt);
+						UnityEngine.Object.Destroy(decorAt.gameObject);
+					}
 				}
 			}
 		}
