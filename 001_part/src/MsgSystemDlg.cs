@@ -144,9 +144,9 @@ public class MsgSystemDlg : MonoBehaviour
 	public  virtual void refreshScrollWhenChangeType (System.Collections.IList list, ScrollScript scroll)
 	{
 		bool readOverFlag = true;
-		// A refill happens only when more than 30 messages exist and deletes have left fewer than
-		// 30 cells. Otherwise the cells built in Start are kept.
-		if (list.Count > 30 && scroll.getCount () < 30) {
+		// A refill happens only when some messages have no cell and fewer than 30 cells remain.
+		// Otherwise the cells built in Start are kept.
+		if (scroll.getCount () < list.Count && scroll.getCount () < 30) {
 			var notReadList = new UnityScript.Lang.Array ();
 			var readList = new UnityScript.Lang.Array ();
 			for (int i = 0; i < list.Count; i ++) {
@@ -157,9 +157,9 @@ public class MsgSystemDlg : MonoBehaviour
 
 			}
 
-			// Pads the tab back up to 30 cells. For example, 27 cells left after three deletes get
-			// 3 new blank cells.
-			for (int i = scroll.getCount (); i < 30; i ++) {
+			// Pads the tab back up to 30 cells, or to the message count when lower. For example, 27
+			// cells left after three deletes get 3 new blank cells.
+			for (int i = scroll.getCount (); i < 30 && i < list.Count; i ++) {
 				scroll.AddCell ();
 			}
 
