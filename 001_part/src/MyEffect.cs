@@ -47,7 +47,7 @@ public class MyEffect : MonoBehaviour
 	{
 		if(!isEffectsActive)return;
 		 useTempShader();
-        if (isBorderFlash)
+        if (isBorderFlash && border != null)
         {
             // Flash value runs between 0 and 1, so colour swings between the two end colours once
             // every 2π / flashSpeed seconds.
