@@ -413,6 +413,9 @@ public class Register : MonoBehaviour
 	void taskError(Task task)
 	{
 		Log.DebugError("AfterRegisterTasks failed");
+		// The account is already registered, so Home is loaded for it anyway.
+		Game.instance.currentNation = Game.instance.myNation = null;
+		LoadingManager.LoadLevel("Home");
 	}
 
     public virtual void changeAvatar()
