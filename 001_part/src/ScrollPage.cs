@@ -151,9 +151,9 @@ public class ScrollPage : MonoBehaviour
 				mBtnState = MouseButtonState.Nothing;
 		}else{			
 			if(MouseButtonState.ClickDown == mBtnState){
-				// A press turns into a drag only after more than 10 units of horizontal movement,
-				// even when scrolling up and down; smaller moves still count as taps.
-				if(Mathf.Abs(mPos.x - GetInputPos().x) > 10){			
+				// A press turns into a drag only after more than 10 units of movement along the
+				// scroll axis; smaller moves still count as taps.
+				if((FloatDirection.LeftRight == floatDirection && Mathf.Abs(mPos.x - GetInputPos().x) > 10) || (FloatDirection.UpDown == floatDirection && Mathf.Abs(mPos.y - GetInputPos().y) > 10)){			
 					mBtnState = MouseButtonState.Dragging;
 					scrollState = ScrollState.Dragging;
 				}
@@ -237,6 +237,7 @@ public class ScrollPage : MonoBehaviour
 	
 	virtual public void DoScrollAction(){
 		if(ScrollState.MoveOut == scrollState || ScrollState.MoveOutUnit == scrollState){
+			Divert();
 			scrollState = ScrollState.Diverting;
 		}
 	}
@@ -262,6 +263,7 @@ public class ScrollPage : MonoBehaviour
 		tweenArgs.Add("onUpdate", "OnUpdateDivert");
 		tweenArgs.Add("onComplete", "OnCompleteDivert");
 		iTween.ValueTo(gameObject, tweenArgs);
+		scrollState = ScrollState.Diverting;
 	}
 	
 	private  Vector2 divertDelta = new Vector2(); 
@@ -298,10 +300,10 @@ public class ScrollPage : MonoBehaviour
 	
 	virtual public bool IsMoveOut(){
 		Transform curPage = transform.GetChild(curPageIndex);
-		// In left-right mode the first page always counts as moved out, so idle first pages are
-		// pulled back to the origin.
+		// The first page counts as moved out when it is past the origin on its start side, so it
+		// is pulled back to the origin.
 		if(0 == curPageIndex){
-			if(FloatDirection.LeftRight == floatDirection || (curPage.localPosition.y < 0 && FloatDirection.UpDown == floatDirection)){
+			if((curPage.localPosition.x > 0 && FloatDirection.LeftRight == floatDirection) || (curPage.localPosition.y < 0 && FloatDirection.UpDown == floatDirection)){
 				return true;
 			}
 		}else if((transform.childCount - 1) == curPageIndex){
@@ -458,11 +460,12 @@ public class ScrollPage : MonoBehaviour
 		// then checked against that cell's bounds.
 		int intx = (int)(delta.x / (cellSize.x + cellBorder.x));
 		int inty = (int)(delta.y / (cellSize.y + cellBorder.y));
-		float cellIndex = intx + inty * cellNum.y;
-		if(cellIndex < 0 || cellIndex >= curPage.childCount)
+		float cellIndex = intx + inty * cellNum.y + (_isAddline ? 1 : 0);
+		if(cellIndex < (_isAddline ? 1 : 0) || cellIndex >= curPage.childCount)
 			return -1;
 		
 		Transform curCell = curPage.GetChild((int)cellIndex);
+		mPos = mPos - curPage.localPosition;
 		return (mPos.x > (curCell.localPosition.x - cellSize.x / 2) && mPos.x < (curCell.localPosition.x + cellSize.x / 2) && mPos.y > (curCell.localPosition.y - cellSize.y / 2) && mPos.y < (curCell.localPosition.y + cellSize.y / 2))? cellIndex : -1;
 	}
 	
@@ -562,7 +565,7 @@ public class ScrollPage : MonoBehaviour
 		if(true == appendLastCell){
 			Transform lastChild = transform.GetChild(transform.childCount - 2).transform;
 			pagePos.x = pagePos.x + offsetDir.x * lastChild.localPosition.x;
-			pagePos.y = pagePos.y + offsetDir.x * lastChild.localPosition.y;
+			pagePos.y = pagePos.y + Mathf.Abs(offsetDir.y) * lastChild.localPosition.y;
 		}else{
 			pagePos.x = pagePos.x * index;
 			pagePos.y = pagePos.y * index; 
