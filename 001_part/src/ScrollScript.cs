@@ -180,6 +180,7 @@ public class ScrollScript : MonoBehaviour
         }
         transRemove.transform.parent = null;
         GameObject.DestroyObject(transRemove.gameObject);
+        GetPosOfCellByIndex(transform.childCount - 1);
         ExtendBoundary();
     }
     public virtual void RemoveAndAnimateCell(int index)
@@ -206,6 +207,7 @@ public class ScrollScript : MonoBehaviour
         MissionBarCell mbc = (MissionBarCell)transRemove.GetComponent("MissionBarCell");
         mbc.KickOut();
 
+        GetPosOfCellByIndex(transform.childCount - 1);
         ExtendBoundary();
     }
 
