@@ -285,7 +285,7 @@ public class Scrollbackground : MonoBehaviour {
 		int cc = (int)Mathf.Floor((gid - 1) / w);
 		
 		float x = rr * tileWidth;
-		float y = cc * tileHeight;
+		float y = mat.mainTexture.height - (cc + 1) * tileHeight;
 		
 		// Insetting by indentPixel keeps sampling inside the tile and avoids bleeding from its
 		// neighbours.
@@ -308,7 +308,7 @@ public class Scrollbackground : MonoBehaviour {
 		int cc = (int)Mathf.Floor((gid - 1) / w);
 		
 		float x = rr * tileWidth;
-		float y = cc * tileHeight;
+		float y = mat.mainTexture.height - (cc + 1) * tileHeight;
 		
 		uvArr[0].x = uvArr[2].x = (x + indentPixel) / mat.mainTexture.width;
 		uvArr[1].x = uvArr[3].x = (x + tileWidth - indentPixel) / mat.mainTexture.width;
