@@ -87,9 +87,9 @@ public class SelectAvatarDlg : MonoBehaviour
 			Vector3 pos = (Vector3)avatarPos[i];
 			obj.transform.localPosition = pos;
 			AvatarSelected avatar = (AvatarSelected) obj.GetComponent("AvatarSelected");
-			// The owner's saved avatar is checked first, then an id passed to Init takes
-			// precedence if non-zero.
-			if(Game.instance.currentNation!= null && Game.instance.currentNation.s_owner.avatarId == avatar.spId){
+			// The owner's saved avatar is checked only when no id was passed to Init; a
+			// non-zero id takes precedence.
+			if(avatarId == 0 && Game.instance.currentNation!= null && Game.instance.currentNation.s_owner.avatarId == avatar.spId){
 				avatar.checkMark.active = true;
 				curAvatar = avatar;
 			}else{
