@@ -206,9 +206,9 @@ public class SocialIndicator : MonoBehaviour
 		{
 			if (owner.stateFriend == "friend")
 			{
-				// For friends, a max-occupiers state set earlier is kept instead of being replaced
-				// by attack or nothing.
-				if (s != "stateMaxOccupiers")
+				// For friends, a max-occupiers state set earlier is kept while the nation is full
+				// instead of being replaced by attack or nothing.
+				if (s != "stateMaxOccupiers" || !Game.instance.currentNation.isFullOccupiers())
 				{
 					if (Game.instance.currentNation.canAttack())
 					{
