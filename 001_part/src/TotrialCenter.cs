@@ -7,6 +7,7 @@ public class TotrialCenter : MonoBehaviour
     Account account{get{return Account.instance;}}
     private int totrialStep;
     private int finalStep;
+    private bool sessionReported;
     public GameObject maskAnchor;
     public GameObject mask;
     public GameObject objStep0;
@@ -64,11 +65,6 @@ public class TotrialCenter : MonoBehaviour
     public void Start()
     {
         DontDestroyOnLoad(gameObject);
-        if (!(totrialStep >= finalStep)) {
-            if (totrialStep == 0)
-                AnalyticsReporter.reportEvent("install");
-            AnalyticsReporter.reportEvent("session_start");
-        }
     }
 
     private int objZ;
@@ -86,6 +82,14 @@ public class TotrialCenter : MonoBehaviour
         bool false1 = true;
         yield return new WaitForSeconds(1);
         totrialStep = Game.instance.myNation.s_missionGroup.s_totrial;
+        if (!sessionReported) {
+            sessionReported = true;
+            if (!(totrialStep >= finalStep)) {
+                if (totrialStep == 0)
+                    AnalyticsReporter.reportEvent("install");
+                AnalyticsReporter.reportEvent("session_start");
+            }
+        }
         // Skips the tutorial when the saved step is past finalStep (37) or the account state is 3,
         // which skip() sets. The step is then pushed to finalStep + 100 so isFinished and every
         // threshold check below report the tutorial as done.
@@ -424,13 +428,13 @@ public class TotrialCenter : MonoBehaviour
     }
 
     /// <summary>
-    /// Accepts 26 or 27 and advances by one. From 26 it lands on 27, not 28, yet still calls
-    /// step28, so the saved step can lag behind the step shown.
+    /// Accepts 26 or 27 and sets the step to 28, so this step can be reached with or without
+    /// passing through step 27.
     /// </summary>
     public void goToStep28()
     {
         if (26 != totrialStep && 27 != totrialStep) return;
-        totrialStep++;
+        totrialStep = 28;
         step28();
     }
 
