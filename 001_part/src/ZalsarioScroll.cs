@@ -86,14 +86,17 @@ public class ZalsarioScroll : MonoBehaviour {
 	/************* Public Function ****************/		
 	public virtual void setTotrialMode(bool result)
 	{
+		if (totrialMode == result)
+			return;
 		totrialMode = result;
-		float selfZ = transform.localPosition.z - 50;
+		float dir = result ? 1f : -1f;
+		float selfZ = transform.localPosition.z - 50 * dir;
 		Vector3 selfVec = transform.localPosition;
 		selfVec.z = selfZ;
 		transform.localPosition = selfVec;
 		for (int i = 0; i < transform.childCount; i++) {
 			if (i != curIndex ) {
-				float zPos = transform.GetChild(i).localPosition.z + 10;
+				float zPos = transform.GetChild(i).localPosition.z + 10 * dir;
 				Vector3 tmpVec = transform.GetChild(i).localPosition;
 				tmpVec.z = zPos;
 				transform.GetChild(i).localPosition = tmpVec;
