@@ -109,6 +109,7 @@ public class eddyEffect : MonoBehaviour
         // every branch below is reachable.
         routeIndex = UnityEngine.Random.Range(1, 6);
         int selected = routeIndex;
+        d = 0f;
         if (selected == 1)
         {
             route1 = new Hash { { "positions", positions1 } };
@@ -175,8 +176,8 @@ public class eddyEffect : MonoBehaviour
             float distance = Mathf.Sqrt((to.y - from.y) * (to.y - from.y) + (to.x - from.x) * (to.x - from.x));
             float duration = distance / (float)speed;
             movePosition(from, to, duration, d);
-            // d accumulates across legs and is never reset, so each call schedules after
-            // everything already queued; the extra 0.5 second is a pause at each waypoint.
+            // d accumulates across legs and is reset only when a new route is picked, so each call
+            // schedules after everything already queued; the extra 0.5 second is a pause at each waypoint.
             d += duration + 0.5f;
         }
         GameObject gameObject2 = ((Component)eddyIcon).gameObject;
@@ -186,9 +187,9 @@ public class eddyEffect : MonoBehaviour
         iTween.ValueTo(gameObject2, hashtable);
         d += 15f;
         GameObject gameObject3 = ((Component)this).gameObject;
-        // This tween has no delay or time, so its oncomplete fires after iTween's default
-        // duration, starting the next route while earlier tweens may still be pending.
-        hashtable = new Hash { { "from", 0.1f }, { "to", 0.1f }, { "oncomplete", "eddyAnimations" }, { "onupdatetarget", ((Component)this).gameObject }, { "onupdate", "onThis" } };
+        // This tween is delayed by d, so its oncomplete starts the next route only after the
+        // fade-out has finished.
+        hashtable = new Hash { { "from", 0.1f }, { "to", 0.1f }, { "delay", d }, { "oncomplete", "eddyAnimations" }, { "onupdatetarget", ((Component)this).gameObject }, { "onupdate", "onThis" } };
         iTween.ValueTo(gameObject3, hashtable);
     }
 
