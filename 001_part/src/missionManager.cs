@@ -54,14 +54,15 @@ public class MissionManager : MonoBehaviour
 			MissionContainerManager.getInstance().InitContainer();
 			return;
 		}
-		// Removing a mission here while i still advances skips the mission that slides into slot
-		// i.
+		// Removing a mission here steps i back so the mission that slides into slot i is still
+		// checked.
 		for (int i = 0; i < Game.instance.myNation.s_missionGroup.s_missions.Count; i++)
 		{
 			Mission mission = Game.instance.myNation.s_missionGroup.s_missions[i];
 			if (null == mission.def || flag == mission.def.IsOutOfDate)
 			{
 				Game.instance.myNation.s_missionGroup.removeMission(mission);
+				i--;
 				continue;
 			}
 			mission.Init(true);
