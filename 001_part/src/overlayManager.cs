@@ -61,7 +61,7 @@ public class OverlayManager
 		// null here.
 		if (gameObject != go)
 		{
-			Log.DebugError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("!!!! the current scene is not on the top of the stack:", gameObject.name), " vs. "), go.name));
+			Log.DebugError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("!!!! the current scene is not on the top of the stack:", (gameObject != null) ? gameObject.name : "null"), " vs. "), go.name));
 		}
 	}
 
