@@ -26,6 +26,7 @@ public class CommonMask : MonoBehaviour
         GameObject prefab = Resources.Load("CommonMask") as GameObject;
         GameObject mask = Instantiate(prefab) as GameObject;
         mask.transform.position = new Vector3(0, 0, -99);
+        _instance = mask.GetComponent<CommonMask>();
     }
 	
     public static void Hide ()
