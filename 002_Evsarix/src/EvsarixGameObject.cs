@@ -43,7 +43,11 @@ public class EvsarixGameObject : MonoBehaviour {
 
 			//Perform actions one by one
 			foreach(System.Action action in tempActions){
-				action ();
+				try {
+					action ();
+				} catch (Exception e) {
+					Log.DebugError(e);
+				}
 			}
 
 			actions.Clear ();
