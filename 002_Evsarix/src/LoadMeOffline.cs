@@ -20,12 +20,14 @@ public class LoadMeOffline : Task
             Nation n = null;
             try
             {
-                // A failed read leaves n null, and the lgTimes update below then dereferences it.
+                // A failed read ends the step with an error before the lgTimes update below.
                 n = SaveUtils.DecryptAndDeserialize<Nation>(Game.instance.getMyNationXMLPath());
             }
             catch (Exception e1)
             {
                 Log.DebugError(e1);
+                error();
+                return;
             }
             Log.Debug("==LLL=== Load complete from local temp nation");
             Game.instance.currentNation = Game.instance.myNation = n;
