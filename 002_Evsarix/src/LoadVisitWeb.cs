@@ -38,14 +38,16 @@ public class LoadVisitWeb : Task
         if (req.www.error != null)
         {
             HTTPClientManager.dumpError(req);
-            // A transport error returns without complete or error, so the step does not advance.
+            // A transport error signals error and returns.
+            error();
             return ;
         }
 
-        // A nonzero code calls error but parsing still continues below.
+        // A nonzero code calls error and stops before parsing.
         if (req.code != "0") 
         {
             error();
+            return;
         }  
 
         XmlSerializer serializer = new XmlSerializer(typeof(Nation));
@@ -77,6 +79,7 @@ public class LoadVisitWeb : Task
         catch (Exception e)
         {
             Log.DebugError(e);
+            error();
         }
 
         Log.Debug("==LLL=== Load complete from web");
