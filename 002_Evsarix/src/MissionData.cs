@@ -84,9 +84,9 @@ public class MissionData {
 	{
 		if (IsFinished(id))
 		{
-			// Only entries after a comma are removed, so the first id stays in the string, and the
-			// cached list is not updated.
-			s_finished = s_finished.Replace("," + id, string.Empty);
+			// The entry is removed from the cached list and the string is rebuilt from it.
+			finished.RemoveAll(f => f == id);
+			s_finished = string.Join(",", finished.ToArray());
 		}
 	}
 
