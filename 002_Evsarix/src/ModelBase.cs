@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Reflection;
 using System.Xml;
 using UnityEngine;
@@ -46,7 +47,7 @@ public class ModelBase
             {
                 // Any other type goes through Convert.ChangeType, which throws if the text cannot
                 // be converted.
-                member.SetValue(this, Convert.ChangeType(value, member.PropertyType), null);
+                member.SetValue(this, Convert.ChangeType(value, member.PropertyType, CultureInfo.InvariantCulture), null);
             }
         }
         // A name can match both a property and a field, and in that case both are set.
@@ -65,7 +66,7 @@ public class ModelBase
             }
             else
             {
-                field.SetValue(this, Convert.ChangeType(value, field.FieldType));
+                field.SetValue(this, Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
             }
         }
 
