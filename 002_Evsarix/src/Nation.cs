@@ -150,11 +150,11 @@ public class Nation : ModelBase
 		{
 			// The result counts whole days between two UTC midnights. A date stored two days ago
 			// gives 2. If no date was ever stored, today is stored first and the result is 0.
-			if(DateTime.MinValue == this.s_group3.s_missionGroup.date)
+			if(DateTime.MinValue == this.s_missionGroup.date)
 			{
 				UpdateLoginDate();
 			}
-			int dayCount = (int)(DateTime.UtcNow.Date - this.s_group3.s_missionGroup.date).TotalDays;
+			int dayCount = (int)(DateTime.UtcNow.Date - this.s_missionGroup.date).TotalDays;
 			return dayCount;
 		}
 	}
@@ -162,7 +162,7 @@ public class Nation : ModelBase
 	public void UpdateLoginDate()
 	{
 		// Only the date part is kept, so s_loginDate always counts whole days.
-		this.s_group3.s_missionGroup.date = DateTime.UtcNow.Date;
+		this.s_missionGroup.date = DateTime.UtcNow.Date;
 	}
 	
 	[XmlIgnore]
