@@ -255,6 +255,8 @@ public class Player : ModelBase
 					if(null == doc)
 					{
 						Log.Debug("no return data");
+						NotificationCenter.DefaultCenter.PostNotification(null,"FinishInitNeutralState");
+						return;
 					}
 						
 					var codeNode = WebUtils.getTagFromElement(doc.DocumentElement,"code");
@@ -263,7 +265,7 @@ public class Player : ModelBase
 						Log.Debug("no code");
 					}
 						
-					Log.Debug("code="+codeNode.InnerText);
+					Log.Debug("code="+(null == codeNode ? string.Empty : codeNode.InnerText));
 					
 					var neutralNode = WebUtils.getTagFromElement(doc.DocumentElement,"neutral");
 					if(null != neutralNode)
