@@ -34,6 +34,7 @@ public class S1_LoadMeWeb : Task{
         if (req.www.error != null)
         {
             HTTPClientManager.dumpError(req);
+            error();
         }
         else
         {
@@ -82,6 +83,7 @@ public class S1_LoadMeWeb : Task{
                 catch (Exception e)
                 {
                     Log.DebugError(e);
+                    error();
                 }
             }               
         }
