@@ -50,6 +50,7 @@ public class S2_LoadProduce : Task
         if (req.www.error != null)
         {
             HTTPClientManager.dumpError(req);
+            error();
         }
         else
         {
@@ -59,6 +60,7 @@ public class S2_LoadProduce : Task
             if (code != "0")
             {
                 Log.DebugError ("error");
+                error();
             }
             else
             {
