@@ -84,6 +84,17 @@ public class EvsarixUnityDemo : MonoBehaviour, MyCallback.IColorizedOutput {
 	Evsarix.Membership.IdentityProvider ToIdentityProvider(string provider) {
 		return (Evsarix.Membership.IdentityProvider) Enum.Parse(typeof(Evsarix.Membership.IdentityProvider), provider.ToUpper(), true);
 	}
+
+	IEnumerator UploadScreenshot() {
+		// The screenshot is written at the end of the frame
+		yield return new WaitForEndOfFrame();
+		yield return null;
+		var parameter = new Hashtable();
+		parameter.Add("message", "Evsarix Demo Upload Photo Message");
+		Evsarix.Facebook.Facebook.ExecuteUploadPhotoApi(Application.persistentDataPath + "/Screenshot.png", 
+		                                                parameter,
+		                                                new Hashtable() { { "id", System.Guid.NewGuid().ToString() } });
+	}
 	#endregion
 	
 	#region GUI
@@ -497,11 +508,7 @@ public class EvsarixUnityDemo : MonoBehaviour, MyCallback.IColorizedOutput {
 			// Take screenshot
 			Application.CaptureScreenshot("Screenshot.png");
 			// Upload
-			var parameter = new Hashtable();
-			parameter.Add("message", "Evsarix Demo Upload Photo Message");
-			Evsarix.Facebook.Facebook.ExecuteUploadPhotoApi(Application.persistentDataPath + "/Screenshot.png", 
-			                                                parameter,
-			                                                new Hashtable() { { "id", System.Guid.NewGuid().ToString() } });
+			StartCoroutine(UploadScreenshot());
 		}
 
 		GUILayout.EndHorizontal();

@@ -22,4 +22,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }
