@@ -55,7 +55,7 @@ public class MyBgRender : MonoBehaviour {
 
 		Vector3[] normals=new Vector3[newVertices.Length];
 		for (int i=0; i<newVertices.Length; i++)
-			normals[i] = Vector3.forward;
+			normals[i] = Vector3.back;
 		mesh.normals=normals;
 		
 		gameObject.renderer.material=mat;

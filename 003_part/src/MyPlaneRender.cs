@@ -47,7 +47,7 @@ public class MyPlaneRender : MonoBehaviour {
 		mesh.triangles=newTriangles;
 		Vector3[] normals=new Vector3[newVertices.Length];
 		for (int i=0; i<newVertices.Length; i++)
-			normals[i] = Vector3.forward;
+			normals[i] = Vector3.back;
 		mesh.normals=normals;
 		
 		gameObject.renderer.material=mat;
