@@ -29,6 +29,13 @@ public class XmlAndRtf : MonoBehaviour
 		sw.Close ();	
 	}
 	
+	private static string Csv (string value)
+	{
+		if (value.IndexOfAny (new char[] { ',', '"', '\n', '\r' }) < 0)
+			return value;
+		return "\"" + value.Replace ("\"", "\"\"") + "\"";
+	}
+	
 	//_staticdef
 	public void LoadStaticDef2 (StreamWriter sw)
 	{
@@ -45,33 +52,33 @@ public class XmlAndRtf : MonoBehaviour
 			// govfriend rows leave typeId and desc empty.
 			context = "govfriend";			
 			context += ",";
-			context += "," + node.GetAttribute ("name");
+			context += "," + Csv (node.GetAttribute ("name"));
 			context += ",";
 			sw.WriteLine (context);
 		}	 
 		nodeList = doc.DocumentElement.GetElementsByTagName ("MiliteryBuilding");		
 		foreach (XmlElement node in nodeList) {			
 			context = "MiliteryBuilding";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 		
 		nodeList = doc.DocumentElement.GetElementsByTagName ("GavenmentBuilding");		
 		foreach (XmlElement node in nodeList) {			
 			context = "GavenmentBuilding";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 		
 		nodeList = doc.DocumentElement.GetElementsByTagName ("ResBuilding");		
 		foreach (XmlElement node in nodeList) {			
 			context = "ResBuilding";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
 			context += ",";
 			sw.WriteLine (context);
 			//for ResBuilding desc
@@ -82,7 +89,7 @@ public class XmlAndRtf : MonoBehaviour
 				// and the third holds the description.
 				context += ",";
 				context += ",-level";
-				context += "," + l.GetAttribute ("desc");
+				context += "," + Csv (l.GetAttribute ("desc"));
 				sw.WriteLine (context);
 			}						
 		}
@@ -90,44 +97,44 @@ public class XmlAndRtf : MonoBehaviour
 		nodeList = doc.DocumentElement.GetElementsByTagName ("ResOrder");		
 		foreach (XmlElement node in nodeList) {			
 			context = "ResOrder";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 		
 		nodeList = doc.DocumentElement.GetElementsByTagName ("OrnamentBuilding");		
 		foreach (XmlElement node in nodeList) {			
 			context = "OrnamentBuilding";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 		nodeList = doc.DocumentElement.GetElementsByTagName ("PremiumItem");		
 		foreach (XmlElement node in nodeList) {			
 			context = "PremiumItem";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 		
 		nodeList = doc.DocumentElement.GetElementsByTagName ("SpecialItem");		
 		foreach (XmlElement node in nodeList) {			
 			context = "SpecialItem";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 		
 		nodeList = doc.DocumentElement.GetElementsByTagName ("Mission");		
 		foreach (XmlElement node in nodeList) {			
 			context = "Mission";
-			context += "," + node.GetAttribute ("ID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("summary");
+			context += "," + Csv (node.GetAttribute ("ID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("summary"));
 			sw.WriteLine (context);
 			
 			// Targets are numbered from 0 within each mission, giving ids such as "12_target0".
@@ -139,7 +146,7 @@ public class XmlAndRtf : MonoBehaviour
 				// column is left empty.
 				context += "," + node.GetAttribute ("ID") + "_target" + (i++);
 				context += ",";
-				context += "," + n.GetAttribute ("summary");
+				context += "," + Csv (n.GetAttribute ("summary"));
 				sw.WriteLine (context);
 			}
 		}				
@@ -147,18 +154,18 @@ public class XmlAndRtf : MonoBehaviour
 		nodeList = doc.DocumentElement.GetElementsByTagName ("fightUnit");		
 		foreach (XmlElement node in nodeList) {			
 			context = "fightUnit";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 		
 		nodeList = doc.DocumentElement.GetElementsByTagName ("RewardItem");		
 		foreach (XmlElement node in nodeList) {			
 			context = "RewardItem";
-			context += "," + node.GetAttribute ("typeID");
-			context += "," + node.GetAttribute ("name");
-			context += "," + node.GetAttribute ("desc");
+			context += "," + Csv (node.GetAttribute ("typeID"));
+			context += "," + Csv (node.GetAttribute ("name"));
+			context += "," + Csv (node.GetAttribute ("desc"));
 			sw.WriteLine (context);
 		}
 	}
@@ -180,7 +187,7 @@ public class XmlAndRtf : MonoBehaviour
 			context = "CampainDef";			
 			// The id combines se and ep; for example se 1 and ep 3 give "1_3_bossName".
 			context += "," + node.GetAttribute ("se") + "_" + node.GetAttribute ("ep") + "_bossName";
-			context += "," + node.GetAttribute ("bossName");
+			context += "," + Csv (node.GetAttribute ("bossName"));
 			context += ",";
 			sw.WriteLine (context);
 		}	 
