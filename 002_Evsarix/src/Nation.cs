@@ -14,16 +14,16 @@ public class Nation : ModelBase
 	public const int LOGIN_TIMES_TO_RATE = 10;
 	
 	[XmlElement("info")]
-	public PGroup1 s_group1;
+	public InfoGroup s_info;
 	
 	[XmlElement("limit")]
 	public BasicInfo s_ResLimit;
 	
 	[XmlElement("home")]
-	public PGroup2 s_group2;
+	public HomeGroup s_home;
 	
 	[XmlElement("battle")]
-	public PGroup3 s_group3;
+	public BattleGroup s_battle;
 	
 	[XmlElement("bpack")]
 	public BPack s_bPack;
@@ -66,7 +66,7 @@ public class Nation : ModelBase
 	{
 		get
 		{
-			return this.s_group1.s_owner;
+			return this.s_info.s_owner;
 		}
 	}
 	
@@ -75,7 +75,7 @@ public class Nation : ModelBase
 	{
 		get
 		{
-			return this.s_group1.s_basicInfo;
+			return this.s_info.s_basicInfo;
 		}
 	}
 	
@@ -85,20 +85,20 @@ public class Nation : ModelBase
 	{
 		get
 		{	
-			// With no stored plots, the getter seeds six default plots into s_group2 itself, so
+			// With no stored plots, the getter seeds six default plots into s_home itself, so
 			// they stay in the model after the first read. They form two columns, x=106 and x=114,
 			// each with rows y=95, 103 and 111. Callers that iterate s_expands therefore never see
 			// an empty list.
-			if(s_group2.s_expands.Count==0)
+			if(s_home.s_expands.Count==0)
 			{
-				s_group2.s_expands.Add(new MyVector2(new Vector2(114,95)));
-				s_group2.s_expands.Add(new MyVector2(new Vector2(114,103)));
-				s_group2.s_expands.Add(new MyVector2(new Vector2(114,111)));
-				s_group2.s_expands.Add(new MyVector2(new Vector2(106,111)));
-				s_group2.s_expands.Add(new MyVector2(new Vector2(106,103)));
-				s_group2.s_expands.Add(new MyVector2(new Vector2(106,95)));
+				s_home.s_expands.Add(new MyVector2(new Vector2(114,95)));
+				s_home.s_expands.Add(new MyVector2(new Vector2(114,103)));
+				s_home.s_expands.Add(new MyVector2(new Vector2(114,111)));
+				s_home.s_expands.Add(new MyVector2(new Vector2(106,111)));
+				s_home.s_expands.Add(new MyVector2(new Vector2(106,103)));
+				s_home.s_expands.Add(new MyVector2(new Vector2(106,95)));
 			}	
-			return s_group2.s_expands;
+			return s_home.s_expands;
 		}
 	}
 	
@@ -108,11 +108,11 @@ public class Nation : ModelBase
 	{
 		get
 		{
-			return this.s_group3.s_nbData;
+			return this.s_battle.s_nbData;
 		}
 		set
 		{
-			this.s_group3.s_nbData = value;
+			this.s_battle.s_nbData = value;
 		}
 	}
 	
@@ -121,11 +121,11 @@ public class Nation : ModelBase
 	{
 		get
 		{
-			return this.s_group3.s_activityData;
+			return this.s_battle.s_activityData;
 		}
 		set
 		{
-			this.s_group3.s_activityData = value;
+			this.s_battle.s_activityData = value;
 		}
 	}
 	
@@ -135,11 +135,11 @@ public class Nation : ModelBase
 		get
 		{
 			// Created on first access so this property never returns null.
-			if(s_group3.s_missionGroup == null)
+			if(s_battle.s_missionGroup == null)
 			{
-				s_group3.s_missionGroup = new MissionData();
+				s_battle.s_missionGroup = new MissionData();
 			}	
-			return this.s_group3.s_missionGroup;
+			return this.s_battle.s_missionGroup;
 		}
 	}
 	
@@ -169,9 +169,9 @@ public class Nation : ModelBase
 	public PveMap s_pveMap
 	{
 		get{
-			return this.s_group3.s_pveMap;}
+			return this.s_battle.s_pveMap;}
 		set{
-			this.s_group3.s_pveMap = value;}
+			this.s_battle.s_pveMap = value;}
 	}
 	#endregion
 	

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 /// The &lt;battle&gt; of a nation: newbie gifts &lt;nb&gt;, &lt;activity&gt;, &lt;missions&gt; and
 /// campaign progress &lt;pve&gt;.
 /// </summary>
-public class PGroup3
+public class BattleGroup
 {
     [XmlElement("nb")]
     public NewbieBonusData s_nbData = new NewbieBonusData();

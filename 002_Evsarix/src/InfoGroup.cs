@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 /// <summary>
 /// The &lt;info&gt; of a nation: &lt;owner&gt; and &lt;basic&gt;.
 /// </summary>
-public class PGroup1
+public class InfoGroup
 {
     [XmlElement("owner")]
     public Player s_owner;

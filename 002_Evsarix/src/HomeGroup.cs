@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 /// <summary>
 /// List of MyVector2 values, serialized under "expands" with item tag "e".
 /// </summary>
-public class PGroup2
+public class HomeGroup
 {
 
 
@@ -12,7 +12,7 @@ public class PGroup2
     [XmlArrayItem("e")]
     public List<MyVector2> s_expands = new List<MyVector2>();
 
-    public PGroup2()
+    public HomeGroup()
     {     
 
     }
