@@ -47,7 +47,7 @@ public class BattleSession : BattleAI
         BattleBaseState.initBrain(this, brain);
         _animController = ((BattleAnimController)(new BattleAnimController()));
         btlResult = ((BattleResult)(new BattleResult()));
-        Log.Debug((object)("armies len : " + armies.Length + " @[0] = " + armies[0]));
+        Log.Debug("armies len : " + armies.Length + " @[0] = " + armies[0]);
     }
 
     public virtual void destroy ()
@@ -118,12 +118,12 @@ public class BattleSession : BattleAI
     {
         if(!(armies[BattleManager.SIDE_PLAYER].hasUnits()))
         {
-            Log.Debug((object)"TODO: show UI dialog - no units on map");
+            Log.Debug("TODO: show UI dialog - no units on map");
             return;
         }
         if(!(isArmyFull(BattleManager.SIDE_PLAYER)))
         {
-            Log.Debug((object)"TODO: show UI dialog - warning, you can add more units to your forces, begin anyway ? YES | NO");
+            Log.Debug("TODO: show UI dialog - warning, you can add more units to your forces, begin anyway ? YES | NO");
         }
         allUnitsCount = (int)(setAllUnitsCount());
         brain.setStateByName((string)(BattleBaseState.BATTLE_STATE_READY));
@@ -131,7 +131,7 @@ public class BattleSession : BattleAI
 
     public virtual void handleEvent ( string e , Hashtable d )
     {
-        Log.Debug((object)("handle event: " + e));
+        Log.Debug("handle event: " + e);
         if(e == "UnitSelected")
         {
             if(brain.active_state_name() == BattleBaseState.BATTLE_STATE_PLAYER || brain.active_state_name() == BattleBaseState.BATTLE_STATE_SELECTION)
@@ -140,7 +140,7 @@ public class BattleSession : BattleAI
             }
             else
             {
-                Log.Debug((object)("[Session] active state is " + brain.active_state_name()));
+                Log.Debug("[Session] active state is " + brain.active_state_name());
             }
         }
         else
@@ -163,19 +163,19 @@ public class BattleSession : BattleAI
         {
             _attacker.onSelected(true, armies[BattleManager.SIDE_AI]);
         }
-        return (bool)(false);
+        return false;
     }
 
     public virtual bool setVictim ( BattleUnitRender u )
     {
-        Log.Debug((object)"TODO: check if attacker can attack victim");
+        Log.Debug("TODO: check if attacker can attack victim");
         _victim = u;
-        return (bool)(true);
+        return true;
     }
 
     public virtual void tryAttack ()
     {
-        bool iAmPlayer = (bool)(true);
+        bool iAmPlayer = true;
         BattleDamageData result = ((BattleDamageData)(new BattleDamageData(_attacker.unit, _victim.unit)));
         tryAttackWithDamageUseAnimCommand(result);
         // The bonus is only granted for a critical hit by a player unit.
@@ -189,8 +189,8 @@ public class BattleSession : BattleAI
 
     public virtual void tryAttackWithDamageUseAnimCommand ( BattleDamageData damage )
     {
-        bool positive = (bool)(true);
-        Log.Debug((object)"TODO: apply damage, XP to units");
+        bool positive = true;
+        Log.Debug("TODO: apply damage, XP to units");
         FightUnit vicUnit = ((FightUnit)(_victim.unit));
         if(vicUnit.isPlayer && !(vicUnit.isAssist))
         {
@@ -199,7 +199,7 @@ public class BattleSession : BattleAI
             if(((int)(_victim._fuCurHp)) <= 0)
             {
                 _victim._fuCurHp = 0;
-                vicUnit.tmpHp = (int)(0);
+                vicUnit.tmpHp = 0;
             }
             // Whole units lost come from total hp lost; for example total 10, total hp 1000,
             // current hp 650, unit hp 100 gives 10 - 350/100 = 7 left.
@@ -224,7 +224,7 @@ public class BattleSession : BattleAI
             if(((int)(_victim._fuCurHp)) <= 0)
             {
                 _victim._fuCurHp = 0;
-                vicUnit.tmpHp = (int)(0);
+                vicUnit.tmpHp = 0;
             }
         }
         _victim.hurtType = damage.dmgType;
@@ -245,12 +245,12 @@ public class BattleSession : BattleAI
     {
         if(((bool)(isSkillPerformed)))
         {
-            Log.Debug((object)"skill has performed in this turn");
+            Log.Debug("skill has performed in this turn");
         }
         else
         {
-            isSkillPerformed = (bool)(true);
-            Log.Debug((object)"//TODO: perform skill, sequence anim");
+            isSkillPerformed = true;
+            Log.Debug("//TODO: perform skill, sequence anim");
             brain.setStateByName((string)(BattleBaseState.BATTLE_STATE_SKILL));
             Boo.Lang.Hash input = new Boo.Lang.Hash();
             input.Add("t", "SetSkill");
@@ -310,7 +310,7 @@ public class BattleSession : BattleAI
                 if(((int)(ur._fuCurHp)) <= 0)
                 {
                     ur._fuCurHp = 0;
-                    u.tmpHp = (int)(0);
+                    u.tmpHp = 0;
                 }
                 ur.sync();
                 if((bool)(u.isDead()))
@@ -398,8 +398,8 @@ public class BattleSession : BattleAI
             buff.transform.parent = ((GameObject)(((Component)(br)).gameObject)).transform;
             buff.transform.localPosition = new Vector3(-75, 110, -2);
             unit.ability.criticleHitRate = (float)(unit.ability.criticleHitRate + ((float)(Global.BUFF_EFFECT_CRITICAL[bufId])));
-            Log.DebugError((object)("is equal : " + battleUnit.Equals(unit)));
-            Log.DebugError((object)("unit.ability : " + unit.ability));
+            Log.DebugError("is equal : " + battleUnit.Equals(unit));
+            Log.DebugError("unit.ability : " + unit.ability);
             i++;
         }
     }
@@ -439,7 +439,7 @@ public class BattleSession : BattleAI
         _victim.sync();
         if((bool)(_victim.unit.isDead()))
         {
-            Log.Debug((object)"[BattleSession] try to remove DEAD unit");
+            Log.Debug("[BattleSession] try to remove DEAD unit");
             // A dead victim is removed from the army of its own side.
             int s = (int)((!(_victim.unit.isPlayer) ? BattleManager.SIDE_AI : BattleManager.SIDE_PLAYER));
             armies[s].removeUnit(_victim.unit);
@@ -527,7 +527,7 @@ public class BattleSession : BattleAI
 
     override public void AIPerformDamage ( BattleDamageData d )
     {
-        bool iAmPlayer = (bool)(true);
+        bool iAmPlayer = true;
         d.dump();
         BattleUnitRender br = ((BattleUnitRender)(mgr.findUnitRenderWithData(d.attacker)));
         BattleUnitRender vr = ((BattleUnitRender)(mgr.findUnitRenderWithData(d.victim)));
@@ -544,17 +544,17 @@ public class BattleSession : BattleAI
 
     override public void onPolicyFinished ()
     {
-        Log.Debug((object)"[BattleSession] policy finished - change to next state");
+        Log.Debug("[BattleSession] policy finished - change to next state");
     }
 
     public virtual bool checkResult ()
     {
         // finished becomes true only while both armies still have living units; a win or a loss
         // leaves it false.
-        bool finished = (bool)(false);
+        bool finished = false;
         if((bool)(armies[BattleManager.SIDE_AI].isAllDead()))
         {
-            isPlayerWon = (bool)(true);
+            isPlayerWon = true;
         }
         else
         {
@@ -563,7 +563,7 @@ public class BattleSession : BattleAI
             }
             else
             {
-                finished = (bool)(true);
+                finished = true;
             }
         }
         return (bool)(finished);
@@ -588,7 +588,7 @@ public class BattleSession : BattleAI
 
     public virtual void onEndBattle ()
     {
-        bool iAMPlayer = (bool)(true);
+        bool iAMPlayer = true;
         btlResult.isWin = (bool)(isPlayerWon);
         // Survivors and fallen units earn exploit only after a win; importExploitUnits filters out
         // repeated types.
@@ -598,7 +598,7 @@ public class BattleSession : BattleAI
             btlResult.importExploitUnits(btlResult.KIAUnits);
         }
         BattleMain.instance.showResult(btlResult);
-        Log.Debug((object)("//TODO: end battle, show result: player won ? " + btlResult.isWin));
+        Log.Debug("//TODO: end battle, show result: player won ? " + btlResult.isWin);
         mgr.onSessionFinished();
     }
 

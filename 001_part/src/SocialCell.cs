@@ -209,7 +209,7 @@ public class SocialCell : MonoBehaviour
 
     public virtual void onAddFriend()
     {
-        Log.Debug((object)RuntimeServices.op_Addition("Send inviting message to ", player._name));
+        Log.Debug(RuntimeServices.op_Addition("Send inviting message to ", player._name));
         MissionManager.getInstance().Process("InviteFriend");
         ((Component)btn).active = false;
         ((Component)stateText).active = true;
@@ -223,7 +223,7 @@ public class SocialCell : MonoBehaviour
 
     public virtual void onVisitFriend()
     {
-        Log.Debug((object)RuntimeServices.op_Addition("go to the home ", player._name));
+        Log.Debug(RuntimeServices.op_Addition("go to the home ", player._name));
     }
 
     public virtual void updateLeftTime()

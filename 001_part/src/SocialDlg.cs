@@ -248,7 +248,7 @@ public class SocialDlg : MonoBehaviour
 
     public virtual void refreshCurrentScroll()
     {
-        Log.Debug((object)"PELROTO DEBUG ******* refreshCurrentScroll");
+        Log.Debug("PELROTO DEBUG ******* refreshCurrentScroll");
         friendsUI.refreshScrollView();
         pvpUI.refreshScrollView();
         hitListUI.refreshScrollView();
