@@ -177,10 +177,10 @@ public class HomeMain : MonoBehaviour {
 	
 	void ShowRateItNowDlg()
 	{
-		Log.DebugError(string.Format("** Can pop up? (lgTimes is {0}, const is {1})",Game.instance.myNation.s_missionGroup.s_lgTimes.ToString(),10.ToString()));
+		Log.DebugError(string.Format("** Can pop up? (lgTimes is {0}, const is {1})",Game.instance.myNation.s_missionGroup.s_lgTimes.ToString(),Nation.LOGIN_TIMES_TO_RATE.ToString()));
 		// Shown only when the login count is exactly 10, so the prompt appears once, not on every
 		// later login.
-		if( 10==Game.instance.myNation.s_missionGroup.s_lgTimes )
+		if( Nation.LOGIN_TIMES_TO_RATE==Game.instance.myNation.s_missionGroup.s_lgTimes )
 		{
 			GameObject obj = (GameObject)Resources.Load("RateItNowDlg_New");
 			Instantiate(obj);

@@ -64,8 +64,8 @@ public class S1_LoadMeWeb : Task{
                     s.Close();
                     Game.instance.currentNation = Game.instance.myNation = nation;
                     // Counts up by one per load and stops at 10: 9 becomes 10, and 10 stays 10.
-                    Game.instance.myNation.s_missionGroup.s_lgTimes += Game.instance.myNation.s_missionGroup.s_lgTimes<10 ? 1 : 0;
-                    Log.DebugError(string.Format("** lgTimes is {0}, const is {1}", Game.instance.myNation.s_missionGroup.s_lgTimes, 10));
+                    Game.instance.myNation.s_missionGroup.s_lgTimes += Game.instance.myNation.s_missionGroup.s_lgTimes<Nation.LOGIN_TIMES_TO_RATE ? 1 : 0;
+                    Log.DebugError(string.Format("** lgTimes is {0}, const is {1}", Game.instance.myNation.s_missionGroup.s_lgTimes, Nation.LOGIN_TIMES_TO_RATE));
                     Game.instance.myNation.s_basicInfo.s_xp = Game.instance.myNation.s_owner.xp;
                     if (string.IsNullOrEmpty(Account.instance.player_name))
                     {
