@@ -417,7 +417,7 @@ public class MsgManager
 
         switch (msg.type)
         {
-            case 10:
+            case GameMsg.MSG_RECAPTURED:
                 if (msg.player != null)
                 {
                     msg.player.statePvp = "nothing";
@@ -433,7 +433,7 @@ public class MsgManager
                 }
 
                 break;
-            case 11:
+            case GameMsg.MSG_ROBBERED:
                 if (msg.player != null)
                 {
                     msg.player.statePvp = "nothing";
@@ -445,7 +445,7 @@ public class MsgManager
                 }
 
                 break;
-            case 12:
+            case GameMsg.MSG_REVENGE:
                 if (msg.player != null)
                 {
                     msg.player.statePvp = "nothing";
@@ -456,7 +456,7 @@ public class MsgManager
                     log = "Revenged by " + msg.player._name;
                 }
                 break;
-            case 20:
+            case GameMsg.MSG_OCCUPIED:
                 if (msg.player != null)
                 {
                     msg.player.statePvp = "occupied";
@@ -470,7 +470,7 @@ public class MsgManager
                     log = "OCCUPIED by " + msg.player._name;
                 }
                 break;
-            case 21:
+            case GameMsg.MSG_OCCUPY_RETREAT:
                 if (msg.player != null)
                 {
                     msg.player.statePvp = "nothing";
@@ -489,7 +489,7 @@ public class MsgManager
                 }
                 break;
 
-            case 22:
+            case GameMsg.MSG_LOOTED_ONCE:
                 // Unlike the other cases, this one has no null check on player, and it also relies
                 // on getPlayerByID finding the player.
                 msg.player.statePvp = "occupied";
@@ -501,7 +501,7 @@ public class MsgManager
                 tempPlayer.loots = msg.player.loots;
 
                 break;
-            case 30:
+            case GameMsg.MSG_FRND_INVITE:
                 if (msg.player != null)
                 {
                     evt = "MSG_FRND_INVITE";
@@ -511,7 +511,7 @@ public class MsgManager
                 SocialManager.instance.Add(msg.player, "invite");
                 NotificationCenter.DefaultCenter.PostNotification(null, "refreshFriendScroll");
                 break;
-            case 31:
+            case GameMsg.MSG_FRND_CONFIRM:
                 evt = "MSG_FRND_CONFIRM";
                 log = "Confirmed by " + msg.player._name;
                 //save m.player.lv to SocialManager.
@@ -522,7 +522,7 @@ public class MsgManager
                 this.onMissionupUpByMsgEvent("AddFriend", string.Empty, 1);
                 //Mission
                 break;
-            case 40:   //msg speedup
+            case GameMsg.MSG_SPEEDUP:
                 //update your producting id there
                 NotificationCenter.DefaultCenter.PostNotification(null, "UpdateProducting");
 
