@@ -114,12 +114,11 @@ public class InvitingDlg : MonoBehaviour
 
     public virtual void onMoreFBtn()
     {
-        OverlayManager.instance().pop(this.gameObject);
+        close();
         GameObject gameObject = (GameObject) (Resources.Load("pelrotoPrefab/PLayersList"));
         PlayerListUI playerListUI = (PlayerListUI) ((GameObject) (UnityEngine.Object.Instantiate(gameObject))).GetComponent("PlayerListUI");
         playerListUI.showTopFame80();
         playerListUI.showDlg();
-        UnityEngine.Object.Destroy(this.gameObject);
     }
 
     public virtual void show()

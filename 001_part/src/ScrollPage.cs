@@ -238,7 +238,6 @@ public class ScrollPage : MonoBehaviour
 	virtual public void DoScrollAction(){
 		if(ScrollState.MoveOut == scrollState || ScrollState.MoveOutUnit == scrollState){
 			Divert();
-			scrollState = ScrollState.Diverting;
 		}
 	}
 	
