@@ -24,7 +24,11 @@ public class C1_CheckAndUploadLocalData : Task
             return;
         }
         loadLocal();
-        uploadLocalData();
+        // An unreadable save ended the step with error in loadLocal: there is nothing to upload.
+        if (Game.instance.myNation != null)
+        {
+            uploadLocalData();
+        }
     }
 
     protected void loadLocal()
@@ -38,13 +42,14 @@ public class C1_CheckAndUploadLocalData : Task
         Nation n = null;
         try
         {
-            // A save that fails to decrypt or parse leaves n null, and that null is still stored
-            // below.
+            // A save that fails to decrypt or parse ends the step with error and leaves n null,
+            // which is stored below.
             n = SaveUtils.DecryptAndDeserialize<Nation>(Game.instance.getMyNationXMLPath());
         }
         catch (Exception e1)
         {
             Log.DebugError(e1);
+            error();
         }
 
         Game.instance.currentNation = Game.instance.myNation = n;

@@ -50,6 +50,17 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void RegisterOverAnUnreadableLocalSaveStillEntersHome()
+    {
+        System.IO.File.WriteAllText(Game.instance.getMyNationXMLPath(), "not a save");
+        Play("CreateAccountScene", "type nickName alice1", "type password secret1", "type confirmPassword secret1", "send Register/createBtn OnMouseDown", "send Register/createBtn OnMouseUp",
+            "send SelectAvatarDlg(Clone)/okBtn OnMouseDown", "send SelectAvatarDlg(Clone)/okBtn OnMouseUp");
+        Frames(300, InHome);
+        Assert.True(InHome());
+        Assert.Equal("alice1", Game.instance.myNation.s_owner._name);
+    }
+
+    [Fact]
     public void RegisterChecksFieldsAndTakenNameBeforeCreating()
     {
         NewPlayer("alice1", "secret1");
