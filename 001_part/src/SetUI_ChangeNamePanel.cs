@@ -218,10 +218,13 @@ public class SetUI_ChangeNamePanel : MonoBehaviour{
 			return;
 		}
 
-		// An unchanged name sends no request, and with changeBoth set only one result will ever
-		// arrive, so no combined dialog is shown.
+		// An unchanged name sends no request, so only the password's result will arrive and
+		// shows its own dialog.
 		if (player_name == account.player_name)
+		{
+			changeBoth = false;
 			return;
+		}
 
 		if(avatarId == 0)
 			avatarId = 100;

@@ -50,14 +50,20 @@ public class SettingsTests : GameTest
         Run("type objChangeName/nickName renamed1", "type objChangeName/newPassword newpass1", "type objChangeName/confirmPassword newpass1");
         Run(Press("objChangeName/changeBtn"));
         Pump(5, () => Label("OopsDlg(Clone)/text")?.Text == L("userinfo_successfully_changed"));
+        Run(Press("OopsDlg(Clone)/okBtn"));
+        // The current name with a new password: only the password changes, and its own dialog shows.
+        Run("type objChangeName/nickName renamed1", "type objChangeName/newPassword newpass2", "type objChangeName/confirmPassword newpass2");
+        Pump(5, () => Label("objChangeName/txtCheckName").Text == L("nickname_exists"));
+        Run(Press("objChangeName/changeBtn"));
+        Pump(5, () => Label("OopsDlg(Clone)/text")?.Text == L("password_successfully_changed"));
         Game.instance.myNation = Game.instance.currentNation = null;
         EngineHost.LoadScene("LoginScene");
         EngineHost.Frame();
-        Run("type ezNickname renamed1", "type ezPassword newpass1");
+        Run("type ezNickname renamed1", "type ezPassword newpass2");
         Run(Press("Login/loginBtn"));
         Pump(20, () => Application.loadedLevelName == "Home" && Game.instance.myNation != null && Game.instance.myNation.isReady);
         Assert.Equal("renamed1", Game.instance.myNation.s_owner._name);
-        Assert.Equal("newpass1", Account.instance.player_passwd);
+        Assert.Equal("newpass2", Account.instance.player_passwd);
     }
 
     [Fact]
