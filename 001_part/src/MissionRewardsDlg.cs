@@ -114,13 +114,13 @@ public class MissionRewardsDlg : MonoBehaviour
 		TotrialCenter.instance.goToStep30();
 		missions.Remove(mission);
 		isShown = false;
+		// The stack is popped only when the dialog closes; it stays open for the next mission, and
+		// Start pushed it only once.
 		if (!missionRewardsDlg._processMissions())
 		{
 			missionRewardsDlg._destroy();
+			OverlayManager.instance().pop(gameObject);
 		}
-		// Pops the stack even when the dialog stays open for the next mission; Start pushed it
-		// only once.
-		OverlayManager.instance().pop(gameObject);
 	}
 
 	private void _destroy()

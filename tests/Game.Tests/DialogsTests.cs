@@ -127,6 +127,33 @@ public class DialogsTests : GameTest
     }
 
     [Fact]
+    public void TwoMissionsFinishedBeforeARestartAreRewardedInTurnAndTheBackKeyTakesTheSecond()
+    {
+        string me = Register("twice1");
+        Nation n = GoHome();
+        TapMission(n.s_missionGroup.getMissionByID("1001"));
+        Press("MissionUI(Clone)/ditailed/skipAllBtn");
+        Press(1);
+        Pump(3, () => MisUI_Ditailed.instance.title.Text == "Oil rush");
+        Press("MissionUI(Clone)/ditailed/skipAllBtn");
+        Press(1);
+        Pump(1);
+        n = LoginAs(me, "twice1");
+        int coins = n.s_basicInfo.s_coins;
+        Pump(3);   // both fly out to the rewards dialog
+        Press("MissionRewardsDlg(Clone)/okBtn");
+        Pump(0.5);
+        Assert.Single(n.s_missionGroup.finished);
+        Assert.NotNull(GameObject.Find("MissionRewardsDlg(Clone)"));
+        EngineHost.PressKey(KeyCode.Escape);
+        Pump(0.5);
+        Assert.Equal(new[] { "1001", "2001" }, n.s_missionGroup.finished.OrderBy(x => x));
+        Assert.Equal(coins + 150, n.s_basicInfo.s_coins);
+        Assert.Null(GameObject.Find("MissionRewardsDlg(Clone)"));
+        NoErrors();
+    }
+
+    [Fact]
     public void GuideOfACoinTargetOpensTheIndustryShop()
     {
         Register("guider");
