@@ -144,6 +144,7 @@ public class Login : MonoBehaviour
 		if (!req.www.Response.IsSuccess)
 		{
 			HTTPClientManager.dumpError(req);
+			loginBtn.disabled = false;
 		}
 		else
 		{
